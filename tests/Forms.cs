@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
@@ -16,10 +17,14 @@ namespace Tests
             // Under Mono the machine registry is a folder tree; the tests keep theirs apart.
             string registry = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "admin-tests-registry-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", registry);
-            Application.ThreadException += (s, e) => LastError = e.Exception;
+            // An exception a form does not catch would otherwise open an error dialog.
+            Application.ThreadException += (s, e) => { };
         }
 
-        public static Exception LastError;
+        /// <summary>Makes sure the tests' own registry is in use (it is set on first use).</summary>
+        public static void UseTestRegistry()
+        {
+        }
 
         public static T Field<T>(object owner, string name)
         {
@@ -30,7 +35,14 @@ namespace Tests
         {
             try
             {
-                return owner.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static).Invoke(owner, args);
+                foreach (MethodInfo method in owner.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static))
+                {
+                    if (method.Name == name && method.GetParameters().Length == args.Length)
+                    {
+                        return method.Invoke(owner, args);
+                    }
+                }
+                throw new MissingMethodException(owner.GetType().Name, name);
             }
             catch (TargetInvocationException ex)
             {
@@ -39,26 +51,36 @@ namespace Tests
         }
 
         /// <summary>
-        /// Runs the action (which opens modal dialogs) and answers each dialog that opens with the
-        /// handler, which closes it. Returns the types of the dialogs in the order they opened.
+        /// Runs the action, which opens modal dialogs, and offers each open dialog to the handler
+        /// until it answers it (returns true). Returns the types of the dialogs in the order they
+        /// opened.
         /// </summary>
-        public static System.Collections.Generic.List<Type> Answer(Action action, Func<Form, bool> handler)
+        public static List<Type> Answer(Action action, Func<Form, bool> handler)
         {
-            var seen = new System.Collections.Generic.List<Type>();
-            var handled = new System.Collections.Generic.HashSet<Form>();
+            var seen = new List<Type>();
+            var known = new HashSet<Form>();
+            var handled = new HashSet<Form>();
             var timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
+                var open = new List<Form>();
                 foreach (Form f in Application.OpenForms)
                 {
-                    if (f.Modal && f.Visible && !handled.Contains(f))
+                    open.Add(f);
+                }
+                foreach (Form f in open)
+                {
+                    if (!f.Modal || !f.Visible || handled.Contains(f))
                     {
-                        if (handler(f))
-                        {
-                            handled.Add(f);
-                            seen.Add(f.GetType());
-                        }
-                        break;
+                        continue;
+                    }
+                    if (known.Add(f))
+                    {
+                        seen.Add(f.GetType());
+                    }
+                    if (handler(f))
+                    {
+                        handled.Add(f);
                     }
                 }
             };
@@ -73,6 +95,29 @@ namespace Tests
                 timer.Dispose();
             }
             return seen;
+        }
+
+        /// <summary>The text of a message box, or null for any other form.</summary>
+        public static string MessageText(Form f)
+        {
+            FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+            return text == null ? null : (string)text.GetValue(f);
+        }
+
+        /// <summary>A handler that answers every message box with the result and notes its text.</summary>
+        public static Func<Form, bool> Messages(List<string> texts, DialogResult result)
+        {
+            return f =>
+            {
+                string text = MessageText(f);
+                if (text == null)
+                {
+                    return false;
+                }
+                texts.Add(text);
+                f.DialogResult = result;
+                return true;
+            };
         }
     }
 }

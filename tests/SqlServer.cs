@@ -1,0 +1,76 @@
+using System;
+using System.Data.SqlClient;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+
+namespace Tests
+{
+    /// <summary>
+    /// The stand-in SQL Server (stubs/SqlServer), started once for the test run on a free port
+    /// with an empty data folder, answering for the named instance MC7 too.
+    /// </summary>
+    public static class SqlServer
+    {
+        public static readonly int Port;
+        public static readonly string DataFolder;
+
+        static SqlServer()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+
+            DataFolder = Path.Combine(Path.GetTempPath(), "admin-tests-sql-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(DataFolder);
+            string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", ".."));
+            string dll = Path.Combine(root, "stubs", "SqlServer", "bin", "Release", "net10.0", "SqlServer.dll");
+            var info = new ProcessStartInfo("dotnet", string.Format("\"{0}\" --port {1} --data \"{2}\" --instance MC7", dll, Port, DataFolder))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+            };
+            Process server = Process.Start(info);
+            string line = server.StandardOutput.ReadLine();
+            if (line == null || !line.StartsWith("listening"))
+            {
+                throw new InvalidOperationException("the SQL Server stand-in did not start: " + line);
+            }
+            EventHandler stop = (s, e) => { try { server.Kill(); } catch (InvalidOperationException) { } };
+            AppDomain.CurrentDomain.DomainUnload += stop;
+            AppDomain.CurrentDomain.ProcessExit += stop;
+        }
+
+        /// <summary>Makes sure the server runs (it starts on first use).</summary>
+        public static void Start()
+        {
+        }
+
+        public static string Server
+        {
+            get { return "127.0.0.1," + Port; }
+        }
+
+        public static string ConnString(string database)
+        {
+            return string.Format("Data Source={0};Initial Catalog={1};User ID=sa;Password=pw;ConnectRetryCount=0", Server, database);
+        }
+
+        /// <summary>Runs one parameterised statement; returns the first column of the first row.</summary>
+        public static object Scalar(string database, string sql, params object[] nameValues)
+        {
+            using (var conn = new SqlConnection(ConnString(database)))
+            {
+                conn.Open();
+                var cmd = new SqlCommand(sql, conn);
+                for (int i = 0; i < nameValues.Length; i += 2)
+                {
+                    cmd.Parameters.AddWithValue((string)nameValues[i], nameValues[i + 1]);
+                }
+                return cmd.ExecuteScalar();
+            }
+        }
+    }
+}
