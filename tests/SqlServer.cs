@@ -58,6 +58,25 @@ namespace Tests
             return string.Format("Data Source={0};Initial Catalog={1};User ID=sa;Password=pw;ConnectRetryCount=0", Server, database);
         }
 
+        /// <summary>A new database with the tables and procedures of the Initializer's scripts.</summary>
+        public static string NewDatabase(string prefix)
+        {
+            string db = prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Scalar("master", "CREATE DATABASE [" + db + "]");
+            foreach (string script in new[] { "Schema.sql", "Sp.sql" })
+            {
+                string text = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Schema", script));
+                foreach (string batch in text.Split(new[] { "\nGO" }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    if (batch.Trim() != "")
+                    {
+                        Scalar(db, batch);
+                    }
+                }
+            }
+            return db;
+        }
+
         /// <summary>Runs one parameterised statement; returns the first column of the first row.</summary>
         public static object Scalar(string database, string sql, params object[] nameValues)
         {

@@ -64,10 +64,9 @@ namespace emlexport
       {
         if (key != null)
         {
-          // A missing value makes these casts yield null, and null is not equal to "", so the
-          // checks below would go on with null.
+          // A missing Impersonation value reads as "": nothing is impersonated.
           connString = (string)key.GetValue("Conn String");
-          impersonate = (string)key.GetValue("Impersonation");
+          impersonate = (string)key.GetValue("Impersonation", "");
         }
       }
 

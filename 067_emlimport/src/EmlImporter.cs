@@ -100,9 +100,8 @@ namespace emlimport
                 if (rkey2 != null)
                 {
                     connString = (string) rkey2.GetValue("Conn String");
-                    // Both casts yield null when a value is missing, and a null string passes the
-                    // != "" checks below.
-                    impersonate = (string) rkey2.GetValue("Impersonation");
+                    // A missing Impersonation value reads as "": nothing is impersonated.
+                    impersonate = (string) rkey2.GetValue("Impersonation", "");
                 }
             }
 

@@ -707,10 +707,6 @@ namespace stgchk
             return result;
         }
 
-        /// <summary>
-        /// Reads the name from the bf_name column even for approval files. A missing column raises
-        /// ArgumentException, which is not caught here.
-        /// </summary>
         private bool SelectApvFile(SqlConnection conn, Guid id,
             out string fileName, out string fileOwner)
         {
@@ -723,7 +719,7 @@ namespace stgchk
                 if (ds.Tables[0].Rows.Count == 1)
                 {
                     DataRow row = ds.Tables[0].Rows[0];
-                    fileName = (string)row["bf_name"];
+                    fileName = (string)row["apf_name"];
                     fileOwner = (string)row["apf_owner"];
                     result = true;
                 }

@@ -3,24 +3,31 @@
 // Usage: SqlServer [--port N] [--data DIR] [--instance NAME]   (port 1433 and folder ./data by default)
 // With --instance it also answers the SQL Server Browser's lookup (UDP 1434) for that instance
 // name, so a client given "(local)\NAME" finds this port.
+// With --exec DATABASE "SQL" it runs that batch on the data folder, prints the results and exits.
 using System.Net;
 using System.Net.Sockets;
 using SqlServerStub;
 
 int port = 1433;
 string dir = "data";
-string instance = null;
+string instance = null, execDb = null, execSql = null;
 for (int i = 0; i < args.Length; i++)
 {
     if (args[i] == "--port" && i + 1 < args.Length) port = int.Parse(args[++i]);
     else if (args[i] == "--data" && i + 1 < args.Length) dir = args[++i];
     else if (args[i] == "--instance" && i + 1 < args.Length) instance = args[++i];
-    else { Console.Error.WriteLine("usage: SqlServer [--port N] [--data DIR] [--instance NAME]"); return 2; }
+    else if (args[i] == "--exec" && i + 2 < args.Length) { execDb = args[++i]; execSql = args[++i]; }
+    else { Console.Error.WriteLine("usage: SqlServer [--port N] [--data DIR] [--instance NAME] [--exec DATABASE SQL]"); return 2; }
 }
 
 SQLitePCL.Batteries_V2.Init();
 System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
 Catalog.Init(dir);
+if (execDb != null)
+{
+    TdsBuf.Print = Console.Out;
+    return new Session(null, 1).Execute(execDb, execSql) ? 0 : 1;
+}
 var listener = new TcpListener(IPAddress.Loopback, port);
 listener.Start();
 port = ((IPEndPoint)listener.LocalEndpoint).Port;

@@ -26,6 +26,7 @@ sealed class TdsBuf
 
     public void Error(int number, string msg, int cls, string proc, int line, int state = 1)
     {
+        Print?.WriteLine($"Msg {number}: {msg}");
         var b = new TdsBuf();
         b.I32(number); b.U8(state); b.U8(cls); b.UsVarChar(msg); b.BVarChar(Session.ServerName); b.BVarChar(proc); b.I32(line);
         Token(0xAA, b);
@@ -58,8 +59,16 @@ sealed class TdsBuf
     }
 
     /// <summary>COLMETADATA and ROW tokens; built aside first, so a value that fails to convert leaves no partial token.</summary>
+    /// <summary>Where --exec prints results and errors as text; null when serving TDS.</summary>
+    public static TextWriter Print;
+
     public void Result(string[] names, TdsType[] types, List<object[]> rows)
     {
+        if (Print != null)
+        {
+            Print.WriteLine(string.Join("\t", names));
+            foreach (var row in rows) Print.WriteLine(string.Join("\t", row.Select(v => v == null || v is DBNull ? "NULL" : Convert.ToString(v, CultureInfo.InvariantCulture))));
+        }
         var b = new TdsBuf();
         b.U8(0x81); b.U16(names.Length);
         for (int i = 0; i < names.Length; i++) { b.I32(0); b.U16(0x0001); types[i].WriteInfo(b); b.BVarChar(names[i]); }
@@ -349,7 +358,18 @@ sealed partial class Session
     int packetSize = 4096;
     TdsBuf w = new();
 
-    public Session(TcpClient c, int id) { client = c; ns = c.GetStream(); spid = id; }
+    public Session(TcpClient c, int id) { client = c; ns = c?.GetStream(); spid = id; }
+
+    /// <summary>--exec: runs one batch in the database and prints what it returns; false on an error.</summary>
+    public bool Execute(string database, string sql)
+    {
+        var found = Catalog.Find(database);
+        if (found == null) { w.Error(911, $"Database '{database}' does not exist.", 16, "", 1); return false; }
+        Open(loginDb = found);
+        try { RunBatch(sql, new Ctx()); return true; }
+        catch (Exception ex) { var e = AsSqlErr(ex); w.Error(e.Number, e.Message, e.Class, e.Proc ?? "", e.Line); return false; }
+        finally { conn.Dispose(); }
+    }
 
     public async Task Run()
     {

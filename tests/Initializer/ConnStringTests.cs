@@ -11,15 +11,7 @@ namespace Tests.Initializer
         [Fact]
         public void OkSavesTheConnectionStringOnlyAfterATestPassed()
         {
-            string db = Setup.Unique("Conn");
-            SqlServer.Scalar("master", "CREATE DATABASE [" + db + "]");
-            foreach (string script in new[] { "Schema.sql", "Sp.sql" })
-            {
-                foreach (string batch in System.IO.File.ReadAllText(System.IO.Path.Combine(Setup.SchemaFolder, script)).Split(new[] { "\nGO" }, StringSplitOptions.RemoveEmptyEntries))
-                {
-                    if (batch.Trim() != "") SqlServer.Scalar(db, batch);
-                }
-            }
+            string db = SqlServer.NewDatabase("Conn");
             Setup.SetRegistry("Conn String", "");
             var messages = new List<string>();
             using (var form = new ConnStringForm())

@@ -11,15 +11,7 @@ namespace Tests.Initializer
     {
         private static string CreateDatabase()
         {
-            string db = Setup.Unique("Fg");
-            SqlServer.Scalar("master", "CREATE DATABASE [" + db + "]");
-            foreach (string script in new[] { "Schema.sql", "Sp.sql" })
-            {
-                foreach (string batch in File.ReadAllText(Path.Combine(Setup.SchemaFolder, script)).Split(new[] { "\nGO" }, StringSplitOptions.RemoveEmptyEntries))
-                {
-                    if (batch.Trim() != "") SqlServer.Scalar(db, batch);
-                }
-            }
+            string db = SqlServer.NewDatabase("Fg");
             SqlServer.Scalar(db, "INSERT INTO McFileGroup VALUES ('7f1d19cb-9553-4785-836f-f3165d44a0f1', 1, 'Mailbox', '/m', 100)");
             Setup.SetRegistry("Conn String", string.Format("Provider=SQLOLEDB;Data Source={0};Initial Catalog={1};User ID=sa;Password=pw", SqlServer.Server, db));
             return db;
