@@ -11,6 +11,7 @@ using System.Collections;
 using TABS.MailCarrier.StgBase;
 using TABS.MailCarrier.Crypt;
 using TABS.MailCarrier.AuxLib;
+using DomainUser = TABS.MailCarrier.AuxLib.Users.DomainUser;
 
 namespace csvimport
 {

@@ -30,7 +30,64 @@ CREATE TABLE [dbo].[McDomainUser] (
 	[du_id] [uniqueidentifier] NOT NULL ,
 	[dm_id] [uniqueidentifier] NOT NULL ,
 	[du_userId] [nvarchar] (64) NOT NULL ,
+	[du_name] [nvarchar] (128) NULL ,
+	[du_password] [nvarchar] (256) NULL ,
+	[du_status] [int] NOT NULL CONSTRAINT [DF_McDomainUser_du_status] DEFAULT (0),
+	[du_forwardFlag] [int] NOT NULL CONSTRAINT [DF_McDomainUser_du_forwardFlag] DEFAULT (0),
+	[du_forwardList] [ntext] NULL ,
+	[du_maxMbox] [bigint] NOT NULL CONSTRAINT [DF_McDomainUser_du_maxMbox] DEFAULT (0),
+	[du_spamFlag] [int] NOT NULL CONSTRAINT [DF_McDomainUser_du_spamFlag] DEFAULT (0),
+	[du_serviceFlag] [int] NOT NULL CONSTRAINT [DF_McDomainUser_du_serviceFlag] DEFAULT (0),
+	[du_maxFbox] [bigint] NOT NULL CONSTRAINT [DF_McDomainUser_du_maxFbox] DEFAULT (0),
+	[du_etcflag] [int] NOT NULL CONSTRAINT [DF_McDomainUser_du_etcflag] DEFAULT (0),
 	CONSTRAINT [PK_McDomainUser] PRIMARY KEY CLUSTERED ([du_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE UNIQUE INDEX [IX_McDomainUser_userId] ON [dbo].[McDomainUser] ([dm_id], [du_userId])
+GO
+CREATE TABLE [dbo].[McAccessGroup] (
+	[ag_id] [uniqueidentifier] NOT NULL ,
+	[dm_id] [uniqueidentifier] NOT NULL ,
+	[ag_name] [nvarchar] (128) NOT NULL ,
+	[ag_type] [int] NOT NULL ,
+	CONSTRAINT [PK_McAccessGroup] PRIMARY KEY CLUSTERED ([ag_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McAccessGroupUser] (
+	[ag_id] [uniqueidentifier] NOT NULL ,
+	[du_id] [uniqueidentifier] NOT NULL ,
+	CONSTRAINT [PK_McAccessGroupUser] PRIMARY KEY CLUSTERED ([ag_id], [du_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McRsAddressBook] (
+	[ab_id] [uniqueidentifier] NOT NULL ,
+	[ab_owner_id] [uniqueidentifier] NOT NULL ,
+	[ab_name] [nvarchar] (128) NOT NULL ,
+	[ab_desc] [nvarchar] (256) NULL ,
+	[ab_order] [int] NOT NULL ,
+	CONSTRAINT [PK_McRsAddressBook] PRIMARY KEY CLUSTERED ([ab_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McRsFilebox] (
+	[fb_id] [uniqueidentifier] NOT NULL ,
+	[fb_owner_id] [uniqueidentifier] NOT NULL ,
+	[fb_name] [nvarchar] (128) NOT NULL ,
+	[fb_desc] [nvarchar] (256) NULL ,
+	[fb_order] [int] NOT NULL ,
+	[fb_maxSize] [bigint] NOT NULL ,
+	[fb_flag] [int] NOT NULL ,
+	[fb_password] [nvarchar] (256) NULL ,
+	[fb_usedSize] [bigint] NOT NULL ,
+	CONSTRAINT [PK_McRsFilebox] PRIMARY KEY CLUSTERED ([fb_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McRsCalendar] (
+	[cl_id] [uniqueidentifier] NOT NULL ,
+	[cl_owner_id] [uniqueidentifier] NOT NULL ,
+	[cl_name] [nvarchar] (128) NOT NULL ,
+	[cl_desc] [nvarchar] (256) NULL ,
+	[cl_order] [int] NOT NULL ,
+	CONSTRAINT [PK_McRsCalendar] PRIMARY KEY CLUSTERED ([cl_id]) ON [PRIMARY]
 ) ON [PRIMARY]
 GO
 CREATE TABLE [dbo].[McRsMailBox] (
@@ -39,7 +96,7 @@ CREATE TABLE [dbo].[McRsMailBox] (
 	[mb_name] [nvarchar] (128) NOT NULL ,
 	[mb_desc] [nvarchar] (256) NULL ,
 	[mb_resourceType] [int] NOT NULL ,
-	[mb_quotaPercent] [int] NOT NULL ,
+	[mb_order] [int] NOT NULL ,
 	[mb_usedSize] [bigint] NOT NULL ,
 	CONSTRAINT [PK_McRsMailBox] PRIMARY KEY CLUSTERED ([mb_id]) ON [PRIMARY]
 ) ON [PRIMARY]

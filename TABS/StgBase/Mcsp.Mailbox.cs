@@ -7,7 +7,7 @@ namespace TABS.MailCarrier.StgBase
     /// <summary>Domains, users, their mailboxes, folders and messages.</summary>
     public static partial class Mcsp
     {
-        /// <summary>How a mailbox came to be: the user's own boxes, or one the user made.</summary>
+        /// <summary>How a mailbox came to be: one of the user's own boxes, or one the user made.</summary>
         public enum ResourceType
         {
             Mailbox = 1,
@@ -60,12 +60,12 @@ namespace TABS.MailCarrier.StgBase
         }
 
         /// <summary>Adds a mailbox and its root folder, which takes the mailbox's name.</summary>
-        public static Guid McRsMailboxInsert(SqlConnection conn, SqlTransaction tran, Guid ownerId, string name, string desc, int resourceType, int quotaPercent)
+        public static Guid McRsMailboxInsert(SqlConnection conn, SqlTransaction tran, Guid ownerId, string name, string desc, int resourceType, int order)
         {
             Guid id = Guid.NewGuid();
             NewCommand(conn, tran,
-                "INSERT INTO McRsMailBox(mb_id, mb_owner_id, mb_name, mb_desc, mb_resourceType, mb_quotaPercent, mb_usedSize) VALUES (@id, @ownerId, @name, @desc, @type, @quota, 0)",
-                "@id", id, "@ownerId", ownerId, "@name", name, "@desc", desc, "@type", resourceType, "@quota", quotaPercent).ExecuteNonQuery();
+                "INSERT INTO McRsMailBox(mb_id, mb_owner_id, mb_name, mb_desc, mb_resourceType, mb_order, mb_usedSize) VALUES (@id, @ownerId, @name, @desc, @type, @order, 0)",
+                "@id", id, "@ownerId", ownerId, "@name", name, "@desc", desc, "@type", resourceType, "@order", order).ExecuteNonQuery();
             McMailboxFolderInsert(conn, tran, id, name, Guid.Empty);
             return id;
         }

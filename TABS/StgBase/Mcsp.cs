@@ -27,6 +27,12 @@ namespace TABS.MailCarrier.StgBase
             return ds;
         }
 
+        /// <summary>A McGlobalConfig value; null when the name has none.</summary>
+        public static void McGlobalConfigGetValue(SqlConnection conn, string name, out string value)
+        {
+            value = NewCommand(conn, null, "SELECT gc_attrvalue FROM McGlobalConfig WHERE gc_attrname = @name", "@name", name).ExecuteScalar() as string;
+        }
+
         public static DataSet McFileGroupSelectAll(SqlConnection conn)
         {
             return Fill(NewCommand(conn, null,

@@ -1,0 +1,115 @@
+using System;
+using System.Data.SqlClient;
+using System.DirectoryServices;
+
+namespace TABS.MailCarrier.AuxLib
+{
+    /// <summary>
+    /// Mirrors the mail system's users into its directory server over LDAP: each domain is an
+    /// organizationalUnit ou={domain},{LdapBaseDN} and each user an inetOrgPerson uid={user} below it.
+    /// The server and the bind account are the Ldap* settings of the McGlobalConfig table; where
+    /// LdapServer is not set the connector does nothing.
+    /// </summary>
+    public class LdapConnector
+    {
+        private readonly string _server = "";
+        private readonly string _bindDn = "";
+        private readonly string _bindPassword = "";
+        private readonly string _baseDn = "";
+        private readonly string _domainName = "";
+
+        /// <summary>Reads the Ldap* settings and the name of the domain the users belong to.</summary>
+        public LdapConnector(string connString, Guid domainId)
+        {
+            using (SqlConnection conn = new SqlConnection(connString))
+            {
+                conn.Open();
+                SqlCommand cmd = new SqlCommand(
+                    "SELECT gc_attrname, gc_attrvalue FROM McGlobalConfig WHERE gc_attrname LIKE 'Ldap%'", conn);
+                using (SqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        string value = dr.IsDBNull(1) ? "" : dr.GetString(1);
+                        switch (dr.GetString(0))
+                        {
+                            case "LdapServer":
+                                _server = value.Trim();
+                                break;
+                            case "LdapBindDN":
+                                _bindDn = value;
+                                break;
+                            case "LdapBindPassword":
+                                _bindPassword = value;
+                                break;
+                            case "LdapBaseDN":
+                                _baseDn = value;
+                                break;
+                        }
+                    }
+                }
+
+                cmd = new SqlCommand("SELECT dm_name FROM McDomain WHERE dm_id = @id", conn);
+                cmd.Parameters.AddWithValue("@id", domainId);
+                _domainName = cmd.ExecuteScalar() as string ?? "";
+            }
+        }
+
+        /// <summary>
+        /// Adds the user's entry uid={user},ou={domain},{base} with the plain password, making the
+        /// domain's entry first where it is missing. Errors from the directory are thrown.
+        /// </summary>
+        public void CreateUser(string user, string plainPassword, string alias)
+        {
+            if (_server == "")
+            {
+                return;
+            }
+
+            string domainDn = "ou=" + _domainName + "," + _baseDn;
+            if (!DomainExists())
+            {
+                using (DirectoryEntry parent = Open(_baseDn))
+                using (DirectoryEntry ou = parent.Children.Add("ou=" + _domainName, "organizationalUnit"))
+                {
+                    // Mono's Children.Add drops the class name (Windows' keeps it), so objectClass is set here.
+                    ou.Properties["objectClass"].Value = "organizationalUnit";
+                    ou.Properties["ou"].Value = _domainName;
+                    ou.CommitChanges();
+                }
+            }
+
+            using (DirectoryEntry domain = Open(domainDn))
+            using (DirectoryEntry entry = domain.Children.Add("uid=" + user, "inetOrgPerson"))
+            {
+                entry.Properties["objectClass"].Value = "inetOrgPerson";
+                entry.Properties["uid"].Value = user;
+                entry.Properties["cn"].Value = alias;
+                entry.Properties["sn"].Value = alias;
+                entry.Properties["mail"].Value = user + "@" + _domainName;
+                entry.Properties["userPassword"].Value = plainPassword;
+                entry.CommitChanges();
+            }
+        }
+
+        /// <summary>Whether the base DN has the domain's entry below it.</summary>
+        private bool DomainExists()
+        {
+            using (DirectoryEntry parent = Open(_baseDn))
+            using (DirectorySearcher searcher = new DirectorySearcher(parent))
+            {
+                searcher.SearchScope = SearchScope.OneLevel;
+                searcher.Filter = "(ou=" + _domainName + ")";
+                searcher.PropertiesToLoad.Add("ou");
+                return searcher.FindOne() != null;
+            }
+        }
+
+        /// <summary>The entry of the given DN, bound with the settings' account by a simple bind.</summary>
+        private DirectoryEntry Open(string dn)
+        {
+            return new DirectoryEntry("LDAP://" + _server + "/" + dn, _bindDn, _bindPassword,
+                AuthenticationTypes.ServerBind);
+        }
+    }
+}

@@ -1,0 +1,88 @@
+using System;
+using System.Data.SqlClient;
+
+namespace TABS.MailCarrier.StgBase
+{
+    /// <summary>Mail accounts, their access groups and the resources each account owns.</summary>
+    public static partial class Mcsp
+    {
+        public enum UserForwardFlag
+        {
+            None = 0,
+        }
+
+        public enum UserSpamFlag
+        {
+            TagAndDeliver = 1,
+        }
+
+        [Flags]
+        public enum UserServiceFlag
+        {
+            MailIn = 0x01,
+            MailOut = 0x02,
+            InternetAccess = 0x04,
+        }
+
+        public enum AccessGroupType
+        {
+            DomainOperator = 2,
+            DomainUser = 3,
+        }
+
+        /// <summary>Adds an account; quotas are in bytes.</summary>
+        public static Guid McDomainUserInsert(SqlConnection conn, SqlTransaction tran, Guid dmId, string userId, string name, string pwd,
+            int status, int forwardFlag, string forwardList, long maxMbox, int spamFlag, int serviceFlag, long maxFbox)
+        {
+            Guid id = Guid.NewGuid();
+            NewCommand(conn, tran,
+                "INSERT INTO McDomainUser(du_id, dm_id, du_userId, du_name, du_password, du_status, du_forwardFlag, du_forwardList, du_maxMbox, du_spamFlag, du_serviceFlag, du_maxFbox) "
+                + "VALUES (@id, @dmId, @userId, @name, @pwd, @status, @forwardFlag, @forwardList, @maxMbox, @spamFlag, @serviceFlag, @maxFbox)",
+                "@id", id, "@dmId", dmId, "@userId", userId, "@name", name, "@pwd", pwd, "@status", status, "@forwardFlag", forwardFlag,
+                "@forwardList", forwardList, "@maxMbox", maxMbox, "@spamFlag", spamFlag, "@serviceFlag", serviceFlag, "@maxFbox", maxFbox).ExecuteNonQuery();
+            return id;
+        }
+
+        public static int McDomainUserCount(SqlConnection conn)
+        {
+            return (int)NewCommand(conn, null, "SELECT COUNT(*) FROM McDomainUser").ExecuteScalar();
+        }
+
+        public static void McAccessGroupUserInsert(SqlConnection conn, SqlTransaction tran, Guid groupId, Guid duId)
+        {
+            NewCommand(conn, tran, "INSERT INTO McAccessGroupUser(ag_id, du_id) VALUES (@groupId, @duId)",
+                "@groupId", groupId, "@duId", duId).ExecuteNonQuery();
+        }
+
+        public static Guid McRsAddressBookInsert(SqlConnection conn, SqlTransaction tran, Guid ownerId, string name, string desc, int order)
+        {
+            Guid id = Guid.NewGuid();
+            NewCommand(conn, tran,
+                "INSERT INTO McRsAddressBook(ab_id, ab_owner_id, ab_name, ab_desc, ab_order) VALUES (@id, @ownerId, @name, @desc, @order)",
+                "@id", id, "@ownerId", ownerId, "@name", name, "@desc", desc, "@order", order).ExecuteNonQuery();
+            return id;
+        }
+
+        /// <summary>Adds a filebox; a maxSize of -1 means no limit of its own.</summary>
+        public static Guid McRsFileboxInsert(SqlConnection conn, SqlTransaction tran, Guid ownerId, string name, string desc, int order,
+            long maxSize, int flag, string password, long usedSize)
+        {
+            Guid id = Guid.NewGuid();
+            NewCommand(conn, tran,
+                "INSERT INTO McRsFilebox(fb_id, fb_owner_id, fb_name, fb_desc, fb_order, fb_maxSize, fb_flag, fb_password, fb_usedSize) "
+                + "VALUES (@id, @ownerId, @name, @desc, @order, @maxSize, @flag, @password, @usedSize)",
+                "@id", id, "@ownerId", ownerId, "@name", name, "@desc", desc, "@order", order, "@maxSize", maxSize, "@flag", flag,
+                "@password", password, "@usedSize", usedSize).ExecuteNonQuery();
+            return id;
+        }
+
+        public static Guid McRsCalendarInsert(SqlConnection conn, SqlTransaction tran, Guid ownerId, string name, string desc, int order)
+        {
+            Guid id = Guid.NewGuid();
+            NewCommand(conn, tran,
+                "INSERT INTO McRsCalendar(cl_id, cl_owner_id, cl_name, cl_desc, cl_order) VALUES (@id, @ownerId, @name, @desc, @order)",
+                "@id", id, "@ownerId", ownerId, "@name", name, "@desc", desc, "@order", order).ExecuteNonQuery();
+            return id;
+        }
+    }
+}
