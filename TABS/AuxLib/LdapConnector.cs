@@ -69,18 +69,24 @@ namespace TABS.MailCarrier.AuxLib
             string domainDn = "ou=" + _domainName + "," + _baseDn;
             if (!DomainExists())
             {
-                using (DirectoryEntry parent = Open(_baseDn))
-                using (DirectoryEntry ou = parent.Children.Add("ou=" + _domainName, "organizationalUnit"))
+                DirectoryEntry parent = Open(_baseDn);
+                DirectoryEntry ou = parent.Children.Add("ou=" + _domainName, "organizationalUnit");
+                try
                 {
                     // Mono's Children.Add drops the class name (Windows' keeps it), so objectClass is set here.
                     ou.Properties["objectClass"].Value = "organizationalUnit";
                     ou.Properties["ou"].Value = _domainName;
                     ou.CommitChanges();
                 }
+                finally
+                {
+                    Close(ou, parent);
+                }
             }
 
-            using (DirectoryEntry domain = Open(domainDn))
-            using (DirectoryEntry entry = domain.Children.Add("uid=" + user, "inetOrgPerson"))
+            DirectoryEntry domain = Open(domainDn);
+            DirectoryEntry entry = domain.Children.Add("uid=" + user, "inetOrgPerson");
+            try
             {
                 entry.Properties["objectClass"].Value = "inetOrgPerson";
                 entry.Properties["uid"].Value = user;
@@ -90,18 +96,46 @@ namespace TABS.MailCarrier.AuxLib
                 entry.Properties["userPassword"].Value = plainPassword;
                 entry.CommitChanges();
             }
+            finally
+            {
+                Close(entry, domain);
+            }
         }
 
         /// <summary>Whether the base DN has the domain's entry below it.</summary>
         private bool DomainExists()
         {
-            using (DirectoryEntry parent = Open(_baseDn))
-            using (DirectorySearcher searcher = new DirectorySearcher(parent))
+            DirectoryEntry parent = Open(_baseDn);
+            DirectorySearcher searcher = new DirectorySearcher(parent);
+            try
             {
                 searcher.SearchScope = SearchScope.OneLevel;
                 searcher.Filter = "(ou=" + _domainName + ")";
                 searcher.PropertiesToLoad.Add("ou");
                 return searcher.FindOne() != null;
+            }
+            finally
+            {
+                Close(searcher, parent);
+            }
+        }
+
+        /// <summary>
+        /// Disposes the directory objects, which closes their connections. Mono's LDAP client can throw a
+        /// NullReferenceException while closing when the server ends the connection on the unbind at the
+        /// same moment (its reader thread is gone before it is aborted); the work is done by then.
+        /// </summary>
+        private static void Close(params IDisposable[] ldapObjects)
+        {
+            foreach (IDisposable ldapObject in ldapObjects)
+            {
+                try
+                {
+                    ldapObject.Dispose();
+                }
+                catch (NullReferenceException)
+                {
+                }
             }
         }
 
