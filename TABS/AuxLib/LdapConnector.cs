@@ -1,6 +1,7 @@
 using System;
 using System.Data.SqlClient;
 using System.DirectoryServices;
+using TABS.MailCarrier.StgBase;
 
 namespace TABS.MailCarrier.AuxLib
 {
@@ -12,11 +13,11 @@ namespace TABS.MailCarrier.AuxLib
     /// </summary>
     public class LdapConnector
     {
-        private readonly string _server = "";
-        private readonly string _bindDn = "";
-        private readonly string _bindPassword = "";
-        private readonly string _baseDn = "";
-        private readonly string _domainName = "";
+        private readonly string _server;
+        private readonly string _bindDn;
+        private readonly string _bindPassword;
+        private readonly string _baseDn;
+        private readonly string _domainName;
 
         /// <summary>Reads the Ldap* settings and the name of the domain the users belong to.</summary>
         public LdapConnector(string connString, Guid domainId)
@@ -24,35 +25,23 @@ namespace TABS.MailCarrier.AuxLib
             using (SqlConnection conn = new SqlConnection(connString))
             {
                 conn.Open();
-                SqlCommand cmd = new SqlCommand(
-                    "SELECT gc_attrname, gc_attrvalue FROM McGlobalConfig WHERE gc_attrname LIKE 'Ldap%'", conn);
-                using (SqlDataReader dr = cmd.ExecuteReader())
-                {
-                    while (dr.Read())
-                    {
-                        string value = dr.IsDBNull(1) ? "" : dr.GetString(1);
-                        switch (dr.GetString(0))
-                        {
-                            case "LdapServer":
-                                _server = value.Trim();
-                                break;
-                            case "LdapBindDN":
-                                _bindDn = value;
-                                break;
-                            case "LdapBindPassword":
-                                _bindPassword = value;
-                                break;
-                            case "LdapBaseDN":
-                                _baseDn = value;
-                                break;
-                        }
-                    }
-                }
+                _server = Setting(conn, "LdapServer").Trim();
+                _bindDn = Setting(conn, "LdapBindDN");
+                _bindPassword = Setting(conn, "LdapBindPassword");
+                _baseDn = Setting(conn, "LdapBaseDN");
 
-                cmd = new SqlCommand("SELECT dm_name FROM McDomain WHERE dm_id = @id", conn);
+                SqlCommand cmd = new SqlCommand("SELECT dm_name FROM McDomain WHERE dm_id = @id", conn);
                 cmd.Parameters.AddWithValue("@id", domainId);
                 _domainName = cmd.ExecuteScalar() as string ?? "";
             }
+        }
+
+        /// <summary>A McGlobalConfig value; "" when it is not set.</summary>
+        private static string Setting(SqlConnection conn, string name)
+        {
+            string value;
+            Mcsp.McGlobalConfigGetValue(conn, name, out value);
+            return value ?? "";
         }
 
         /// <summary>
@@ -70,9 +59,10 @@ namespace TABS.MailCarrier.AuxLib
             if (!DomainExists())
             {
                 DirectoryEntry parent = Open(_baseDn);
-                DirectoryEntry ou = parent.Children.Add("ou=" + _domainName, "organizationalUnit");
+                DirectoryEntry ou = null;
                 try
                 {
+                    ou = parent.Children.Add("ou=" + _domainName, "organizationalUnit");
                     // Mono's Children.Add drops the class name (Windows' keeps it), so objectClass is set here.
                     ou.Properties["objectClass"].Value = "organizationalUnit";
                     ou.Properties["ou"].Value = _domainName;
@@ -85,9 +75,10 @@ namespace TABS.MailCarrier.AuxLib
             }
 
             DirectoryEntry domain = Open(domainDn);
-            DirectoryEntry entry = domain.Children.Add("uid=" + user, "inetOrgPerson");
+            DirectoryEntry entry = null;
             try
             {
+                entry = domain.Children.Add("uid=" + user, "inetOrgPerson");
                 entry.Properties["objectClass"].Value = "inetOrgPerson";
                 entry.Properties["uid"].Value = user;
                 entry.Properties["cn"].Value = alias;
@@ -106,9 +97,10 @@ namespace TABS.MailCarrier.AuxLib
         private bool DomainExists()
         {
             DirectoryEntry parent = Open(_baseDn);
-            DirectorySearcher searcher = new DirectorySearcher(parent);
+            DirectorySearcher searcher = null;
             try
             {
+                searcher = new DirectorySearcher(parent);
                 searcher.SearchScope = SearchScope.OneLevel;
                 searcher.Filter = "(ou=" + _domainName + ")";
                 searcher.PropertiesToLoad.Add("ou");
@@ -121,7 +113,7 @@ namespace TABS.MailCarrier.AuxLib
         }
 
         /// <summary>
-        /// Disposes the directory objects, which closes their connections. Mono's LDAP client can throw a
+        /// Disposes the directory objects that were made (null for one that was not), which closes their connections. Mono's LDAP client can throw a
         /// NullReferenceException while closing when the server ends the connection on the unbind at the
         /// same moment (its reader thread is gone before it is aborted); the work is done by then.
         /// </summary>
@@ -131,7 +123,7 @@ namespace TABS.MailCarrier.AuxLib
             {
                 try
                 {
-                    ldapObject.Dispose();
+                    ldapObject?.Dispose();
                 }
                 catch (NullReferenceException)
                 {
