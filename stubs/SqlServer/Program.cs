@@ -31,7 +31,12 @@ if (execDb != null)
 var listener = new TcpListener(IPAddress.Loopback, port);
 listener.Start();
 port = ((IPEndPoint)listener.LocalEndpoint).Port;
-if (instance != null) _ = Task.Run(() => Browser(instance, port));
+if (instance != null)
+{
+    // Bound here, so that a port 1434 held by another server stops the start instead of going unseen.
+    var udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 1434));
+    _ = Task.Run(() => Browser(udp, instance, port));
+}
 Console.WriteLine($"listening on 127.0.0.1:{port}");
 int spid = 50;
 while (true)
@@ -43,9 +48,8 @@ while (true)
 }
 
 // Answers CLNT_UCAST_INST (0x04, the instance name) and CLNT_UCAST_EX (0x03) with SVR_RESP.
-static async Task Browser(string instance, int port)
+static async Task Browser(UdpClient udp, string instance, int port)
 {
-    using var udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 1434));
     var text = System.Text.Encoding.ASCII.GetBytes(
         $"ServerName;{Dns.GetHostName()};InstanceName;{instance};IsClustered;No;Version;15.0.2000.5;tcp;{port};;");
     var reply = new byte[3 + text.Length];
