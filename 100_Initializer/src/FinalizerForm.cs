@@ -59,7 +59,7 @@ namespace Initializer
             // Replaces every occurrence of the startup folder's last path segment with "Storage",
             // not only the final one. For example, C:\App\Bin gives C:\App\Storage. A segment name
             // that also appears earlier in the path is replaced there too.
-            _storagePath = appPath.Replace(appPath.Substring(appPath.LastIndexOf("\\") + 1), "Storage");
+            _storagePath = appPath.Replace(appPath.Substring(appPath.LastIndexOf(Path.DirectorySeparatorChar) + 1), "Storage");
 
             //초기화 진행바 설정..
             InitProgressBar.Minimum = 0;

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace Tests.Initializer
@@ -18,11 +19,19 @@ namespace Tests.Initializer
                     "<configuration><appSettings><add key=\"Telerik.RadUpload.TempFolder\" value=\"\" /></appSettings>"
                     + "<connectionStrings><add name=\"MC7DB\" connectionString=\"\" /></connectionStrings></configuration>");
             }
-            // Started as the installer starts it, from the install folder, where it finds the sites.
-            var start = new System.Diagnostics.ProcessStartInfo("mono",
-                "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Initializer.exe") + "\" /finalize")
+            // Installed as the installer lays it out: the program in a folder beside the sites.
+            string bin = AppDomain.CurrentDomain.BaseDirectory, program = Path.Combine(install, "Program");
+            Directory.CreateDirectory(Path.Combine(program, "Schema"));
+            foreach (string file in Directory.GetFiles(bin, "*.dll").Concat(Directory.GetFiles(bin, "Initializer.exe")))
             {
-                WorkingDirectory = install,
+                File.Copy(file, Path.Combine(program, Path.GetFileName(file)));
+            }
+            foreach (string file in Directory.GetFiles(Path.Combine(bin, "Schema")))
+            {
+                File.Copy(file, Path.Combine(program, "Schema", Path.GetFileName(file)));
+            }
+            var start = new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(program, "Initializer.exe") + "\" /finalize")
+            {
                 UseShellExecute = false,
             };
             using (var run = System.Diagnostics.Process.Start(start))
@@ -32,7 +41,12 @@ namespace Tests.Initializer
 
             Assert.Equal("744", SqlServer.Scalar("MC7", "SELECT gc_attrvalue FROM McGlobalConfig WHERE gc_attrname = 'SchemaVersion'"));
             Assert.Equal(2, SqlServer.Scalar("MC7", "SELECT COUNT(*) FROM McFileGroup"));
+            // The storage folders and the sites' upload folders are absolute, beside the program's folder.
+            Assert.Equal(install + "/Storage\\Mailbox", SqlServer.Scalar("MC7", "SELECT fg_path FROM McFileGroup WHERE fg_name = 'Mailbox'"));
+            Assert.Equal(install + "/Storage\\Filebox", SqlServer.Scalar("MC7", "SELECT fg_path FROM McFileGroup WHERE fg_name = 'Filebox'"));
+            Assert.Contains("value=\"" + install + "/WebAccess\\WebTemp\"", File.ReadAllText(Path.Combine(install, "WebAccess", "Web.config")));
             string web = File.ReadAllText(Path.Combine(install, "WebManager", "Web.config"));
+            Assert.Contains("value=\"" + install + "/WebManager\\WebTemp\"", web);
             Assert.Contains("connectionString=\"Data Source=(local)\\MC7;Initial Catalog=MC7;User ID=sa;", web);
         }
     }
