@@ -145,7 +145,7 @@ public partial class MailServer_Archive_Search : System.Web.UI.Page
         // 검색 대상
         ViewState["mailbox"] = MboxDropDownList.SelectedValue;
 
-        if (client.Search(duId, MboxDropDownList.SelectedValue, numResult, queries, ref result))
+        if (client.Search(duId, MboxDropDownList.SelectedValue, numResult, queries, out result))
         {
             XmlDocument doc = new XmlDocument();
 

@@ -68,7 +68,7 @@ public class MailServer_Archive_LogList : System.Web.UI.Page, System.Web.Session
 
         // The grid uses custom paging: only the current page is requested from the archive server,
         // by its zero-based page index and page size.
-        if (ac.GetLogList(LogGrid.CurrentPageIndex, LogGrid.PageSize, ref logs))
+        if (ac.GetLogList(LogGrid.CurrentPageIndex, LogGrid.PageSize, out logs))
         {
             // 转换 XML
             int total = 0;
