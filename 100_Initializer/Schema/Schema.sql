@@ -157,3 +157,8 @@ CREATE TABLE [dbo].[ApvFile] (
 	CONSTRAINT [PK_ApvFile] PRIMARY KEY CLUSTERED ([apf_id]) ON [PRIMARY]
 ) ON [PRIMARY]
 GO
+CREATE TABLE [dbo].[McFileDeleted] (
+	[f_id] [uniqueidentifier] NOT NULL ,
+	CONSTRAINT [PK_McFileDeleted] PRIMARY KEY CLUSTERED ([f_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO

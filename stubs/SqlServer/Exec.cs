@@ -235,6 +235,7 @@ CREATE TEMP VIEW information_schema_routines AS SELECT name AS ROUTINE_NAME, 'PR
             case ExecuteStatement e: Execute(e, c); return Flow.Next;
             case UseStatement u: Use(u.DatabaseName.Value); return Flow.Next;
             case CreateDatabaseStatement cd: Catalog.Create(cd.DatabaseName.Value); return Flow.Next;
+            case BackupDatabaseStatement bd: BackupDatabase(bd, c); return Flow.Next;
             case DropDatabaseStatement dd:
                 foreach (var n in dd.Databases)
                 {

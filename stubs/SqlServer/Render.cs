@@ -75,6 +75,10 @@ sealed class Render : TSqlFragmentVisitor
                 case TSqlTokenType.Semicolon: break;
                 case TSqlTokenType.QuotedIdentifier: sb.Append(tok.Text[0] == '[' ? Q(tok.Text[1..^1].Replace("]]", "]")) : tok.Text); break;
                 case TSqlTokenType.UnicodeStringLiteral: sb.Append(tok.Text[1..]); break;
+                // '{...}' is a GUID as SQL Server also reads it; stored GUIDs have no braces.
+                case TSqlTokenType.AsciiStringLiteral when System.Guid.TryParseExact(tok.Text[1..^1], "B", out var g):
+                    sb.Append(Lit(g.ToString().ToUpperInvariant()));
+                    break;
                 case TSqlTokenType.HexLiteral:
                     var hex = tok.Text[2..];
                     sb.Append("X'").Append(hex.Length % 2 == 1 ? "0" + hex : hex).Append('\'');
