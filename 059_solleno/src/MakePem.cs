@@ -518,6 +518,8 @@ namespace solleno
             {
                 prc.Start();
                 output = prc.StandardOutput.ReadToEnd();
+                // The end of the output can come before the exit, and ExitCode throws until then.
+                prc.WaitForExit();
                 ret = prc.ExitCode;
                 if (ret != 0)
                     output = prc.StandardError.ReadToEnd();
@@ -549,6 +551,8 @@ namespace solleno
             {
                 prc.Start();
                 output = prc.StandardOutput.ReadToEnd();
+                // The end of the output can come before the exit, and ExitCode throws until then.
+                prc.WaitForExit();
                 ret = prc.ExitCode;
                 if (ret != 0)
                     output = prc.StandardError.ReadToEnd();

@@ -139,6 +139,7 @@ CREATE TABLE [dbo].[McFileBoxFile] (
 	[fl_name] [nvarchar] (256) NOT NULL ,
 	[fl_creatorName] [nvarchar] (128) NOT NULL ,
 	[fl_createTime] [datetime] NOT NULL ,
+	[fd_id] [uniqueidentifier] NULL ,
 	CONSTRAINT [PK_McFileBoxFile] PRIMARY KEY CLUSTERED ([fl_id]) ON [PRIMARY]
 ) ON [PRIMARY]
 GO
@@ -146,6 +147,7 @@ CREATE TABLE [dbo].[McBoardFile] (
 	[bf_id] [uniqueidentifier] NOT NULL ,
 	[fg_id] [uniqueidentifier] NOT NULL ,
 	[bf_name] [nvarchar] (256) NOT NULL ,
+	[bt_id] [int] NULL ,
 	CONSTRAINT [PK_McBoardFile] PRIMARY KEY CLUSTERED ([bf_id]) ON [PRIMARY]
 ) ON [PRIMARY]
 GO
@@ -154,6 +156,50 @@ CREATE TABLE [dbo].[ApvFile] (
 	[fg_id] [uniqueidentifier] NOT NULL ,
 	[apf_name] [nvarchar] (256) NOT NULL ,
 	[apf_owner] [nvarchar] (128) NOT NULL ,
+	[apd_id] [uniqueidentifier] NULL ,
 	CONSTRAINT [PK_ApvFile] PRIMARY KEY CLUSTERED ([apf_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McFileBoxFolder] (
+	[fd_id] [uniqueidentifier] NOT NULL ,
+	[fb_id] [uniqueidentifier] NOT NULL ,
+	[fd_name] [nvarchar] (128) NOT NULL ,
+	[fd_parent] [uniqueidentifier] NOT NULL ,
+	CONSTRAINT [PK_McFileBoxFolder] PRIMARY KEY CLUSTERED ([fd_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McRsBoard] (
+	[b_id] [uniqueidentifier] NOT NULL ,
+	[b_owner_id] [uniqueidentifier] NOT NULL ,
+	[b_name] [nvarchar] (128) NOT NULL ,
+	CONSTRAINT [PK_McRsBoard] PRIMARY KEY CLUSTERED ([b_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McBoardThread] (
+	[bt_id] [int] IDENTITY (1, 1) NOT NULL ,
+	[b_id] [uniqueidentifier] NOT NULL ,
+	[bt_subject] [nvarchar] (512) NOT NULL ,
+	[bt_content] [ntext] NOT NULL ,
+	[bt_searchText] [ntext] NULL ,
+	CONSTRAINT [PK_McBoardThread] PRIMARY KEY CLUSTERED ([bt_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[ApvDocument] (
+	[apd_id] [uniqueidentifier] NOT NULL ,
+	[dm_id] [uniqueidentifier] NOT NULL ,
+	[apd_title] [nvarchar] (512) NOT NULL ,
+	CONSTRAINT [PK_ApvDocument] PRIMARY KEY CLUSTERED ([apd_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McSmtpR] (
+	[sr_ssl_certname] [nvarchar] (1024) NULL
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McPop3] (
+	[p3_ssl_certname] [nvarchar] (1024) NULL
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McImap] (
+	[im_ssl_certname] [nvarchar] (1024) NULL
 ) ON [PRIMARY]
 GO

@@ -7,3 +7,42 @@ AS
 	SET NOCOUNT ON
 	SELECT fg_id, fg_type, fg_name, fg_path, fg_weight FROM McFileGroup ORDER BY fg_type, fg_name
 GO
+CREATE PROCEDURE [dbo].[McDomainUserDelete]
+	@Id uniqueidentifier
+AS
+	SET NOCOUNT ON
+	DELETE FROM McMailboxMsg WHERE md_id IN (SELECT f.md_id FROM McMailboxFolder f, McRsMailBox r WHERE f.mb_id = r.mb_id AND r.mb_owner_id = @Id)
+	DELETE FROM McMailboxFolder WHERE mb_id IN (SELECT mb_id FROM McRsMailBox WHERE mb_owner_id = @Id)
+	DELETE FROM McFileBoxFile WHERE fd_id IN (SELECT f.fd_id FROM McFileBoxFolder f, McRsFilebox r WHERE f.fb_id = r.fb_id AND r.fb_owner_id = @Id)
+	DELETE FROM McFileBoxFolder WHERE fb_id IN (SELECT fb_id FROM McRsFilebox WHERE fb_owner_id = @Id)
+	DELETE FROM McResourceDomainUser WHERE du_id = @Id
+		OR rs_id IN (SELECT mb_id FROM McRsMailBox WHERE mb_owner_id = @Id) OR rs_id IN (SELECT fb_id FROM McRsFilebox WHERE fb_owner_id = @Id)
+		OR rs_id IN (SELECT ab_id FROM McRsAddressBook WHERE ab_owner_id = @Id) OR rs_id IN (SELECT cl_id FROM McRsCalendar WHERE cl_owner_id = @Id)
+	DELETE FROM McRsMailBox WHERE mb_owner_id = @Id
+	DELETE FROM McRsFilebox WHERE fb_owner_id = @Id
+	DELETE FROM McRsAddressBook WHERE ab_owner_id = @Id
+	DELETE FROM McRsCalendar WHERE cl_owner_id = @Id
+	DELETE FROM McAccessGroupUser WHERE du_id = @Id
+	DELETE FROM McDomainUser WHERE du_id = @Id
+GO
+CREATE PROCEDURE [dbo].[McDomainDelete]
+	@Id uniqueidentifier
+AS
+	SET NOCOUNT ON
+	DELETE FROM McMailboxMsg WHERE md_id IN (SELECT f.md_id FROM McMailboxFolder f, McRsMailBox r WHERE f.mb_id = r.mb_id AND r.mb_owner_id = @Id)
+	DELETE FROM McMailboxFolder WHERE mb_id IN (SELECT mb_id FROM McRsMailBox WHERE mb_owner_id = @Id)
+	DELETE FROM McFileBoxFile WHERE fd_id IN (SELECT f.fd_id FROM McFileBoxFolder f, McRsFilebox r WHERE f.fb_id = r.fb_id AND r.fb_owner_id = @Id)
+	DELETE FROM McFileBoxFolder WHERE fb_id IN (SELECT fb_id FROM McRsFilebox WHERE fb_owner_id = @Id)
+	DELETE FROM McBoardFile WHERE bt_id IN (SELECT t.bt_id FROM McBoardThread t, McRsBoard r WHERE t.b_id = r.b_id AND r.b_owner_id = @Id)
+	DELETE FROM McBoardThread WHERE b_id IN (SELECT b_id FROM McRsBoard WHERE b_owner_id = @Id)
+	DELETE FROM ApvFile WHERE apd_id IN (SELECT apd_id FROM ApvDocument WHERE dm_id = @Id)
+	DELETE FROM ApvDocument WHERE dm_id = @Id
+	DELETE FROM McResourceDomainUser WHERE rs_id IN (SELECT mb_id FROM McRsMailBox WHERE mb_owner_id = @Id)
+		OR rs_id IN (SELECT fb_id FROM McRsFilebox WHERE fb_owner_id = @Id) OR rs_id IN (SELECT b_id FROM McRsBoard WHERE b_owner_id = @Id)
+	DELETE FROM McRsMailBox WHERE mb_owner_id = @Id
+	DELETE FROM McRsFilebox WHERE fb_owner_id = @Id
+	DELETE FROM McRsBoard WHERE b_owner_id = @Id
+	DELETE FROM McAccessGroupUser WHERE ag_id IN (SELECT ag_id FROM McAccessGroup WHERE dm_id = @Id)
+	DELETE FROM McAccessGroup WHERE dm_id = @Id
+	DELETE FROM McDomain WHERE dm_id = @Id
+GO

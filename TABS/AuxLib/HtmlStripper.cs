@@ -1,0 +1,28 @@
+using System.Net;
+using System.Text.RegularExpressions;
+
+namespace TABS.MailCarrier.AuxLib
+{
+    /// <summary>Plain text from HTML content, as the search columns hold it.</summary>
+    public class HtmlStripper
+    {
+        private static readonly Regex Hidden = new Regex(@"<(script|style)\b.*?</\1\s*>|<!--.*?-->", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+        private static readonly Regex Block = new Regex(@"<(br|/?p|/?div|/?li|/?tr|/?h[1-6]|/?table)\b[^>]*>", RegexOptions.IgnoreCase);
+        private static readonly Regex Tag = new Regex(@"<[^>]*>");
+
+        /// <summary>
+        /// Drops scripts, styles, comments and tags, decodes entities and folds white space; block
+        /// ends become line breaks when keepLineBreaks, else spaces. The result is cut to maxLength
+        /// characters (no limit when it is 0 or less) and is never null.
+        /// </summary>
+        public string Strip(string html, bool keepLineBreaks, int maxLength)
+        {
+            string text = Hidden.Replace(html ?? "", " ");
+            text = Block.Replace(text, "\n");
+            text = WebUtility.HtmlDecode(Tag.Replace(text, ""));
+            text = Regex.Replace(text, @"[ \t\r\f\v\u00a0]+", " ");
+            text = Regex.Replace(text, @" ?\n[\s]*", keepLineBreaks ? "\n" : " ").Trim();
+            return maxLength > 0 && text.Length > maxLength ? text.Substring(0, maxLength) : text;
+        }
+    }
+}

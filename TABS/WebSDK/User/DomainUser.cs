@@ -1,0 +1,30 @@
+using System;
+using System.Data.SqlClient;
+using TABS.MailCarrier.StgBase;
+
+namespace TABS.MailCarrier.WebSDK.User
+{
+    /// <summary>A mail account looked up by its address in the database GlobalConfig names.</summary>
+    public class DomainUser
+    {
+        private readonly Guid _domainUserId = Guid.Empty;
+
+        /// <summary>An address without exactly one '@', or of no account, gives Guid.Empty as its id.</summary>
+        public DomainUser(string mailAddr)
+        {
+            string[] parts = mailAddr.Split('@');
+            if (parts.Length == 2)
+            {
+                using (SqlConnection conn = new SqlConnection(GlobalConfig.ConnString))
+                {
+                    _domainUserId = McspUtil.GetScalarGuid(Mcsp.McDomainUserSelectByUser(conn, parts[0], parts[1]), "du_id");
+                }
+            }
+        }
+
+        public Guid DomainUserID
+        {
+            get { return _domainUserId; }
+        }
+    }
+}
