@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
-using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Xml;
@@ -65,8 +64,6 @@ namespace Tests.Tools
             store.Open(OpenFlags.ReadWrite);
             store.Remove(cert);
             store.Close();
-            var key = new CspParameters { KeyContainerName = cert.Thumbprint, Flags = CspProviderFlags.UseMachineKeyStore };
-            new RSACryptoServiceProvider(key) { PersistKeyInCsp = false }.Clear();
         }
 
         [Fact]
