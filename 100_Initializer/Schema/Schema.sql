@@ -157,3 +157,27 @@ CREATE TABLE [dbo].[ApvFile] (
 	CONSTRAINT [PK_ApvFile] PRIMARY KEY CLUSTERED ([apf_id]) ON [PRIMARY]
 ) ON [PRIMARY]
 GO
+ALTER TABLE [dbo].[McDomain] ADD [dm_default] [int] NOT NULL CONSTRAINT [DF_McDomain_dm_default] DEFAULT (0)
+GO
+ALTER TABLE [dbo].[McDomain] ADD [dm_maxuser] [int] NOT NULL CONSTRAINT [DF_McDomain_dm_maxuser] DEFAULT (-1)
+GO
+ALTER TABLE [dbo].[McDomain] ADD [dm_maxmbox] [bigint] NOT NULL CONSTRAINT [DF_McDomain_dm_maxmbox] DEFAULT (-1)
+GO
+ALTER TABLE [dbo].[McDomain] ADD [dm_maxfbox] [bigint] NOT NULL CONSTRAINT [DF_McDomain_dm_maxfbox] DEFAULT (-1)
+GO
+ALTER TABLE [dbo].[McDomain] ADD [dm_maxboard] [bigint] NOT NULL CONSTRAINT [DF_McDomain_dm_maxboard] DEFAULT (-1)
+GO
+ALTER TABLE [dbo].[McDomain] ADD [dm_maxsenddaily] [int] NOT NULL CONSTRAINT [DF_McDomain_dm_maxsenddaily] DEFAULT (-1)
+GO
+ALTER TABLE [dbo].[McDomain] ADD [dm_flag] [int] NULL
+GO
+CREATE TABLE [dbo].[McAdminAccessLog] (
+	[al_id] [uniqueidentifier] NOT NULL ,
+	[al_time] [datetime] NOT NULL ,
+	[al_ip] [nvarchar] (64) NULL ,
+	[al_loginaddr] [nvarchar] (256) NULL ,
+	[al_operation] [int] NOT NULL ,
+	[al_remark] [nvarchar] (1024) NULL ,
+	CONSTRAINT [PK_McAdminAccessLog] PRIMARY KEY CLUSTERED ([al_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO

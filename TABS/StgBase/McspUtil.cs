@@ -5,6 +5,12 @@ namespace TABS.MailCarrier.StgBase
 {
     public static class McspUtil
     {
+        /// <summary>The value, or the default when it is DBNull or null.</summary>
+        public static T IsNull<T>(object value, T defaultValue)
+        {
+            return value == null || value == DBNull.Value ? defaultValue : (T)value;
+        }
+
         /// <summary>
         /// The first row's value of the column, or Guid.Empty when there is no row or it is null.
         /// </summary>

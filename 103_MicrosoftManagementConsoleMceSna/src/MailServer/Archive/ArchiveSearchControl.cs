@@ -7,8 +7,8 @@ using System.Data.SqlClient;
 using Microsoft.ManagementConsole;
 using Microsoft.ManagementConsole.Advanced;
 using TABS.MailCarrier.AuxLib;
-using TABS.MailCarrier.AuxLib.ArchiveClient;
-using TABS.MailCarrier.StgBase.Mcsp;
+using static TABS.MailCarrier.AuxLib.ArchiveClient;
+using static TABS.MailCarrier.StgBase.Mcsp;
 
 namespace Microsoft.ManagementConsole.MceSnapin.MailServer.Archive
 {

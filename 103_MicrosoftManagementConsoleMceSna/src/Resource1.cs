@@ -1,0 +1,79 @@
+namespace Microsoft.ManagementConsole.MceSnapin
+{
+    /// <summary>The snap-in's texts.</summary>
+    internal static class Resource1
+    {
+        internal const string TreeRootTitle = "Mail Server Administration";
+        internal const string TreeMailServer = "Mail Server";
+        internal const string TreeMailServerSmtpr = "SMTP Receive Server";
+        internal const string TreeMailServerArchive = "Archive Server";
+        internal const string TreeMailServerArchiveLog = "Archive Access Log";
+        internal const string TreeMailServerArchiveSearch = "Archive Search";
+        internal const string TreeMailServerImapLock = "IMAP Locks";
+        internal const string TreeMailServerLog = "Logs";
+        internal const string TreeMailServerLogFile = "Log Files";
+        internal const string TreeDomain = "Domains";
+        internal const string TreeDomainRoot = "Domain List";
+        internal const string TreeMobile = "Mobile Devices";
+        internal const string SmtprLogList = "SMTP Receive Log";
+        internal const string ImapLogList = "IMAP Log";
+        internal const string FileboxLogList = "File Box Log";
+        internal const string LockList = "Locked Accounts";
+        internal const string MailServerSmtprView = "Receives mail from other servers and from users' mail programs. Open Properties to change its settings.";
+        internal const string MailServerArchiveView = "Keeps a copy of every message. Open Properties to change its settings.";
+        internal const string DomainColumn1 = "Domain";
+        internal const string DomainColumn2 = "Description";
+        internal const string DomainColumn3 = "Users";
+        internal const string DomainColumn4 = "Max Users";
+        internal const string DomainColumn5 = "Mailbox Quota";
+        internal const string DomainColumn6 = "File Box Quota";
+        internal const string DomainColumn7 = "Board Quota";
+        internal const string DomainColumn8 = "Daily Send Limit";
+        internal const string NewDomain = "New Domain...";
+        internal const string NewDomainDesc = "Creates a mail domain.";
+        internal const string PasswordPolicy = "Password Policy...";
+        internal const string PasswordPolicyDesc = "Sets the rules for account passwords.";
+        internal const string ExportToCsv = "Export to CSV...";
+        internal const string ExportToCsvDesc = "Saves the log as a CSV file.";
+        internal const string FileFilter4Csv = "CSV files (*.csv)|*.csv|All files (*.*)|*.*";
+        internal const string Msg001 = "The file was saved.";
+        internal const string DbErrorTitle = "Database Error";
+        internal const string ErrorTitle = "Error";
+        internal const string InfoTitle = "Information";
+        internal const string QueryTitle = "Confirm";
+        internal const string Query019 = "Recover the checked messages into the mailbox?";
+        internal const string Error023 = "The domain could not be created. The name may already be in use.";
+        internal const string Error067 = "The mailbox does not exist.";
+        internal const string Error068 = "The archive server cannot be reached.";
+        internal const string Error069 = "Enter a valid mail address.";
+        internal const string Error070 = "Check the messages first.";
+        internal const string ArchiveSearch01 = "Recover";
+        internal const string ArchiveSearch02 = "{0} messages were recovered.";
+        internal const string ArchiveSearch03 = "Database version";
+        internal const string ArchiveSearch04 = "Database file";
+        internal const string ArchiveSearch05 = "Data";
+        internal const string ArchiveSearch06 = "Disk free";
+        internal const string ArchiveSearch07 = "Search";
+        internal const string ArchiveSearch08 = "{0} messages were found.";
+        internal const string ArchiveSearch09 = "Save";
+        internal const string ArchiveSearch10 = "{0} messages were saved.";
+        internal const string ArchiveSvrPage1 = "Connection";
+        internal const string ArchiveSvrPage2 = "Storage";
+        internal const string ArchiveSvrPage3 = "Archiving";
+        internal const string ArchiveSvrPage4 = "Retention";
+        internal const string SmtprPage1 = "General";
+        internal const string SmtprPage2 = "DNS";
+        internal const string SmtprPage3 = "Authentication";
+        internal const string SmtprPage4 = "IP Access";
+        internal const string SmtprPage5 = "Relay";
+        internal const string SmtprPage6 = "Intranet";
+        internal const string SmtprPage7 = "Account Lock";
+        internal const string SmtprPage8 = "Message Size";
+        internal const string SmtprPage9 = "Options";
+        internal const string SmtprPage10 = "SSL";
+        internal const string MakePemError01 = "The certificate was not found in the certificate store.";
+        internal const string MakePemError02 = "The certificate's private key cannot be exported.";
+        internal const string MakePemError03 = "The certificate file could not be written.";
+        internal const string MakePemError10 = "The certificate file must be a .pem file.";
+    }
+}
