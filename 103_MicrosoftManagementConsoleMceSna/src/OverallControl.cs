@@ -7,7 +7,7 @@ namespace Microsoft.ManagementConsole.MceSnapin
     /// <summary>The overview: the versions, and how many domains and accounts there are.</summary>
     public class OverallControl : UserControl, IFormViewControl
     {
-        private readonly ListView _list = new ListView { Dock = DockStyle.Fill, View = System.Windows.Forms.View.Details, FullRowSelect = true };
+        private readonly ListView _list = new ListView { Dock = DockStyle.Fill, View = System.Windows.Forms.View.Details, FullRowSelect = true, HeaderStyle = ColumnHeaderStyle.None };
 
         public OverallControl()
         {
