@@ -157,3 +157,31 @@ CREATE TABLE [dbo].[ApvFile] (
 	CONSTRAINT [PK_ApvFile] PRIMARY KEY CLUSTERED ([apf_id]) ON [PRIMARY]
 ) ON [PRIMARY]
 GO
+CREATE TABLE [dbo].[WpuMailNotifyList] (
+	[mn_id] [int] IDENTITY (1, 1) NOT NULL ,
+	[du_id] [uniqueidentifier] NOT NULL ,
+	[mm_id] [uniqueidentifier] NOT NULL ,
+	[mn_subject] [nvarchar] (256) NOT NULL ,
+	[mn_from] [nvarchar] (256) NOT NULL ,
+	[mn_rstime] [datetime] NOT NULL ,
+	CONSTRAINT [PK_WpuMailNotifyList] PRIMARY KEY CLUSTERED ([mn_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[WpuUserSubscription] (
+	[du_id] [uniqueidentifier] NOT NULL ,
+	[ud_scope] [nvarchar] (256) NOT NULL ,
+	[ud_subscription] [ntext] NOT NULL ,
+	[ud_time] [datetime] NOT NULL ,
+	CONSTRAINT [PK_WpuUserSubscription] PRIMARY KEY CLUSTERED ([du_id], [ud_scope]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[WpuUserNotifyRule] (
+	[du_id] [uniqueidentifier] NOT NULL ,
+	[ur_flag] [int] NOT NULL ,
+	[ur_utcoffset] [bigint] NOT NULL ,
+	[ur_weekday] [int] NOT NULL ,
+	[ur_begintime] [bigint] NOT NULL ,
+	[ur_endtime] [bigint] NOT NULL ,
+	CONSTRAINT [PK_WpuUserNotifyRule] PRIMARY KEY CLUSTERED ([du_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO

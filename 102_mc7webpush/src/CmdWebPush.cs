@@ -79,7 +79,7 @@ namespace mc7webpush
             Mcsp mcsp = new Mcsp();
             int loopCount = 0;
             int lastIdentityValue = 0;
-            bool bValidLicense = true;
+            bool bValidLicense = CheckValidLicense();
             bool bWebPushApply = false;
 
             // This connection is shared by the main loop and reopened and closed around each use;
@@ -143,7 +143,7 @@ namespace mc7webpush
                     break;
                 }
 
-                // The licence starts as valid and is first checked after one day of running.
+                // The licence is read at start and again once a day.
                 if ((loopCount % SecondsPerDay) == 0)
                 {
                     bValidLicense = CheckValidLicense();
