@@ -46,3 +46,10 @@ AS
 	DELETE FROM McAccessGroup WHERE dm_id = @Id
 	DELETE FROM McDomain WHERE dm_id = @Id
 GO
+CREATE PROCEDURE [dbo].[McGlobalConfigGetValue]
+	@AttrName nvarchar(40),
+	@AttrValue nvarchar(260) OUTPUT
+AS
+	SET NOCOUNT ON
+	SELECT @AttrValue = gc_attrvalue FROM McGlobalConfig WHERE gc_attrname = @AttrName
+GO
