@@ -393,7 +393,7 @@ public partial class Etc_About : System.Web.UI.Page
         string msg = null;
         NewVersion newVer = new NewVersion();
         // A 3 second timeout keeps page load short; the explicit button below allows 15 seconds.
-        newVer.Check(3000, ref msg);
+        newVer.Check(3, out msg);
         // On load the panel appears only when a notice is due; the button shows any newer release.
         if (newVer.Exist && newVer.NeedNotify)
         {
@@ -410,7 +410,7 @@ public partial class Etc_About : System.Web.UI.Page
     {
         string msg = null;
         NewVersion newVer = new NewVersion();
-        if (newVer.Check (15000, ref msg))
+        if (newVer.Check (15, out msg))
         {
             if (newVer.Exist)
             {

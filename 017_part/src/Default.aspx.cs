@@ -7,7 +7,7 @@ using System.Web.UI.WebControls;
 using System.Web.Profile;
 
 using TABS.MailCarrier.StgBase;
-using TABS.MailCarrier.StgBase.Mcsp;
+using static TABS.MailCarrier.StgBase.Mcsp;
 
 public partial class _Default : System.Web.UI.Page
 {

@@ -34,7 +34,8 @@ public class Logon : System.Web.UI.Page
             return (ASP.global_asax) this.Context.ApplicationInstance;
         }
     }
-    protected string _secureKey = "";
+    // The challenge key the page's script prefixes to the password; kept in the session for the postback.
+    protected string _secureKey { get { return this.Session["secureKey"] as string ?? ""; } }
     
 #pragma warning disable 1591
 protected global::System.Web.UI.WebControls.Button LogonButton;

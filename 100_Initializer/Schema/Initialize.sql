@@ -1,2 +1,18 @@
 INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'SchemaVersion', N'744')
 GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'MceVersion', N'7.4.4')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'MajCurrentChange', N'0')
+GO
+INSERT INTO [dbo].[McGlobal] ([InstallDate], [ExpireDate]) VALUES (GETDATE(), DATEADD(day, 30, GETDATE()))
+GO
+INSERT INTO [dbo].[McSystemAdmin] ([sa_id], [sa_pwd], [sa_desc]) VALUES (N'sa', N'admin', N'System administrator')
+GO
+INSERT INTO [dbo].[McSmtpR] ([sr_id], [sr_name], [sr_status]) VALUES (NEWID(), N'SMTP receiving', 1)
+GO
+INSERT INTO [dbo].[McSmtpS] ([ss_id], [ss_name], [ss_status]) VALUES (NEWID(), N'SMTP sending', 1)
+GO
+INSERT INTO [dbo].[McPop3] ([p3_id], [p3_name], [p3_status]) VALUES (NEWID(), N'POP3', 1)
+GO
+INSERT INTO [dbo].[McImap] ([im_id], [im_name], [im_status]) VALUES (NEWID(), N'IMAP', 1)
+GO

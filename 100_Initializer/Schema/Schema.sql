@@ -157,3 +157,61 @@ CREATE TABLE [dbo].[ApvFile] (
 	CONSTRAINT [PK_ApvFile] PRIMARY KEY CLUSTERED ([apf_id]) ON [PRIMARY]
 ) ON [PRIMARY]
 GO
+ALTER TABLE [dbo].[McDomain] ADD [dm_default] [int] NOT NULL CONSTRAINT [DF_McDomain_dm_default] DEFAULT (0)
+GO
+ALTER TABLE [dbo].[McBoardFile] ADD [bf_size] [bigint] NOT NULL CONSTRAINT [DF_McBoardFile_bf_size] DEFAULT (0)
+GO
+ALTER TABLE [dbo].[ApvFile] ADD [apf_size] [bigint] NOT NULL CONSTRAINT [DF_ApvFile_apf_size] DEFAULT (0)
+GO
+CREATE TABLE [dbo].[McGlobal] (
+	[InstallDate] [datetime] NULL ,
+	[ExpireDate] [datetime] NULL
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McSystemAdmin] (
+	[sa_id] [nvarchar] (64) NOT NULL ,
+	[sa_pwd] [nvarchar] (256) NOT NULL ,
+	[sa_desc] [nvarchar] (256) NULL ,
+	[sa_lastlogin] [datetime] NULL ,
+	CONSTRAINT [PK_McSystemAdmin] PRIMARY KEY CLUSTERED ([sa_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McAdminAccessLog] (
+	[al_id] [uniqueidentifier] NOT NULL ,
+	[al_time] [datetime] NOT NULL ,
+	[al_ip] [nvarchar] (64) NULL ,
+	[al_loginaddr] [nvarchar] (256) NULL ,
+	[al_operation] [int] NOT NULL ,
+	[al_desc] [nvarchar] (512) NULL ,
+	CONSTRAINT [PK_McAdminAccessLog] PRIMARY KEY CLUSTERED ([al_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McSmtpR] (
+	[sr_id] [uniqueidentifier] NOT NULL ,
+	[sr_name] [nvarchar] (128) NOT NULL ,
+	[sr_status] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_status] DEFAULT (0),
+	[sr_reqflag] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_reqflag] DEFAULT (0),
+	CONSTRAINT [PK_McSmtpR] PRIMARY KEY CLUSTERED ([sr_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McSmtpS] (
+	[ss_id] [uniqueidentifier] NOT NULL ,
+	[ss_name] [nvarchar] (128) NOT NULL ,
+	[ss_status] [int] NOT NULL CONSTRAINT [DF_McSmtpS_ss_status] DEFAULT (0),
+	CONSTRAINT [PK_McSmtpS] PRIMARY KEY CLUSTERED ([ss_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McPop3] (
+	[p3_id] [uniqueidentifier] NOT NULL ,
+	[p3_name] [nvarchar] (128) NOT NULL ,
+	[p3_status] [int] NOT NULL CONSTRAINT [DF_McPop3_p3_status] DEFAULT (0),
+	CONSTRAINT [PK_McPop3] PRIMARY KEY CLUSTERED ([p3_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McImap] (
+	[im_id] [uniqueidentifier] NOT NULL ,
+	[im_name] [nvarchar] (128) NOT NULL ,
+	[im_status] [int] NOT NULL CONSTRAINT [DF_McImap_im_status] DEFAULT (0),
+	CONSTRAINT [PK_McImap] PRIMARY KEY CLUSTERED ([im_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO

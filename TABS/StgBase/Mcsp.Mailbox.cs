@@ -34,13 +34,13 @@ namespace TABS.MailCarrier.StgBase
 
         public static DataSet McDomainSelectAll(SqlConnection conn)
         {
-            return Fill(NewCommand(conn, null, "SELECT dm_id, dm_name, dm_desc FROM McDomain ORDER BY dm_name"));
+            return Fill(NewCommand(conn, null, "SELECT dm_id, dm_name, dm_desc, dm_default FROM McDomain ORDER BY dm_name"));
         }
 
         public static DataSet McDomainUserSelectByUser(SqlConnection conn, string user, string domain)
         {
             return Fill(NewCommand(conn, null,
-                "SELECT u.du_id, u.du_userId, u.dm_id FROM McDomainUser u, McDomain d WHERE u.dm_id = d.dm_id AND u.du_userId = @user AND d.dm_name = @domain",
+                "SELECT u.du_id, u.du_userId, u.dm_id, u.du_password AS du_pwd FROM McDomainUser u, McDomain d WHERE u.dm_id = d.dm_id AND u.du_userId = @user AND d.dm_name = @domain",
                 "@user", user, "@domain", domain));
         }
 

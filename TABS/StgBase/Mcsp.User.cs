@@ -28,6 +28,15 @@ namespace TABS.MailCarrier.StgBase
         {
             DomainOperator = 2,
             DomainUser = 3,
+            // The system administrator (never 0: a domain admin without a group row keeps 0).
+            ROOTGROUP = 1,
+            SALES = ROOTGROUP,
+            GlobalAdmin = ROOTGROUP,
+            Administrator = ROOTGROUP,
+            SystemAdmin = ROOTGROUP,
+            // A domain's administrators.
+            DomainAdmin = DomainOperator,
+            DOMAIN = DomainOperator,
         }
 
         /// <summary>Adds an account; quotas are in bytes.</summary>

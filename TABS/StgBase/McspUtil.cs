@@ -30,5 +30,16 @@ namespace TABS.MailCarrier.StgBase
             }
             return (int)(hash % 5003);
         }
+
+        /// <summary>The value, or the default when it is null or DBNull.</summary>
+        public static T IsNull<T>(object value, T defaultValue)
+        {
+            return value == null || value == DBNull.Value ? defaultValue : (T)value;
+        }
+
+        public static bool IsNull(object value)
+        {
+            return value == null || value == DBNull.Value;
+        }
     }
 }

@@ -489,6 +489,12 @@ CREATE TEMP VIEW information_schema_routines AS SELECT name AS ROUTINE_NAME, 'PR
                     dbs.Select(d => new object[] { d.name, d.kb, null }).ToList());
                 w.Done(0xFF, 0x11, 0xC1, dbs.Count);
                 return (0, outs);
+            case "sp_spaceused":
+                double mb = new FileInfo(Catalog.PathOf(db)).Length / 1048576.0;
+                w.Result(new[] { "database_name", "database_size", "unallocated space" }, new[] { new TdsType(K.Text), new TdsType(K.Text), new TdsType(K.Text) },
+                    new List<object[]> { new object[] { db, mb.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + " MB", "0.00 MB" } });
+                w.Done(0xFF, 0x11, 0xC1, 1);
+                return (0, outs);
             case "sp_executesql":
                 if (args.Count == 0 || args[0].Value is not string stmt) throw new SqlErr(214, "Procedure expects parameter '@statement' of type 'ntext/nchar/nvarchar'.");
                 var c = new Ctx { InProc = true };
