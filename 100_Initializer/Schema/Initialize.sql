@@ -16,3 +16,7 @@ INSERT INTO [dbo].[McPop3] ([p3_id], [p3_name], [p3_status]) VALUES (NEWID(), N'
 GO
 INSERT INTO [dbo].[McImap] ([im_id], [im_name], [im_status]) VALUES (NEWID(), N'IMAP', 1)
 GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'LicenseKey', N'')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'MaintenanceKey', N'')
+GO

@@ -54,7 +54,8 @@ namespace TABS.MailCarrier.StgBase
 
         public static int McDomainUserCount(SqlConnection conn)
         {
-            return (int)NewCommand(conn, null, "SELECT COUNT(*) FROM McDomainUser").ExecuteScalar();
+            // Through an adapter, which opens a closed connection itself (About passes one closed).
+            return (int)Fill(NewCommand(conn, null, "SELECT COUNT(*) FROM McDomainUser")).Tables[0].Rows[0][0];
         }
 
         public static void McAccessGroupUserInsert(SqlConnection conn, SqlTransaction tran, Guid groupId, Guid duId)

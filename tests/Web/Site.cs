@@ -1,0 +1,178 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Web;
+
+namespace Tests.Web
+{
+    /// <summary>
+    /// The admin site, started once for the test run (Mono compiles each page on its first
+    /// request): a copy of Web/ whose MC7DB points at a new database of the SQL Server stand-in,
+    /// made with the Initializer's scripts, served by Web/start-site on free ports.
+    /// </summary>
+    public static class Site
+    {
+        public static readonly string Database;
+        public static readonly string Url;
+
+        static Site()
+        {
+            Database = SqlServer.NewDatabase("web");
+            string schema = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Schema");
+            foreach (string script in new[] { "Initialize.sql", "McMimeMap.sql" })
+            {
+                foreach (string batch in File.ReadAllText(Path.Combine(schema, script)).Split(new[] { "\nGO" }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    if (batch.Trim() != "") SqlServer.Scalar(Database, batch);
+                }
+            }
+
+            string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", ".."));
+            string site = Path.Combine(Path.GetTempPath(), "admin-tests-web-" + Guid.NewGuid().ToString("N"));
+            Copy(Path.Combine(root, "Web"), site);
+            string config = Path.Combine(site, "web.config");
+            File.WriteAllText(config, File.ReadAllText(config).Replace("127.0.0.1,1433;Initial Catalog=MC7", SqlServer.Server + ";Initial Catalog=" + Database));
+
+            int port = SqlServer.FreePort();
+            Url = "http://127.0.0.1:" + port + "/";
+            var info = new ProcessStartInfo("bash", string.Format("\"{0}\" {1} {2} \"{3}\"", Path.Combine(site, "start-site"), port, SqlServer.FreePort(), site))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+            };
+            // nginx's and Mono's work files go into the copy, which goes when the run ends.
+            info.EnvironmentVariables["TMPDIR"] = site;
+            Process server = Process.Start(info);
+            EventHandler stop = (s, e) =>
+            {
+                // TERM lets the script stop nginx and the Mono server it started.
+                try { Process.Start("kill", "-TERM " + server.Id).WaitForExit(); server.WaitForExit(10000); } catch (InvalidOperationException) { }
+                try { Directory.Delete(site, true); } catch (IOException) { }
+            };
+            AppDomain.CurrentDomain.DomainUnload += stop;
+            AppDomain.CurrentDomain.ProcessExit += stop;
+            for (int i = 0; ; i++)
+            {
+                try
+                {
+                    new Browser().Get("Logon.aspx");
+                    break;
+                }
+                catch (WebException) when (i < 120)
+                {
+                    System.Threading.Thread.Sleep(500);
+                }
+            }
+        }
+
+        private static void Copy(string from, string to)
+        {
+            Directory.CreateDirectory(to);
+            foreach (string file in Directory.GetFiles(from))
+            {
+                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+            }
+            foreach (string dir in Directory.GetDirectories(from))
+            {
+                if (Path.GetFileName(dir) != "obj") Copy(dir, Path.Combine(to, Path.GetFileName(dir)));
+            }
+        }
+
+        /// <summary>Runs a parameterised statement on the site's database.</summary>
+        public static object Sql(string sql, params object[] nameValues)
+        {
+            return SqlServer.Scalar(Database, sql, nameValues);
+        }
+    }
+
+    /// <summary>A browser's part: keeps the cookies, follows redirects and posts the forms back.</summary>
+    public class Browser
+    {
+        private readonly CookieContainer _cookies = new CookieContainer();
+
+        /// <summary>The address and the HTML of the last page.</summary>
+        public Uri Address { get; private set; }
+        public string Html { get; private set; }
+
+        public string Get(string path)
+        {
+            return Send(new Uri(new Uri(Site.Url), path), null);
+        }
+
+        /// <summary>Clicks a submit button of the last page, with the fields given (name, value, ...).</summary>
+        public string Click(string button, params string[] fields)
+        {
+            var form = Form(fields);
+            form[button] = Field(button) ?? "";
+            return Send(Address, form);
+        }
+
+        /// <summary>Posts the last page back as __doPostBack(target, argument) does.</summary>
+        public string PostBack(string target, string argument, params string[] fields)
+        {
+            var form = Form(fields);
+            form["__EVENTTARGET"] = target;
+            form["__EVENTARGUMENT"] = argument;
+            return Send(Address, form);
+        }
+
+        /// <summary>The value attribute of the last page's input of that name.</summary>
+        public string Field(string name)
+        {
+            Match m = Regex.Match(Html, "<input[^>]*name=\"" + Regex.Escape(name) + "\"[^>]*>");
+            Match v = Regex.Match(m.Value, "value=\"([^\"]*)\"");
+            return m.Success && v.Success ? HttpUtility.HtmlDecode(v.Groups[1].Value) : null;
+        }
+
+        /// <summary>The last page's text, tags left out.</summary>
+        public string Text
+        {
+            get { return HttpUtility.HtmlDecode(Regex.Replace(Regex.Replace(Html, "<script.*?</script>|<style.*?</style>", "", RegexOptions.Singleline), "<[^>]*>", " ")); }
+        }
+
+        private Dictionary<string, string> Form(string[] fields)
+        {
+            var form = new Dictionary<string, string>();
+            foreach (string hidden in new[] { "__VIEWSTATE", "__VIEWSTATEGENERATOR", "__EVENTVALIDATION" })
+            {
+                if (Field(hidden) != null) form[hidden] = Field(hidden);
+            }
+            for (int i = 0; i < fields.Length; i += 2)
+            {
+                form[fields[i]] = fields[i + 1];
+            }
+            return form;
+        }
+
+        private string Send(Uri uri, Dictionary<string, string> form)
+        {
+            var request = (HttpWebRequest)WebRequest.Create(uri);
+            request.CookieContainer = _cookies;
+            request.Timeout = 120000;
+            if (form != null)
+            {
+                var body = new StringBuilder();
+                foreach (var pair in form)
+                {
+                    body.Append(body.Length == 0 ? "" : "&").Append(HttpUtility.UrlEncode(pair.Key)).Append('=').Append(HttpUtility.UrlEncode(pair.Value));
+                }
+                byte[] data = Encoding.UTF8.GetBytes(body.ToString());
+                request.Method = "POST";
+                request.ContentType = "application/x-www-form-urlencoded";
+                request.ContentLength = data.Length;
+                using (Stream s = request.GetRequestStream()) s.Write(data, 0, data.Length);
+            }
+            using (var response = (HttpWebResponse)request.GetResponse())
+            using (var reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
+            {
+                Address = response.ResponseUri;
+                Html = reader.ReadToEnd();
+            }
+            return Html;
+        }
+    }
+}
