@@ -47,6 +47,8 @@ namespace Tests.Web
             // nginx's and Mono's work files go into the copy, which goes when the run ends.
             info.EnvironmentVariables["TMPDIR"] = site;
             Process server = Process.Start(info);
+            server.OutputDataReceived += (s, e) => { };
+            server.BeginOutputReadLine();
             EventHandler stop = (s, e) =>
             {
                 // TERM lets the script stop nginx and the Mono server it started.
