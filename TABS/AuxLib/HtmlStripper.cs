@@ -3,12 +3,16 @@ using System.Text.RegularExpressions;
 
 namespace TABS.MailCarrier.AuxLib
 {
-    /// <summary>Plain text from HTML content, as the search columns hold it.</summary>
+    /// <summary>
+    /// Plain text from HTML content, as the search columns hold it, and the part of a stored HTML
+    /// message that a web editor shows.
+    /// </summary>
     public class HtmlStripper
     {
         private static readonly Regex Hidden = new Regex(@"<(script|style)\b.*?</\1\s*>|<!--.*?-->", RegexOptions.IgnoreCase | RegexOptions.Singleline);
         private static readonly Regex Block = new Regex(@"<(br|/?p|/?div|/?li|/?tr|/?h[1-6]|/?table)\b[^>]*>", RegexOptions.IgnoreCase);
         private static readonly Regex Tag = new Regex(@"<[^>]*>");
+        private static readonly Regex Body = new Regex(@"<body[^>]*>(.*?)(</body>|$)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
         /// <summary>
         /// Drops scripts, styles, comments and tags, decodes entities and folds white space; block
@@ -23,6 +27,19 @@ namespace TABS.MailCarrier.AuxLib
             text = Regex.Replace(text, @"[ \t\r\f\v\u00a0]+", " ");
             text = Regex.Replace(text, @" ?\n[\s]*", keepLineBreaks ? "\n" : " ").Trim();
             return maxLength > 0 && text.Length > maxLength ? text.Substring(0, maxLength) : text;
+        }
+
+        /// <summary>The body's content of a whole document; a fragment comes back as it is.</summary>
+        public string GetEditableHtml(string html)
+        {
+            Match m = Body.Match(html ?? "");
+            return m.Success ? m.Groups[1].Value : html ?? "";
+        }
+
+        /// <summary>The text without its body start and end tags.</summary>
+        public string StripBodyTag(string html)
+        {
+            return Regex.Replace(html ?? "", @"</?body[^>]*>", "", RegexOptions.IgnoreCase);
         }
     }
 }

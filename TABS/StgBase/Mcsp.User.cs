@@ -28,6 +28,15 @@ namespace TABS.MailCarrier.StgBase
         {
             DomainOperator = 2,
             DomainUser = 3,
+            // The system administrator (never 0: a domain admin without a group row keeps 0).
+            ROOTGROUP = 1,
+            SALES = ROOTGROUP,
+            GlobalAdmin = ROOTGROUP,
+            Administrator = ROOTGROUP,
+            SystemAdmin = ROOTGROUP,
+            // A domain's administrators.
+            DomainAdmin = DomainOperator,
+            DOMAIN = DomainOperator,
         }
 
         /// <summary>Adds an account; quotas are in bytes.</summary>
@@ -45,7 +54,8 @@ namespace TABS.MailCarrier.StgBase
 
         public static int McDomainUserCount(SqlConnection conn)
         {
-            return (int)NewCommand(conn, null, "SELECT COUNT(*) FROM McDomainUser").ExecuteScalar();
+            // Through an adapter, which opens a closed connection itself (About passes one closed).
+            return (int)Fill(NewCommand(conn, null, "SELECT COUNT(*) FROM McDomainUser")).Tables[0].Rows[0][0];
         }
 
         public static void McAccessGroupUserInsert(SqlConnection conn, SqlTransaction tran, Guid groupId, Guid duId)

@@ -36,5 +36,10 @@ namespace TABS.MailCarrier.StgBase
             }
             return (int)(hash % 5003);
         }
+
+        public static bool IsNull(object value)
+        {
+            return value == null || value == DBNull.Value;
+        }
     }
 }

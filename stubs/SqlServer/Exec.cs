@@ -321,7 +321,15 @@ CREATE TEMP VIEW information_schema_routines AS SELECT name AS ROUTINE_NAME, 'PR
         return Scalar("SELECT " + new Render(this, e).Of(e), c);
     }
 
-    bool Truth(BooleanExpression e, Ctx c) => Scalar($"SELECT CASE WHEN {new Render(this, e).Of(e)} THEN 1 ELSE 0 END", c) is long l && l == 1;
+    bool Truth(BooleanExpression e, Ctx c)
+    {
+        // A predicate that starts with EXISTS has its span start at the subquery: the keyword is taken in.
+        var t = e.ScriptTokenStream;
+        int a = e.FirstTokenIndex;
+        for (int i = a - 1; i >= 0 && t[i].TokenType is TSqlTokenType.WhiteSpace or TSqlTokenType.Exists; i--)
+            if (t[i].TokenType == TSqlTokenType.Exists) { a = i; break; }
+        return Scalar($"SELECT CASE WHEN {new Render(this, e).Range(a, e.LastTokenIndex)} THEN 1 ELSE 0 END", c) is long l && l == 1;
+    }
 
     void Select(SelectStatement sel, Ctx c)
     {
@@ -489,6 +497,12 @@ CREATE TEMP VIEW information_schema_routines AS SELECT name AS ROUTINE_NAME, 'PR
                 w.Result(new[] { "DATABASE_NAME", "DATABASE_SIZE", "REMARKS" }, new[] { new TdsType(K.Text), new TdsType(K.Int, 4), new TdsType(K.Text) },
                     dbs.Select(d => new object[] { d.name, d.kb, null }).ToList());
                 w.Done(0xFF, 0x11, 0xC1, dbs.Count);
+                return (0, outs);
+            case "sp_spaceused":
+                double mb = new FileInfo(Catalog.PathOf(db)).Length / 1048576.0;
+                w.Result(new[] { "database_name", "database_size", "unallocated space" }, new[] { new TdsType(K.Text), new TdsType(K.Text), new TdsType(K.Text) },
+                    new List<object[]> { new object[] { db, mb.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + " MB", "0.00 MB" } });
+                w.Done(0xFF, 0x11, 0xC1, 1);
                 return (0, outs);
             case "sp_executesql":
                 if (args.Count == 0 || args[0].Value is not string stmt) throw new SqlErr(214, "Procedure expects parameter '@statement' of type 'ntext/nchar/nvarchar'.");

@@ -83,7 +83,7 @@ namespace Tests.Snapin
                 Assert.Equal(new[] { "example.com (default)", "b.org" }, domains.Nodes.Cast<TreeNode>().Select(n => n.Text));
             }
             Assert.Equal(1, SqlServer.Scalar(db, "SELECT COUNT(*) FROM McDomain WHERE dm_default = 1 AND dm_name = 'example.com'"));
-            Assert.Equal("sa 9 도메인 생성: b.org", SqlServer.Scalar(db, "SELECT TOP 1 al_loginaddr + ' ' + CAST(al_operation AS nvarchar(9)) + ' ' + al_remark FROM McAdminAccessLog ORDER BY al_time DESC, al_remark"));
+            Assert.Equal("sa 9 도메인 생성: b.org", SqlServer.Scalar(db, "SELECT TOP 1 al_loginaddr + ' ' + CAST(al_operation AS nvarchar(9)) + ' ' + al_desc FROM McAdminAccessLog ORDER BY al_time DESC, al_desc"));
         }
 
         [Fact]
@@ -130,7 +130,7 @@ namespace Tests.Snapin
             }
             Assert.Equal("10 30 3", SqlServer.Scalar(db, "SELECT a.gc_attrvalue + ' ' + b.gc_attrvalue + ' ' + c.gc_attrvalue FROM McGlobalConfig a, McGlobalConfig b, McGlobalConfig c "
                 + "WHERE a.gc_attrname = 'PasswordMinLen' AND b.gc_attrname = 'PasswordMaxAge' AND c.gc_attrname = 'PasswordMatchRuleCount'"));
-            Assert.Equal(1, SqlServer.Scalar(db, "SELECT COUNT(*) FROM McAdminAccessLog WHERE al_remark LIKE '%MinPasswordLen(10)%'"));
+            Assert.Equal(1, SqlServer.Scalar(db, "SELECT COUNT(*) FROM McAdminAccessLog WHERE al_desc LIKE '%MinPasswordLen(10)%'"));
 
             SqlServer.Scalar(db, "UPDATE McGlobalConfig SET gc_attrvalue = '714' WHERE gc_attrname = 'SchemaVersion'");
             using (ConsoleWindow window = Open(db))
