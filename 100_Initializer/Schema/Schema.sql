@@ -232,3 +232,37 @@ CREATE TABLE [dbo].[McAdminAccessLog] (
 	CONSTRAINT [PK_McAdminAccessLog] PRIMARY KEY CLUSTERED ([al_id]) ON [PRIMARY]
 ) ON [PRIMARY]
 GO
+CREATE TABLE [dbo].[McImapLog] (
+	[sl_btime] [datetime] NOT NULL ,
+	[sl_etime] [datetime] NOT NULL ,
+	[sl_clientip] [nvarchar] (64) NULL ,
+	[sl_user] [nvarchar] (256) NULL ,
+	[sl_errcode] [int] NOT NULL
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McFileboxLog] (
+	[fbl_time] [datetime] NOT NULL ,
+	[fbl_ip] [nvarchar] (64) NULL ,
+	[fbl_loginaddr] [nvarchar] (256) NULL ,
+	[fbl_operation] [int] NOT NULL ,
+	[fbl_filename] [nvarchar] (512) NULL
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McImapLock] (
+	[ilk_id] [int] IDENTITY (1, 1) NOT NULL ,
+	[ilk_user] [nvarchar] (256) NOT NULL ,
+	[ilk_ip] [nvarchar] (64) NULL ,
+	[ilk_failcount] [int] NOT NULL ,
+	[ilk_time] [datetime] NOT NULL ,
+	CONSTRAINT [PK_McImapLock] PRIMARY KEY CLUSTERED ([ilk_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[AsSyncKeyCache] (
+	[sc_deviceid] [nvarchar] (64) NOT NULL ,
+	[du_id] [uniqueidentifier] NOT NULL ,
+	[sc_devicetype] [nvarchar] (64) NULL ,
+	[sc_collectionid] [nvarchar] (64) NULL ,
+	[sc_synckey] [nvarchar] (64) NULL ,
+	[sc_time] [datetime] NOT NULL
+) ON [PRIMARY]
+GO

@@ -44,7 +44,7 @@ public class MceSnapinRoot : ScopeNode {
         }
     }
 
-    private int AsSyncKeyCacheGetDeviceCount(SqlConnection connection) {
+    internal int AsSyncKeyCacheGetDeviceCount(SqlConnection connection) {
         string sql = @"SELECT COUNT(DISTINCT sc_deviceid) FROM dbo.AsSyncKeyCache";
         SqlCommand sqlComand = new SqlCommand(sql, connection);
         SqlDataAdapter sqlData = new SqlDataAdapter(sqlComand);

@@ -75,5 +75,8 @@ namespace Microsoft.ManagementConsole.MceSnapin
         internal const string MakePemError02 = "The certificate's private key cannot be exported.";
         internal const string MakePemError03 = "The certificate file could not be written.";
         internal const string MakePemError10 = "The certificate file must be a .pem file.";
+        internal const string TreeMailServerImap = "IMAP Server";
+        internal const string TreeMailServerPop3 = "POP3 Server";
+        internal const string TreeMailServerFilebox = "File Box";
     }
 }

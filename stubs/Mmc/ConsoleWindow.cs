@@ -19,6 +19,7 @@ namespace Microsoft.ManagementConsole
         private ListView _list;
         private int _busy;
         private bool _reshow;
+        private bool _refill;
 
         public ConsoleWindow(NamespaceSnapInBase snapIn)
         {
@@ -106,6 +107,12 @@ namespace Microsoft.ManagementConsole
             {
                 ShowNode(_node);
             }
+            else if (_busy == 0 && _refill && _list != null)
+            {
+                // The list view's rows changed (e.g. after an action): show them again.
+                _refill = false;
+                FillList((MmcListView)_view);
+            }
         }
 
         private void ShowNode(ScopeNode node)
@@ -163,6 +170,7 @@ namespace Microsoft.ManagementConsole
             _list.MultiSelect = (listView.Options & MmcListViewOptions.SingleSelect) == 0;
             _list.View = listView.Mode == MmcListViewMode.Report ? System.Windows.Forms.View.Details : System.Windows.Forms.View.LargeIcon;
             FillList(listView);
+            listView.ResultNodes.Changed += (s, e) => _refill = _view == listView;
             _list.SelectedIndexChanged += (s, e) =>
             {
                 List<Node> selected = new List<Node>();

@@ -261,6 +261,32 @@ namespace Microsoft.ManagementConsole
 
     public sealed class ResultNodeCollection : CollectionBase
     {
+        /// <summary>Raised when rows are added or removed, so the host shows the list again.</summary>
+        internal event EventHandler Changed;
+
+        protected override void OnInsertComplete(int index, object value)
+        {
+            OnChanged();
+        }
+
+        protected override void OnRemoveComplete(int index, object value)
+        {
+            OnChanged();
+        }
+
+        protected override void OnClearComplete()
+        {
+            OnChanged();
+        }
+
+        private void OnChanged()
+        {
+            if (Changed != null)
+            {
+                Changed(this, EventArgs.Empty);
+            }
+        }
+
         public ResultNode this[int index]
         {
             get { return (ResultNode)List[index]; }
