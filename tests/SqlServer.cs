@@ -9,7 +9,7 @@ namespace Tests
 {
     /// <summary>
     /// The stand-in SQL Server (stubs/SqlServer), started once for the test run on a free port
-    /// with an empty data folder, answering for the named instance MC7 too.
+    /// with an empty data folder.
     /// </summary>
     public static class SqlServer
     {
@@ -18,13 +18,22 @@ namespace Tests
 
         static SqlServer()
         {
-            Port = FreePort();
-
             DataFolder = Path.Combine(Path.GetTempPath(), "admin-tests-sql-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(DataFolder);
+            Port = Launch(DataFolder, null);
+        }
+
+        /// <summary>
+        /// Starts a stand-in on a free port over the data folder (made if missing), stopped when the
+        /// test run ends; with an instance name it also answers the SQL Server Browser (UDP 1434).
+        /// </summary>
+        public static int Launch(string dataFolder, string instance)
+        {
+            int port = FreePort();
+            Directory.CreateDirectory(dataFolder);
             string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", ".."));
             string dll = Path.Combine(root, "stubs", "SqlServer", "bin", "Release", "net10.0", "SqlServer.dll");
-            var info = new ProcessStartInfo("dotnet", string.Format("\"{0}\" --port {1} --data \"{2}\" --instance MC7", dll, Port, DataFolder))
+            var info = new ProcessStartInfo("dotnet", string.Format("\"{0}\" --port {1} --data \"{2}\"{3}", dll, port, dataFolder,
+                instance == null ? "" : " --instance " + instance))
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
@@ -38,6 +47,7 @@ namespace Tests
             EventHandler stop = (s, e) => { try { server.Kill(); } catch (InvalidOperationException) { } };
             AppDomain.CurrentDomain.DomainUnload += stop;
             AppDomain.CurrentDomain.ProcessExit += stop;
+            return port;
         }
 
         /// <summary>A port on 127.0.0.1 that nothing listens on now.</summary>
@@ -62,7 +72,12 @@ namespace Tests
 
         public static string ConnString(string database)
         {
-            return string.Format("Data Source={0};Initial Catalog={1};User ID=sa;Password=pw;ConnectRetryCount=0", Server, database);
+            return ConnString(Port, database);
+        }
+
+        public static string ConnString(int port, string database)
+        {
+            return string.Format("Data Source=127.0.0.1,{0};Initial Catalog={1};User ID=sa;Password=pw;ConnectRetryCount=0", port, database);
         }
 
         /// <summary>A new database with the tables and procedures of the Initializer's scripts.</summary>
@@ -87,7 +102,12 @@ namespace Tests
         /// <summary>Runs one parameterised statement; returns the first column of the first row.</summary>
         public static object Scalar(string database, string sql, params object[] nameValues)
         {
-            using (var conn = new SqlConnection(ConnString(database)))
+            return Scalar(Port, database, sql, nameValues);
+        }
+
+        public static object Scalar(int port, string database, string sql, params object[] nameValues)
+        {
+            using (var conn = new SqlConnection(ConnString(port, database)))
             {
                 conn.Open();
                 var cmd = new SqlCommand(sql, conn);

@@ -10,8 +10,9 @@ namespace Tests.Initializer
         [Fact]
         public void FinalizeCreatesTheDatabaseAndPointsBothSitesAtIt()
         {
-            SqlServer.Start();
             string install = Path.Combine(Path.GetTempPath(), Setup.Unique("Install"));
+            // (local)\MC7 is found through the SQL Server Browser, which a stand-in of its own answers.
+            int port = SqlServer.Launch(Path.Combine(Path.GetTempPath(), "admin-tests-sql-" + Setup.Unique("Browser")), "MC7");
             foreach (string site in new[] { "WebAccess", "WebManager" })
             {
                 Directory.CreateDirectory(Path.Combine(install, site));
@@ -39,11 +40,11 @@ namespace Tests.Initializer
                 Assert.True(run.WaitForExit(120000));
             }
 
-            Assert.Equal("744", SqlServer.Scalar("MC7", "SELECT gc_attrvalue FROM McGlobalConfig WHERE gc_attrname = 'SchemaVersion'"));
-            Assert.Equal(2, SqlServer.Scalar("MC7", "SELECT COUNT(*) FROM McFileGroup"));
+            Assert.Equal("744", SqlServer.Scalar(port, "MC7", "SELECT gc_attrvalue FROM McGlobalConfig WHERE gc_attrname = 'SchemaVersion'"));
+            Assert.Equal(2, SqlServer.Scalar(port, "MC7", "SELECT COUNT(*) FROM McFileGroup"));
             // The storage folders and the sites' upload folders are absolute, beside the program's folder.
-            Assert.Equal(install + "/Storage\\Mailbox", SqlServer.Scalar("MC7", "SELECT fg_path FROM McFileGroup WHERE fg_name = 'Mailbox'"));
-            Assert.Equal(install + "/Storage\\Filebox", SqlServer.Scalar("MC7", "SELECT fg_path FROM McFileGroup WHERE fg_name = 'Filebox'"));
+            Assert.Equal(install + "/Storage\\Mailbox", SqlServer.Scalar(port, "MC7", "SELECT fg_path FROM McFileGroup WHERE fg_name = 'Mailbox'"));
+            Assert.Equal(install + "/Storage\\Filebox", SqlServer.Scalar(port, "MC7", "SELECT fg_path FROM McFileGroup WHERE fg_name = 'Filebox'"));
             Assert.Contains("value=\"" + install + "/WebAccess\\WebTemp\"", File.ReadAllText(Path.Combine(install, "WebAccess", "Web.config")));
             string web = File.ReadAllText(Path.Combine(install, "WebManager", "Web.config"));
             Assert.Contains("value=\"" + install + "/WebManager\\WebTemp\"", web);
