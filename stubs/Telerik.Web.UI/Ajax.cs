@@ -6,7 +6,7 @@ using System.Web.UI;
 
 namespace Telerik.Web.UI
 {
-    public class AjaxRequestEventArgs : EventArgs
+    public partial class AjaxRequestEventArgs : EventArgs
     {
         public AjaxRequestEventArgs(string argument)
         {
@@ -18,7 +18,7 @@ namespace Telerik.Web.UI
 
     public delegate void AjaxRequestDelegate(object sender, AjaxRequestEventArgs e);
 
-    public class RadAjaxManager : Control, IPostBackEventHandler
+    public partial class RadAjaxManager : Control, IPostBackEventHandler
     {
         public event AjaxRequestDelegate AjaxRequest;
 

@@ -15,12 +15,12 @@ namespace Telerik.Web.UI
     public enum GridCommandItemDisplay { None, Top, Bottom, TopAndBottom }
 
     /// <summary>A row's key values by key name (the vendor's DataKeyValues item).</summary>
-    public class GridDataKey : Hashtable
+    public partial class GridDataKey : Hashtable
     {
     }
 
     [ParseChildren(true), PersistChildren(false)]
-    public abstract class GridColumn
+    public abstract partial class GridColumn
     {
         public string UniqueName { get; set; }
         public string HeaderText { get; set; } = "";
@@ -38,7 +38,7 @@ namespace Telerik.Web.UI
         }
     }
 
-    public class GridBoundColumn : GridColumn
+    public partial class GridBoundColumn : GridColumn
     {
         public string DataField { get; set; } = "";
         public string DataFormatString { get; set; } = "{0}";
@@ -54,7 +54,7 @@ namespace Telerik.Web.UI
         }
     }
 
-    public class GridTemplateColumn : GridColumn
+    public partial class GridTemplateColumn : GridColumn
     {
         [TemplateContainer(typeof(GridItem)), PersistenceMode(PersistenceMode.InnerProperty)]
         public ITemplate ItemTemplate { get; set; }
@@ -65,11 +65,11 @@ namespace Telerik.Web.UI
         }
     }
 
-    public class GridColumnCollection : List<GridColumn>
+    public partial class GridColumnCollection : List<GridColumn>
     {
     }
 
-    public class GridEditFormSettings
+    public partial class GridEditFormSettings
     {
         public string EditFormType { get; set; }
 
@@ -78,7 +78,7 @@ namespace Telerik.Web.UI
     }
 
     [ParseChildren(true), PersistChildren(false)]
-    public class GridTableView
+    public partial class GridTableView
     {
         internal RadGrid Grid;
 
@@ -111,7 +111,7 @@ namespace Telerik.Web.UI
         }
     }
 
-    public class GridItem : TableRow, INamingContainer, IDataItemContainer
+    public partial class GridItem : TableRow, INamingContainer, IDataItemContainer
     {
         public GridItem(GridTableView owner, int itemIndex)
         {
@@ -142,7 +142,7 @@ namespace Telerik.Web.UI
         }
     }
 
-    public class GridDataItem : GridItem
+    public partial class GridDataItem : GridItem
     {
         private readonly Dictionary<string, TableCell> _cells = new Dictionary<string, TableCell>();
 
@@ -163,26 +163,26 @@ namespace Telerik.Web.UI
         }
     }
 
-    public class GridEditableItem : GridDataItem
+    public partial class GridEditableItem : GridDataItem
     {
         public GridEditableItem(GridTableView owner, int itemIndex) : base(owner, itemIndex) { }
     }
 
-    public class GridEditFormItem : GridItem
+    public partial class GridEditFormItem : GridItem
     {
         public GridEditFormItem(GridTableView owner) : base(owner, -1) { }
     }
 
-    public class GridCommandItem : GridItem
+    public partial class GridCommandItem : GridItem
     {
         public GridCommandItem(GridTableView owner) : base(owner, -1) { }
     }
 
-    public class GridNeedDataSourceEventArgs : EventArgs
+    public partial class GridNeedDataSourceEventArgs : EventArgs
     {
     }
 
-    public class GridCommandEventArgs : CommandEventArgs
+    public partial class GridCommandEventArgs : CommandEventArgs
     {
         public GridCommandEventArgs(GridItem item, object commandSource, CommandEventArgs e) : base(e)
         {
@@ -195,7 +195,7 @@ namespace Telerik.Web.UI
         public bool Canceled { get; set; }
     }
 
-    public class GridItemEventArgs : EventArgs
+    public partial class GridItemEventArgs : EventArgs
     {
         public GridItemEventArgs(GridItem item)
         {
@@ -210,7 +210,7 @@ namespace Telerik.Web.UI
     public delegate void GridItemEventHandler(object sender, GridItemEventArgs e);
 
     [ParseChildren(true), PersistChildren(false)]
-    public class RadGrid : WebControl, INamingContainer
+    public partial class RadGrid : WebControl, INamingContainer
     {
         private readonly GridTableView _master = new GridTableView();
         private readonly Table _table = new Table();

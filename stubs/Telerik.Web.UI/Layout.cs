@@ -11,13 +11,13 @@ using System.Xml;
 namespace Telerik.Web.UI
 {
     /// <summary>Holds the page's scripts in the vendor's product; here the page needs none of its own.</summary>
-    public class RadScriptManager : Control
+    public partial class RadScriptManager : Control
     {
     }
 
     /// <summary>Panes side by side (Vertical, the default) or one above the other (Horizontal).</summary>
     [ParseChildren(false), PersistChildren(true)]
-    public class RadSplitter : WebControl
+    public partial class RadSplitter : WebControl
     {
         public RadSplitter() : base(HtmlTextWriterTag.Div) { }
 
@@ -33,7 +33,7 @@ namespace Telerik.Web.UI
     }
 
     [ParseChildren(false), PersistChildren(true)]
-    public class RadPane : WebControl
+    public partial class RadPane : WebControl
     {
         public RadPane() : base(HtmlTextWriterTag.Div) { }
 
@@ -75,7 +75,7 @@ namespace Telerik.Web.UI
         }
     }
 
-    public class RadSplitBar : WebControl
+    public partial class RadSplitBar : WebControl
     {
         public RadSplitBar() : base(HtmlTextWriterTag.Div) { }
 
@@ -87,7 +87,7 @@ namespace Telerik.Web.UI
         }
     }
 
-    public class RadMenuItem
+    public partial class RadMenuItem
     {
         public string Text = "";
         public string Value = "";
@@ -97,7 +97,7 @@ namespace Telerik.Web.UI
     }
 
     /// <summary>A menu bar of links; LoadContentFile reads its items from the vendor's XML form (Menu/Group/Item).</summary>
-    public class RadMenu : WebControl
+    public partial class RadMenu : WebControl
     {
         public RadMenu() : base(HtmlTextWriterTag.Ul) { }
 

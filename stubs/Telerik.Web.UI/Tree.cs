@@ -8,7 +8,7 @@ using System.Web.UI.WebControls;
 
 namespace Telerik.Web.UI
 {
-    public class RadTreeNodeCollection : List<RadTreeNode>
+    public partial class RadTreeNodeCollection : List<RadTreeNode>
     {
         private readonly RadTreeNode _owner;
         private readonly RadTreeView _tree;
@@ -27,7 +27,7 @@ namespace Telerik.Web.UI
         }
     }
 
-    public class RadTreeNode
+    public partial class RadTreeNode
     {
         public RadTreeNode() : this("", "") { }
 
@@ -56,7 +56,7 @@ namespace Telerik.Web.UI
         }
     }
 
-    public class RadTreeView : WebControl
+    public partial class RadTreeView : WebControl
     {
         public RadTreeView() : base(HtmlTextWriterTag.Div)
         {
