@@ -331,3 +331,51 @@ CREATE TABLE [dbo].[AsSyncKeyCache] (
 	[sc_time] [datetime] NOT NULL
 ) ON [PRIMARY]
 GO
+ALTER TABLE [dbo].[McAccessGroup] ADD [ag_desc] [nvarchar] (256) NULL
+GO
+CREATE TABLE [dbo].[McRsOrganization] (
+	[or_id] [uniqueidentifier] NOT NULL ,
+	[or_owner_id] [uniqueidentifier] NOT NULL ,
+	[or_name] [nvarchar] (128) NOT NULL ,
+	[or_desc] [nvarchar] (256) NULL ,
+	CONSTRAINT [PK_McRsOrganization] PRIMARY KEY CLUSTERED ([or_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McOrganization] (
+	[orz_id] [uniqueidentifier] NOT NULL ,
+	[or_id] [uniqueidentifier] NOT NULL ,
+	[orz_parent] [uniqueidentifier] NOT NULL ,
+	[orz_type] [int] NOT NULL ,
+	[orz_name] [nvarchar] (128) NOT NULL ,
+	[orz_member_id] [uniqueidentifier] NOT NULL ,
+	[orz_vieworder] [int] NULL ,
+	[ort_id] [uniqueidentifier] NULL ,
+	[orz_extmail] [nvarchar] (256) NULL ,
+	[orz_referer] [nvarchar] (512) NULL ,
+	CONSTRAINT [PK_McOrganization] PRIMARY KEY CLUSTERED ([orz_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McOrgzTitle] (
+	[ort_id] [uniqueidentifier] NOT NULL ,
+	[or_id] [uniqueidentifier] NOT NULL ,
+	[ort_name] [nvarchar] (64) NOT NULL ,
+	[ort_vieworder] [int] NOT NULL ,
+	CONSTRAINT [PK_McOrgzTitle] PRIMARY KEY CLUSTERED ([ort_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE UNIQUE INDEX [IX_McOrgzTitle_name] ON [dbo].[McOrgzTitle] ([or_id], [ort_name])
+GO
+CREATE TABLE [dbo].[McUserFilter] (
+	[uf_id] [uniqueidentifier] NOT NULL ,
+	[du_id] [uniqueidentifier] NOT NULL ,
+	[uf_sequence] [int] NOT NULL ,
+	[uf_name] [nvarchar] (128) NOT NULL ,
+	[uf_apply] [bit] NOT NULL ,
+	[uf_field] [int] NOT NULL ,
+	[uf_keyword] [nvarchar] (256) NULL ,
+	[uf_operator] [int] NOT NULL ,
+	[uf_action] [int] NOT NULL ,
+	[uf_actionparam] [nvarchar] (256) NULL ,
+	CONSTRAINT [PK_McUserFilter] PRIMARY KEY CLUSTERED ([uf_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO

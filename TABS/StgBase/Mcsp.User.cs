@@ -37,6 +37,7 @@ namespace TABS.MailCarrier.StgBase
             // A domain's administrators.
             DomainAdmin = DomainOperator,
             DOMAIN = DomainOperator,
+            DomainManager = DomainOperator,
         }
 
         /// <summary>Adds an account; quotas are in bytes.</summary>
@@ -60,7 +61,8 @@ namespace TABS.MailCarrier.StgBase
 
         public static void McAccessGroupUserInsert(SqlConnection conn, SqlTransaction tran, Guid groupId, Guid duId)
         {
-            NewCommand(conn, tran, "INSERT INTO McAccessGroupUser(ag_id, du_id) VALUES (@groupId, @duId)",
+            // Once: an account below two departments of one parent is in the parent's group once.
+            NewCommand(conn, tran, "INSERT INTO McAccessGroupUser(ag_id, du_id) SELECT @groupId, @duId WHERE NOT EXISTS (SELECT * FROM McAccessGroupUser WHERE ag_id = @groupId AND du_id = @duId)",
                 "@groupId", groupId, "@duId", duId).ExecuteNonQuery();
         }
 

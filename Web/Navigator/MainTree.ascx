@@ -16,6 +16,7 @@
         'domain_spam': 'Domain/SpamConfig.aspx', 'domain_filter': 'Domain/FilterConfig.aspx', 'domain_calendar': 'Domain/Calendar/CalendarList.aspx',
         'domain_board': 'Domain/Board/BoardList.aspx', 'domain_template': 'Domain/Approval/TemplateList.aspx', 'permit_send': 'Domain/PermitSend/List.aspx'
     };
+    MainTreePages['domain_orga'] = 'Domain/Organization/OrganizationList.aspx';
     function MainTree_NodeClicked(sender, args) {
         var value = args.get_node().get_value() || '';
         var bar = value.indexOf('|');

@@ -46,7 +46,14 @@ namespace Telerik.Web.UI
         public bool Expanded { get; set; }
         public RadTreeNodeCollection Nodes { get; private set; }
         public RadTreeNode ParentNode { get; internal set; }
-        internal RadTreeView TreeView;
+        private RadTreeView _treeView;
+
+        /// <summary>The tree the node is in, also for nodes below the top level.</summary>
+        public RadTreeView TreeView
+        {
+            get { return _treeView ?? (ParentNode != null ? ParentNode.TreeView : null); }
+            internal set { _treeView = value; }
+        }
 
         /// <summary>Takes the node out of its parent's nodes, or the tree's.</summary>
         public void Remove()

@@ -5,7 +5,7 @@ using TABS.MailCarrier.StgBase;
 namespace TABS.MailCarrier.WebSDK.User
 {
     /// <summary>A mail account looked up by its address in the database GlobalConfig names.</summary>
-    public class DomainUser
+    public partial class DomainUser
     {
         private readonly Guid _domainUserId = Guid.Empty;
 

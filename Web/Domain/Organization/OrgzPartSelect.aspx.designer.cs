@@ -1,0 +1,4 @@
+public partial class Domain_Organization_OrgzPartSelect
+{
+    protected Telerik.Web.UI.RadTreeView OrgzTree;
+}
