@@ -28,10 +28,10 @@ public partial class Domain_PermitSend_ConfirmerList : System.Web.UI.Page
         SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);
         Guid crid = WebParam.GetGuidParamValue("crid");
         PermitSend ps = new PermitSend(false);
-        string searchText = "";
-        string datefilter = "";
+        string searchText = SearchTextBox.Text.Trim();
+        string searchField = SearchFieldList.SelectedValue;
         MsgGridView.DataSource = ps.PsConfirmListSelectByConfirmer(conn, crid,
-            (string)ViewState["ListMode"], searchText, datefilter);
+            (string)ViewState["ListMode"], searchField, searchText);
     }
     protected void RadAjaxManager1_AjaxRequest(object sender, Telerik.Web.UI.AjaxRequestEventArgs e)
     {

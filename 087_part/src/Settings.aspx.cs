@@ -35,7 +35,7 @@ public partial class Domain_PermitSend_Settings : System.Web.UI.Page
            
             conn.Open();
 
-            Mcsp.McGlobalConfigUpdate(conn, "PermitSendApply", ApplyCheckBox.Checked?"true":"false");
+            Mcsp.McGlobalConfigUpdate(conn, "PermitSendEnable", ApplyCheckBox.Checked?"true":"false");
             // The numeric box holds a double, so the cast drops any fraction, e.g. 7.9 is saved as
             // 7.
             Mcsp.McGlobalConfigUpdate(conn, "PermitSendRetainDays", ((int)RetainDaysTextBox.Value).ToString());
@@ -81,7 +81,7 @@ public partial class Domain_PermitSend_Settings : System.Web.UI.Page
 
             conn.Open();
 
-            Mcsp.McGlobalConfigGetValue(conn, "PermitSendApply", out val);
+            Mcsp.McGlobalConfigGetValue(conn, "PermitSendEnable", out val);
             // Any stored value other than "true" shows as unchecked.
             ApplyCheckBox.Checked = (val == "true");
             Mcsp.McGlobalConfigGetValue(conn, "PermitSendRetainDays", out val);
@@ -92,7 +92,7 @@ public partial class Domain_PermitSend_Settings : System.Web.UI.Page
             FilterCheckBox1.Checked=((filterFlag &1)>0);
             FilterCheckBox2.Checked=((filterFlag &2)>0);
             
-            Mcsp.McGlobalConfig2GetValue(conn, "PermitSendFilterUrl", ref val);
+            Mcsp.McGlobalConfig2GetValue(conn, "PermitSendFilterUrl", out val);
             FilterUrlTextBox.Text=val;
             Mcsp.McGlobalConfigGetValue(conn, "PermitSendRejectMailApply", out val);
             RejectMailApplyCheckBox.Checked = (val == "true");
@@ -102,7 +102,7 @@ public partial class Domain_PermitSend_Settings : System.Web.UI.Page
             FromNameTextBox.Text = val.Trim();
             Mcsp.McGlobalConfigGetValue(conn, "PermitSendRejectMailSubject", out val);
             SubjectTextBox.Text = val.Trim();
-            Mcsp.McGlobalConfig2GetValue(conn, "PermitSendRejectMailBody", ref val);
+            Mcsp.McGlobalConfig2GetValue(conn, "PermitSendRejectMailBody", out val);
             BodyTextBox.Text = val;
         } finally {
             conn.Close();

@@ -75,6 +75,7 @@ public partial class Domain_PermitSend_List : System.Web.UI.Page, System.Web.Ses
                 return;
             }
             McspPs.PsConfirmRuleDelete(conn, null, id);
+            McspPs.PsConfirmRuleSenderDelete(conn, null, id);
         }
         finally
         {

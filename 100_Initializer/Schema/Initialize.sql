@@ -26,3 +26,21 @@ INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'Pas
 GO
 INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'PasswordMatchRuleCount', N'2')
 GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'PermitSendEnable', N'false')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'PermitSendRetainDays', N'30')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'PermitSendFilterFlag', N'0')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'PermitSendRejectMailApply', N'false')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'PermitSendRejectMailFromAddr', N'')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'PermitSendRejectMailFromName', N'')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'PermitSendRejectMailSubject', N'Rejected: <$src_subject$>')
+GO
+INSERT INTO [dbo].[McGlobalConfig2] ([gc2_attrname], [gc2_attrvalue]) VALUES (N'PermitSendFilterUrl', N'')
+GO
+INSERT INTO [dbo].[McGlobalConfig2] ([gc2_attrname], [gc2_attrvalue]) VALUES (N'PermitSendRejectMailBody', N'Your mail to <$rcpt_addr$> was not permitted by <$confirmer_name$> (<$confirmer_addr$>).')
+GO

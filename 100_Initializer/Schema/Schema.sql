@@ -331,3 +331,64 @@ CREATE TABLE [dbo].[AsSyncKeyCache] (
 	[sc_time] [datetime] NOT NULL
 ) ON [PRIMARY]
 GO
+CREATE TABLE [dbo].[McGlobalConfig2] (
+	[gc2_attrname] [nvarchar] (64) NOT NULL ,
+	[gc2_attrvalue] [ntext] NULL ,
+	CONSTRAINT [PK_McGlobalConfig2] PRIMARY KEY CLUSTERED ([gc2_attrname]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+ALTER TABLE [dbo].[McSmtpS] ADD [ss_reqflag] [int] NOT NULL CONSTRAINT [DF_McSmtpS_ss_reqflag] DEFAULT (0)
+GO
+CREATE TABLE [dbo].[McSmtpsMsgQueue] (
+	[sq_msgid] [uniqueidentifier] NOT NULL ,
+	[sq_flag] [int] NOT NULL ,
+	CONSTRAINT [PK_McSmtpsMsgQueue] PRIMARY KEY CLUSTERED ([sq_msgid]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McMailboxRr] (
+	[mrr_id] [uniqueidentifier] NOT NULL ,
+	[mrr_sendstatus] [int] NOT NULL ,
+	CONSTRAINT [PK_McMailboxRr] PRIMARY KEY CLUSTERED ([mrr_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[PsConfirmRule] (
+	[cr_id] [uniqueidentifier] NOT NULL ,
+	[dm_id] [uniqueidentifier] NOT NULL ,
+	[cr_name] [nvarchar] (256) NULL ,
+	[cr_create] [datetime] NOT NULL ,
+	[cr_modify] [datetime] NOT NULL
+) ON [PRIMARY]
+GO
+CREATE UNIQUE INDEX [IX_PsConfirmRule] ON [dbo].[PsConfirmRule] ([cr_id])
+GO
+CREATE TABLE [dbo].[PsConfirmRuleSender] (
+	[cr_id] [uniqueidentifier] NOT NULL ,
+	[cr_senderid] [uniqueidentifier] NOT NULL ,
+	[cr_sendername] [nvarchar] (256) NULL
+) ON [PRIMARY]
+GO
+CREATE UNIQUE INDEX [IX_PsConfirmRuleSender] ON [dbo].[PsConfirmRuleSender] ([cr_senderid])
+GO
+CREATE TABLE [dbo].[PsConfirmList] (
+	[cl_id] [uniqueidentifier] NOT NULL ,
+	[cl_rulerid] [uniqueidentifier] NOT NULL ,
+	[cl_senderid] [uniqueidentifier] NOT NULL ,
+	[cl_from] [nvarchar] (256) NOT NULL ,
+	[cl_to] [nvarchar] (1024) NOT NULL ,
+	[cl_searchto] [ntext] NULL ,
+	[cl_subject] [nvarchar] (512) NOT NULL ,
+	[cl_date] [datetime] NOT NULL ,
+	[cl_flag] [int] NOT NULL CONSTRAINT [DF_PsConfirmList_cl_flag] DEFAULT (0),
+	[cl_confirmdate] [datetime] NULL ,
+	[cl_count] [int] NOT NULL ,
+	[cl_fl_id] [uniqueidentifier] NOT NULL ,
+	CONSTRAINT [PK_PsConfirmList] PRIMARY KEY CLUSTERED ([cl_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[PsConfirmListMsg] (
+	[cl_id] [uniqueidentifier] NOT NULL ,
+	[cm_msgid] [uniqueidentifier] NOT NULL ,
+	[cm_to] [nvarchar] (256) NOT NULL ,
+	[mrr_id] [uniqueidentifier] NULL
+) ON [PRIMARY]
+GO

@@ -36,10 +36,14 @@ namespace TABS.MailCarrier.AuxLib
             return m.Success ? m.Groups[1].Value : html ?? "";
         }
 
+        /// <summary>What StripBodyTag puts in place of an image loaded from another site (http/https); unset keeps them.</summary>
+        public string NoImageTag { private get; set; }
+
         /// <summary>The text without its body start and end tags.</summary>
         public string StripBodyTag(string html)
         {
-            return Regex.Replace(html ?? "", @"</?body[^>]*>", "", RegexOptions.IgnoreCase);
+            string text = Regex.Replace(html ?? "", @"</?body[^>]*>", "", RegexOptions.IgnoreCase);
+            return NoImageTag == null ? text : Regex.Replace(text, @"<img\b[^>]*\bsrc\s*=\s*[""']?https?:[^>]*>", NoImageTag, RegexOptions.IgnoreCase);
         }
     }
 }

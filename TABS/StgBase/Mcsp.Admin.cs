@@ -112,10 +112,10 @@ namespace TABS.MailCarrier.StgBase
             return Fill(NewCommand(conn, null, "SELECT im_id, im_name, im_status FROM McImap ORDER BY im_name"));
         }
 
-        /// <summary>The MIME type of a file extension (without the dot); null when it has none.</summary>
+        /// <summary>The MIME type of a file extension (with or without the dot); null when it has none.</summary>
         public static void McMimeMapSelectByExt(SqlConnection conn, string ext, out string mime)
         {
-            mime = NewCommand(conn, null, "SELECT mm_mime FROM McMimeMap WHERE mm_ext = @ext", "@ext", ext).ExecuteScalar() as string;
+            mime = NewCommand(conn, null, "SELECT mm_mime FROM McMimeMap WHERE mm_ext = @ext", "@ext", ext.TrimStart('.')).ExecuteScalar() as string;
         }
     }
 }

@@ -37,6 +37,7 @@ namespace TABS.MailCarrier.StgBase
             // A domain's administrators.
             DomainAdmin = DomainOperator,
             DOMAIN = DomainOperator,
+            AdministratorDomain = DomainOperator,
         }
 
         /// <summary>Adds an account; quotas are in bytes.</summary>

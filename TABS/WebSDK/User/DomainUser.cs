@@ -26,5 +26,25 @@ namespace TABS.MailCarrier.WebSDK.User
         {
             get { return _domainUserId; }
         }
+
+        /// <summary>The account of that id; Name and MailAddress stay "" when there is none.</summary>
+        public DomainUser(Guid duId)
+        {
+            using (SqlConnection conn = new SqlConnection(GlobalConfig.ConnString))
+            {
+                System.Data.DataTable t = Mcsp.McDomainUserSelectById2(conn, duId).Tables[0];
+                if (t.Rows.Count == 1)
+                {
+                    _domainUserId = duId;
+                    Name = t.Rows[0]["du_name"] as string ?? "";
+                    MailAddress = t.Rows[0]["du_userId"] + "@" + t.Rows[0]["dm_name"];
+                }
+            }
+        }
+
+        public string Name { get; private set; } = "";
+
+        /// <summary>user@domain.</summary>
+        public string MailAddress { get; private set; } = "";
     }
 }

@@ -1,0 +1,4 @@
+public partial class Domain_PermitSend_List
+{
+    protected Telerik.Web.UI.RadGrid PsGrid;
+}
