@@ -11,7 +11,6 @@ using System.Web.UI.WebControls.WebParts;
 using Telerik.Web.UI;
 using System.Data.SqlClient;
 
-using GlobalAuthority;
 
 using TABS;
 using TABS.MailCarrier.StgBase;

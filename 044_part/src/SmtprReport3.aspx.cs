@@ -13,6 +13,7 @@ using System.Data.SqlClient;
 using TABS.MailCarrier.StgBase;
 using System.Drawing;
 using Telerik.Charting;
+using Telerik.Charting.Styles;
 
 public partial class MailServer_Report_SmtprReport3 : System.Web.UI.Page
 {

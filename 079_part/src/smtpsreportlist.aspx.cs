@@ -5,7 +5,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using Webexpress.WebUtility;
 
 public partial class MailServer_Report_SmtpsReportList : System.Web.UI.Page
 {
@@ -15,11 +14,11 @@ public partial class MailServer_Report_SmtpsReportList : System.Web.UI.Page
     /// </summary>
     protected override void InitializeCulture()
     {
-        if ((WebUser.Valid("root") != true && WebUser.Valid("reseller") != true && WebUser.Valid("user") != true) || ConfigInfo.GetProductFeature("MAILSERVER",WebUser.CurrentUser.ServerIP) != true)
+        if (!Request.IsAuthenticated)
         {
             // Redirect with one argument ends the response, so the culture code below never runs
             // for rejected requests.
-            Response.Redirect("../../login.aspx");
+            Response.Redirect("../../Logon.aspx");
         }
 
         String selectedLanguage = WebUser.CurrentUser.UiLanguage;

@@ -1,7 +1,4 @@
 using System;
-using MySql.Data.MySqlClient;
-using Aimeast.Web.UI.WebControls;
-using MailMaster.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI;
 using System.Web.UI.WebControls;

@@ -331,3 +331,47 @@ CREATE TABLE [dbo].[AsSyncKeyCache] (
 	[sc_time] [datetime] NOT NULL
 ) ON [PRIMARY]
 GO
+CREATE TABLE [dbo].[McSmtprLog] (
+	[sl_id] [bigint] IDENTITY (1, 1) NOT NULL ,
+	[sl_btime] [datetime] NOT NULL ,
+	[sl_etime] [datetime] NOT NULL ,
+	[sl_clientip] [nvarchar] (64) NOT NULL ,
+	[sl_fromaddr] [nvarchar] (256) NULL ,
+	[sl_fromdomain] [nvarchar] (256) NULL ,
+	[sl_spamtype] [int] NOT NULL CONSTRAINT [DF_McSmtprLog_sl_spamtype] DEFAULT (0),
+	CONSTRAINT [PK_McSmtprLog] PRIMARY KEY CLUSTERED ([sl_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+ALTER TABLE [dbo].[McSmtprLog] ADD [sl_auth] [int] NOT NULL CONSTRAINT [DF_McSmtprLog_sl_auth] DEFAULT (0)
+GO
+CREATE TABLE [dbo].[McSmtpsLog] (
+	[sl_id] [bigint] IDENTITY (1, 1) NOT NULL ,
+	[sl_time] [datetime] NOT NULL ,
+	[sl_from] [nvarchar] (256) NULL ,
+	[sl_to] [nvarchar] (256) NULL ,
+	[sl_from_domain] [nvarchar] (256) NULL ,
+	[sl_to_domain] [nvarchar] (256) NULL ,
+	[sl_errtype] [int] NOT NULL CONSTRAINT [DF_McSmtpsLog_sl_errtype] DEFAULT (0),
+	[sl_bytes] [int] NOT NULL CONSTRAINT [DF_McSmtpsLog_sl_bytes] DEFAULT (0),
+	CONSTRAINT [PK_McSmtpsLog] PRIMARY KEY CLUSTERED ([sl_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McWebAccessLog] (
+	[wl_id] [bigint] IDENTITY (1, 1) NOT NULL ,
+	[wl_time] [datetime] NOT NULL ,
+	[wl_domain] [uniqueidentifier] NULL ,
+	[wl_ip] [nvarchar] (64) NULL ,
+	[wl_loginaddr] [nvarchar] (256) NULL ,
+	[wl_operation] [int] NOT NULL ,
+	CONSTRAINT [PK_McWebAccessLog] PRIMARY KEY CLUSTERED ([wl_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McWebAccessLock] (
+	[wlk_id] [int] IDENTITY (1, 1) NOT NULL ,
+	[wlk_email] [nvarchar] (256) NOT NULL ,
+	[wlk_ip] [nvarchar] (64) NULL ,
+	[wlk_failcount] [int] NOT NULL CONSTRAINT [DF_McWebAccessLock_wlk_failcount] DEFAULT (0),
+	[wlk_locktime] [datetime] NULL ,
+	CONSTRAINT [PK_McWebAccessLock] PRIMARY KEY CLUSTERED ([wlk_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO

@@ -25,6 +25,7 @@ sealed class Render : TSqlFragmentVisitor
 
     public override void Visit(TSqlFragment n)
     {
+        if (n is BooleanComparisonExpression bc) MarkDates(bc);
         bool hook = n switch
         {
             QuerySpecification q => q.TopRowFilter != null,
@@ -36,6 +37,24 @@ sealed class Render : TSqlFragmentVisitor
         if (!hook) return;
         if (!hooks.TryGetValue(n.FirstTokenIndex, out var list)) hooks[n.FirstTokenIndex] = list = new();
         list.Add(n);
+    }
+
+    // A date written as text (M/d/yyyy, yyyy/M/d; '-' or '.' between) compared with a value, as
+    // SQL Server (DATEFORMAT mdy) reads it: it becomes the stored form, so text comparison holds.
+    readonly Dictionary<int, string> dates = new();
+
+    void MarkDates(BooleanComparisonExpression bc)
+    {
+        foreach (var side in new[] { bc.FirstExpression, bc.SecondExpression })
+        {
+            if (side is not StringLiteral sl) continue;
+            var m = System.Text.RegularExpressions.Regex.Match(sl.Value.Trim(), @"^(?:(\d{1,2})[/.-](\d{1,2})[/.-](\d{4})|(\d{4})[/.-](\d{1,2})[/.-](\d{1,2}))$");
+            if (!m.Success) continue;
+            int y = int.Parse(m.Groups[3].Success ? m.Groups[3].Value : m.Groups[4].Value);
+            int mo = int.Parse(m.Groups[1].Success ? m.Groups[1].Value : m.Groups[5].Value);
+            int d = int.Parse(m.Groups[2].Success ? m.Groups[2].Value : m.Groups[6].Value);
+            if (mo is >= 1 and <= 12 && d >= 1 && d <= DateTime.DaysInMonth(y, mo)) dates[sl.FirstTokenIndex] = Conv.Fmt(new DateTime(y, mo, d));
+        }
     }
 
     public static string Q(string name) => "\"" + name.Replace("\"", "\"\"") + "\"";
@@ -74,6 +93,7 @@ sealed class Render : TSqlFragmentVisitor
             {
                 case TSqlTokenType.Semicolon: break;
                 case TSqlTokenType.QuotedIdentifier: sb.Append(tok.Text[0] == '[' ? Q(tok.Text[1..^1].Replace("]]", "]")) : tok.Text); break;
+                case TSqlTokenType.AsciiStringLiteral when dates.TryGetValue(i, out var date): sb.Append(Lit(date)); break;
                 case TSqlTokenType.UnicodeStringLiteral: sb.Append(tok.Text[1..]); break;
                 // '{...}' is a GUID as SQL Server also reads it; stored GUIDs have no braces.
                 case TSqlTokenType.AsciiStringLiteral when System.Guid.TryParseExact(tok.Text[1..^1], "B", out var g):

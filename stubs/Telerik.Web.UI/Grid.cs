@@ -303,7 +303,7 @@ namespace Telerik.Web.UI
             int index = 0;
             foreach (object row in Rows(DataSource))
             {
-                GridDataItem item = new GridDataItem(_master, index) { ID = "Item" + index, DataItem = row };
+                GridDataItem item = new GridEditableItem(_master, index) { ID = "Item" + index, DataItem = row };
                 GridDataKey key = new GridDataKey();
                 foreach (string name in _master.DataKeyNames)
                 {
@@ -315,6 +315,7 @@ namespace Telerik.Web.UI
                     column.BindCell(item[column.Name], item);
                 }
                 AddItem(item, true);
+                ItemBound(item);
                 index++;
             }
             if (index == 0)
@@ -323,6 +324,7 @@ namespace Telerik.Web.UI
                 none.WholeRow().Text = _master.NoMasterRecordsText;
                 _table.Rows.Add(none);
             }
+            Bound();
         }
 
         private void AddItem(GridItem item, bool bind)
@@ -358,6 +360,9 @@ namespace Telerik.Web.UI
                         break;
                     case "Delete":
                         if (DeleteCommand != null) DeleteCommand(this, e);
+                        break;
+                    default:
+                        OtherCommand(e);
                         break;
                 }
             }
