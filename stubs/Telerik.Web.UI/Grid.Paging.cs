@@ -110,6 +110,9 @@ namespace Telerik.Web.UI
         /// <summary>After the rows: the pager, when the grid pages.</summary>
         private void Bound()
         {
+            // The rows are built anew from the data on every request, so their state is not kept:
+            // kept state would go by position to rows of another shape once the row count changes.
+            _table.EnableViewState = false;
             if (!AllowPaging) return;
             GridItem pager = new GridItem(_master, -1) { ID = "Pager", CssClass = "rgPager" };
             TableCell cell = pager.WholeRow();
