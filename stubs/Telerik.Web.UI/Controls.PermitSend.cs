@@ -306,12 +306,6 @@ namespace Telerik.Web.UI
     {
         public bool AllowMultiRowSelection { get; set; }
 
-        public int CurrentPageIndex
-        {
-            get { return (int?)ViewState["PageIndex"] ?? 0; }
-            set { ViewState["PageIndex"] = value; }
-        }
-
         /// <summary>The rows whose check boxes were ticked in the page posted back.</summary>
         public List<GridItem> SelectedItems
         {
