@@ -12,6 +12,9 @@ using TABS.MailCarrier.AuxLib;
 /// </summary>
 public class WebUtil
 {
+    /// <summary>The admin access log's operation codes (9: a change made by an admin).</summary>
+    public enum ActionType { McspAdmin = 9 }
+
     public WebUtil()
     {
     }

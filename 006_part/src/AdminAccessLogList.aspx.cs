@@ -8,7 +8,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Telerik.Web.UI;
-using TABS.Util;
 using TABS.MailCarrier.StgBase;
 
 public partial class SysAdmin_AdminAccessLogList : System.Web.UI.Page

@@ -138,16 +138,20 @@ public class SysAdmin_AdminConfig : System.Web.UI.Page, IRequiresSessionState
             conn.Open();
 
             string userPassword = "";
+            string userId = AdminIdTextBox.Text.Trim();
             if (OnewayPassword.Applied)
             {
-                userPassword = OnewayPassword.GetSha256Hash(AdminIdTextBox.Text, PwdTextBox1.Text);
+                userPassword = OnewayPassword.GetSha256Hash(userId, PwdTextBox1.Text);
+            }
+            else if (GlobalConfig.GetAppValue("UseEncryptPassword", "false") == "true")
+            {
+                userPassword = CryptPassword.Encrypt(PwdTextBox1.Text);
             }
             else
             {
                 userPassword = PwdTextBox1.Text;
             }
 
-            string userId = AdminIdTextBox.Text.Trim();
             Mcsp.McSystemAdminInsert(conn, userId, userPassword, DescTextBox.Text);
             Mcsp.McAdminAccessLogInsert(conn, null, WebUtil.GetClientIP(), WebUser.CurrentUser.UserId, (short)WebUtil.ActionType.McspAdmin, string.Format("시스템 관리 계정 생성: {0}", userId));
             GotoListPage();

@@ -32,7 +32,7 @@ public partial class SysAdmin_AdminList : System.Web.UI.Page
         _isSa = (admin.GroupType == Mcsp.AccessGroupType.SYSTEM && admin.UserId == "sa");
         if (!_isSa)
         {
-            Response.Redirect("AdminInfo.aspx");
+            Response.Redirect("admininfo.aspx");
         }
     }
 

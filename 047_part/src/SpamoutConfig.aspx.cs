@@ -7,7 +7,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Data.SqlClient;
 using TABS;
-using TABS.MailCarrier.MivonexBase;
+using TABS.MailCarrier.StgBase;
 
 public class Spamout_SpamoutConfig : System.Web.UI.Page
 {

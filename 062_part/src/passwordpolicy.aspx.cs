@@ -13,7 +13,6 @@ using Telerik.Web.UI;
 
 using TABS.MailCarrier;
 using TABS.MailCarrier.StgBase;
-using TABS.MailCarrier.WebSDK.Mail;
 using TABS.MailCarrier.WebSDK.User;
 
 public class Domain_PasswordPolicy : System.Web.UI.Page

@@ -10,6 +10,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Data.SqlClient;
 
 using TABS;
+using ASP;
 using TABS.MailCarrier.StgBase;
 
 using Telerik.Web.UI;

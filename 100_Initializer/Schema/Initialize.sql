@@ -26,3 +26,19 @@ INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'Pas
 GO
 INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'PasswordMatchRuleCount', N'2')
 GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'AvEngine', N'clamav')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'DenyRecvMalware', N'true')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'DenyRecvDangerousScript', N'false')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'UnsafeAttach', N'exe;com;bat;pif;scr;vbs;cmd')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'UnsafeAttach2', N'')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'DenyRecvVbaScript', N'false')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'SpamoutEngineVersion', N'1.0')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'SpamoutCorpusVersion', N'1')
+GO

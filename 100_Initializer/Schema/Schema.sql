@@ -331,3 +331,35 @@ CREATE TABLE [dbo].[AsSyncKeyCache] (
 	[sc_time] [datetime] NOT NULL
 ) ON [PRIMARY]
 GO
+ALTER TABLE [dbo].[McGlobal] ADD [UseAv] [int] NOT NULL CONSTRAINT [DF_McGlobal_UseAv] DEFAULT (0)
+GO
+ALTER TABLE [dbo].[McGlobal] ADD [SpamLimit] [float] NOT NULL CONSTRAINT [DF_McGlobal_SpamLimit] DEFAULT (5)
+GO
+ALTER TABLE [dbo].[McGlobal] ADD [HamLimit] [float] NOT NULL CONSTRAINT [DF_McGlobal_HamLimit] DEFAULT (15)
+GO
+ALTER TABLE [dbo].[McGlobal] ADD [KeepSoMailDay] [int] NOT NULL CONSTRAINT [DF_McGlobal_KeepSoMailDay] DEFAULT (30)
+GO
+CREATE TABLE [dbo].[McSpamoutCorpus] (
+	[dm_id] [uniqueidentifier] NOT NULL ,
+	[so_word] [nvarchar] (256) NOT NULL ,
+	[so_ham] [int] NOT NULL ,
+	[so_spam] [int] NOT NULL ,
+	CONSTRAINT [PK_McSpamoutCorpus] PRIMARY KEY CLUSTERED ([dm_id], [so_word]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McSpamoutMsg] (
+	[sm_id] [uniqueidentifier] NOT NULL ,
+	[fg_id] [uniqueidentifier] NULL ,
+	[sm_type] [int] NOT NULL ,
+	[sm_learned] [int] NOT NULL ,
+	[sm_time] [datetime] NOT NULL ,
+	CONSTRAINT [PK_McSpamoutMsg] PRIMARY KEY CLUSTERED ([sm_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McBlockedIP] (
+	[bi_ip] [nvarchar] (64) NOT NULL ,
+	[bi_category] [int] NOT NULL ,
+	[bi_time] [datetime] NOT NULL ,
+	CONSTRAINT [PK_McBlockedIP] PRIMARY KEY CLUSTERED ([bi_ip]) ON [PRIMARY]
+) ON [PRIMARY]
+GO

@@ -37,6 +37,10 @@ namespace TABS.MailCarrier.StgBase
             // A domain's administrators.
             DomainAdmin = DomainOperator,
             DOMAIN = DomainOperator,
+            SYSTEM = ROOTGROUP,
+            Admin = ROOTGROUP,
+            Config = ROOTGROUP,
+            GlobalAdministrator = ROOTGROUP,
         }
 
         /// <summary>Adds an account; quotas are in bytes.</summary>

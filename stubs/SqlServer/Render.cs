@@ -79,6 +79,10 @@ sealed class Render : TSqlFragmentVisitor
                 case TSqlTokenType.AsciiStringLiteral when System.Guid.TryParseExact(tok.Text[1..^1], "B", out var g):
                     sb.Append(Lit(g.ToString().ToUpperInvariant()));
                     break;
+                // 'M/d/yyyy' is a date as SQL Server (us_english, mdy) reads it; stored dates are yyyy-MM-dd.
+                case TSqlTokenType.AsciiStringLiteral when DateTime.TryParseExact(tok.Text[1..^1], "M/d/yyyy", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out var day):
+                    sb.Append(Lit(day.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture)));
+                    break;
                 case TSqlTokenType.HexLiteral:
                     var hex = tok.Text[2..];
                     sb.Append("X'").Append(hex.Length % 2 == 1 ? "0" + hex : hex).Append('\'');

@@ -142,18 +142,19 @@ namespace Telerik.Web.UI
         }
     }
 
-    public partial class GridDataItem : GridItem
+    /// <summary>A data row's cells by column (as in the vendor's grid, a data item is an editable item).</summary>
+    public partial class GridEditableItem : GridItem
     {
         private readonly Dictionary<string, TableCell> _cells = new Dictionary<string, TableCell>();
 
-        public GridDataItem(GridTableView owner, int itemIndex) : base(owner, itemIndex)
+        public GridEditableItem(GridTableView owner, int itemIndex) : base(owner, itemIndex)
         {
             foreach (GridColumn column in owner.Columns)
             {
                 TableCell cell = new TableCell();
                 Cells.Add(cell);
                 _cells[column.Name] = cell;
-                column.InitializeCell(cell, this);
+                column.InitializeCell(cell, this as GridDataItem);
             }
         }
 
@@ -163,9 +164,9 @@ namespace Telerik.Web.UI
         }
     }
 
-    public partial class GridEditableItem : GridDataItem
+    public partial class GridDataItem : GridEditableItem
     {
-        public GridEditableItem(GridTableView owner, int itemIndex) : base(owner, itemIndex) { }
+        public GridDataItem(GridTableView owner, int itemIndex) : base(owner, itemIndex) { }
     }
 
     public partial class GridEditFormItem : GridItem
