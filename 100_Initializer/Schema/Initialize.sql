@@ -44,3 +44,19 @@ INSERT INTO [dbo].[McGlobalConfig2] ([gc2_attrname], [gc2_attrvalue]) VALUES (N'
 GO
 INSERT INTO [dbo].[McGlobalConfig2] ([gc2_attrname], [gc2_attrvalue]) VALUES (N'PermitSendRejectMailBody', N'Your mail to <$rcpt_addr$> was not permitted by <$confirmer_name$> (<$confirmer_addr$>).')
 GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'AvEngine', N'clamav')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'DenyRecvMalware', N'true')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'DenyRecvDangerousScript', N'false')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'UnsafeAttach', N'exe;com;bat;pif;scr;vbs;cmd')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'UnsafeAttach2', N'')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'DenyRecvVbaScript', N'false')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'SpamoutEngineVersion', N'1.0')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'SpamoutCorpusVersion', N'1')
+GO

@@ -38,6 +38,10 @@ namespace TABS.MailCarrier.StgBase
             DomainAdmin = DomainOperator,
             DOMAIN = DomainOperator,
             AdministratorDomain = DomainOperator,
+            SYSTEM = ROOTGROUP,
+            Admin = ROOTGROUP,
+            Config = ROOTGROUP,
+            GlobalAdministrator = ROOTGROUP,
         }
 
         /// <summary>Adds an account; quotas are in bytes.</summary>

@@ -1,6 +1,6 @@
-// Stand-in for Telerik.Web.UI's tab strip, multi-page, combo and list boxes, numeric text box,
+// Stand-in for Telerik.Web.UI's combo and list boxes, numeric text box,
 // AJAX panel and tool bar (the send permission pages use them), as plain HTML form fields that post
-// their values back, and the grid's row selection (a check box column) and page index.
+// their values back, and the grid's row selection (a check box column).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -11,67 +11,6 @@ using System.Web.UI.WebControls;
 
 namespace Telerik.Web.UI
 {
-    public partial class RadTab
-    {
-        public string Text { get; set; } = "";
-    }
-
-    /// <summary>Tab labels; a click shows the page view of the same index in the multi-page MultiPageID names.</summary>
-    [ParseChildren(true), PersistChildren(false)]
-    public partial class RadTabStrip : WebControl
-    {
-        public RadTabStrip() : base(HtmlTextWriterTag.Div) { }
-
-        [PersistenceMode(PersistenceMode.InnerProperty)]
-        public List<RadTab> Tabs { get; } = new List<RadTab>();
-
-        public string MultiPageID { get; set; } = "";
-        public int SelectedIndex { get; set; }
-
-        protected override void RenderContents(HtmlTextWriter writer)
-        {
-            Control pages = MultiPageID == "" ? null : NamingContainer.FindControl(MultiPageID);
-            for (int i = 0; i < Tabs.Count; i++)
-            {
-                writer.AddAttribute(HtmlTextWriterAttribute.Type, "button");
-                if (pages != null)
-                {
-                    writer.AddAttribute(HtmlTextWriterAttribute.Onclick, string.Format(
-                        "var v=document.getElementById('{0}').children;for(var i=0;i<v.length;i++)v[i].style.display=i=={1}?'':'none';", pages.ClientID, i));
-                }
-                writer.AddStyleAttribute("font-weight", i == SelectedIndex ? "bold" : "normal");
-                writer.RenderBeginTag(HtmlTextWriterTag.Button);
-                writer.WriteEncodedText(Tabs[i].Text);
-                writer.RenderEndTag();
-            }
-        }
-    }
-
-    /// <summary>Page views, the SelectedIndex one shown.</summary>
-    [ParseChildren(false), PersistChildren(true)]
-    public partial class RadMultiPage : WebControl
-    {
-        public RadMultiPage() : base(HtmlTextWriterTag.Div) { }
-
-        public int SelectedIndex { get; set; }
-
-        protected override void RenderContents(HtmlTextWriter writer)
-        {
-            int i = 0;
-            foreach (Control c in Controls)
-            {
-                if (c is RadPageView) ((RadPageView)c).Style["display"] = i++ == SelectedIndex ? "" : "none";
-                c.RenderControl(writer);
-            }
-        }
-    }
-
-    [ParseChildren(false), PersistChildren(true)]
-    public partial class RadPageView : WebControl
-    {
-        public RadPageView() : base(HtmlTextWriterTag.Div) { }
-    }
-
     /// <summary>A panel whose ajax request is an ordinary postback carrying its argument.</summary>
     [ParseChildren(false), PersistChildren(true)]
     public partial class RadAjaxPanel : WebControl, IPostBackEventHandler

@@ -98,7 +98,7 @@ namespace Telerik.Web.UI
                 int index = 0;
                 foreach (object data in Rows(detail.DataSource))
                 {
-                    GridDataItem child = new GridEditableItem(detail, index) { ID = item.ID + "_Detail" + index, DataItem = data };
+                    GridDataItem child = new GridDataItem(detail, index) { ID = item.ID + "_Detail" + index, DataItem = data };
                     foreach (GridColumn column in detail.Columns) column.BindCell(child[column.Name], child);
                     nested.Rows.Add(child);
                     child.DataBind();

@@ -11,7 +11,8 @@
     <telerik:RadScriptManager ID="RadScriptManager1" runat="server" />
     <h3><asp:Label ID="TitleLabel" runat="server" Text="Send permission settings" /></h3>
     <telerik:RadTabStrip ID="RadTabStrip1" runat="server" MultiPageID="RadMultiPage1" SelectedIndex="0">
-        <Tabs><telerik:RadTab Text="General" /><telerik:RadTab Text="Reject mail" /></Tabs>
+        <telerik:RadTab ID="Tab1" runat="server" Text="General" />
+        <telerik:RadTab ID="Tab2" runat="server" Text="Reject mail" />
     </telerik:RadTabStrip>
     <telerik:RadMultiPage ID="RadMultiPage1" runat="server" SelectedIndex="0">
         <telerik:RadPageView ID="PageView1" runat="server">
