@@ -107,7 +107,7 @@ public class MailServer_SenderQueue : System.Web.UI.UserControl {
     }
 
     protected void DeleteButton_Click(object sender, EventArgs e) {
-        SqlConnection cnn = new SqlConnection(TABS.GlobalConfig.ConnString);
+        SqlConnection cnn = new SqlConnection(GlobalConfig.ConnString);
         DataSet ds;
 
         bool done = true;
@@ -136,7 +136,7 @@ public class MailServer_SenderQueue : System.Web.UI.UserControl {
     }
 
     protected void LoadMsgQueueLength(){
-        SqlConnection cnn = new SqlConnection(TABS.GlobalConfig.ConnString);
+        SqlConnection cnn = new SqlConnection(GlobalConfig.ConnString);
         try {
             cnn.Open();
             int length = TABS.MailCarrier.StgBase.Mcsp.McSmtpsMsgQueueSelectLength(cnn, _smtpsId);

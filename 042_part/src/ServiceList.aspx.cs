@@ -8,7 +8,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using TABS.MailCarrier.Console;
 using System.Threading;
-using TABS.MailCarrier.StgBase.Mcsp;
+using static TABS.MailCarrier.StgBase.Mcsp;
 
 public partial class MailServer_ServiceList : System.Web.UI.Page, IRequiresSessionState
 {

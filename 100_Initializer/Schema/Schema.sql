@@ -331,3 +331,108 @@ CREATE TABLE [dbo].[AsSyncKeyCache] (
 	[sc_time] [datetime] NOT NULL
 ) ON [PRIMARY]
 GO
+ALTER TABLE [dbo].[McGlobal] ADD [KeepSmtpRLogDay] [int] NOT NULL CONSTRAINT [DF_McGlobal_KeepSmtpRLogDay] DEFAULT (30)
+GO
+ALTER TABLE [dbo].[McGlobal] ADD [KeepSmtpSLogDay] [int] NOT NULL CONSTRAINT [DF_McGlobal_KeepSmtpSLogDay] DEFAULT (30)
+GO
+ALTER TABLE [dbo].[McGlobal] ADD [KeepPop3LogDay] [int] NOT NULL CONSTRAINT [DF_McGlobal_KeepPop3LogDay] DEFAULT (30)
+GO
+ALTER TABLE [dbo].[McGlobal] ADD [KeepWebLogDay] [int] NOT NULL CONSTRAINT [DF_McGlobal_KeepWebLogDay] DEFAULT (30)
+GO
+ALTER TABLE [dbo].[McGlobal] ADD [KeepEventLogDay] [int] NOT NULL CONSTRAINT [DF_McGlobal_KeepEventLogDay] DEFAULT (30)
+GO
+ALTER TABLE [dbo].[McGlobal] ADD [KeepSendFailMailDay] [int] NOT NULL CONSTRAINT [DF_McGlobal_KeepSendFailMailDay] DEFAULT (7)
+GO
+ALTER TABLE [dbo].[McGlobal] ADD [KeepTrashboxDay] [int] NOT NULL CONSTRAINT [DF_McGlobal_KeepTrashboxDay] DEFAULT (7)
+GO
+ALTER TABLE [dbo].[McPop3] ADD [p3_reqflag] [int] NOT NULL CONSTRAINT [DF_McPop3_p3_reqflag] DEFAULT (0)
+GO
+ALTER TABLE [dbo].[McPop3] ADD [p3_ip] [nvarchar] (64) NOT NULL CONSTRAINT [DF_McPop3_p3_ip] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McPop3] ADD [p3_port] [int] NOT NULL CONSTRAINT [DF_McPop3_p3_port] DEFAULT (110)
+GO
+ALTER TABLE [dbo].[McPop3] ADD [p3_ssl_port] [int] NOT NULL CONSTRAINT [DF_McPop3_p3_ssl_port] DEFAULT (995)
+GO
+ALTER TABLE [dbo].[McPop3] ADD [p3_authType] [int] NOT NULL CONSTRAINT [DF_McPop3_p3_authType] DEFAULT (3)
+GO
+ALTER TABLE [dbo].[McPop3] ADD [p3_listenType] [int] NOT NULL CONSTRAINT [DF_McPop3_p3_listenType] DEFAULT (0)
+GO
+ALTER TABLE [dbo].[McPop3] ADD [p3_listenAllowIps] [nvarchar] (4000) NOT NULL CONSTRAINT [DF_McPop3_p3_listenAllowIps] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McPop3] ADD [p3_listenDenyIps] [nvarchar] (4000) NOT NULL CONSTRAINT [DF_McPop3_p3_listenDenyIps] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McPop3] ADD [p3_uselock] [int] NOT NULL CONSTRAINT [DF_McPop3_p3_uselock] DEFAULT (0)
+GO
+ALTER TABLE [dbo].[McPop3] ADD [p3_locktime] [int] NOT NULL CONSTRAINT [DF_McPop3_p3_locktime] DEFAULT (600)
+GO
+ALTER TABLE [dbo].[McPop3] ADD [p3_lockfail] [int] NOT NULL CONSTRAINT [DF_McPop3_p3_lockfail] DEFAULT (5)
+GO
+ALTER TABLE [dbo].[McPop3] ADD [p3_intranet] [int] NOT NULL CONSTRAINT [DF_McPop3_p3_intranet] DEFAULT (0)
+GO
+ALTER TABLE [dbo].[McPop3] ADD [p3_intranet_ips] [nvarchar] (4000) NOT NULL CONSTRAINT [DF_McPop3_p3_intranet_ips] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McPop3] ADD [p3_etcflag] [int] NOT NULL CONSTRAINT [DF_McPop3_p3_etcflag] DEFAULT (1)
+GO
+ALTER TABLE [dbo].[McSmtpR] ADD [sr_dnsIp1] [nvarchar] (64) NOT NULL CONSTRAINT [DF_McSmtpR_sr_dnsIp1] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McSmtpR] ADD [sr_dnsIp2] [nvarchar] (64) NOT NULL CONSTRAINT [DF_McSmtpR_sr_dnsIp2] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McSmtpR] ADD [sr_relayType] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_relayType] DEFAULT (1)
+GO
+ALTER TABLE [dbo].[McSmtpR] ADD [sr_relayAllowIps] [nvarchar] (4000) NOT NULL CONSTRAINT [DF_McSmtpR_sr_relayAllowIps] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McSmtpR] ADD [sr_relayDenyIps] [nvarchar] (4000) NOT NULL CONSTRAINT [DF_McSmtpR_sr_relayDenyIps] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McSmtpR] ADD [sr_etcflag] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_etcflag] DEFAULT (1)
+GO
+ALTER TABLE [dbo].[McSmtpR] ADD [sr_blockDomains] [nvarchar] (4000) NOT NULL CONSTRAINT [DF_McSmtpR_sr_blockDomains] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McSmtpR] ADD [sr_blockRetFrom] [nvarchar] (256) NOT NULL CONSTRAINT [DF_McSmtpR_sr_blockRetFrom] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McSmtpR] ADD [sr_blockRetSubject] [nvarchar] (256) NOT NULL CONSTRAINT [DF_McSmtpR_sr_blockRetSubject] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McSmtpR] ADD [sr_blockRetMsg] [nvarchar] (4000) NOT NULL CONSTRAINT [DF_McSmtpR_sr_blockRetMsg] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McSmtpS] ADD [ss_reqflag] [int] NOT NULL CONSTRAINT [DF_McSmtpS_ss_reqflag] DEFAULT (0)
+GO
+ALTER TABLE [dbo].[McSmtpS] ADD [ss_ip] [nvarchar] (64) NOT NULL CONSTRAINT [DF_McSmtpS_ss_ip] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McSmtpS] ADD [ss_outbound] [int] NOT NULL CONSTRAINT [DF_McSmtpS_ss_outbound] DEFAULT (0)
+GO
+ALTER TABLE [dbo].[McSmtpS] ADD [ss_outboundIp] [nvarchar] (64) NOT NULL CONSTRAINT [DF_McSmtpS_ss_outboundIp] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McSmtpS] ADD [ss_outboundPort] [int] NOT NULL CONSTRAINT [DF_McSmtpS_ss_outboundPort] DEFAULT (25)
+GO
+ALTER TABLE [dbo].[McSmtpS] ADD [ss_outboundId] [nvarchar] (256) NOT NULL CONSTRAINT [DF_McSmtpS_ss_outboundId] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McSmtpS] ADD [ss_outboundPwd] [nvarchar] (256) NOT NULL CONSTRAINT [DF_McSmtpS_ss_outboundPwd] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McSmtpS] ADD [ss_etcflag] [int] NOT NULL CONSTRAINT [DF_McSmtpS_ss_etcflag] DEFAULT (1)
+GO
+ALTER TABLE [dbo].[McSmtpS] ADD [ss_translog] [int] NOT NULL CONSTRAINT [DF_McSmtpS_ss_translog] DEFAULT (0)
+GO
+ALTER TABLE [dbo].[McSmtpS] ADD [ss_retFrom] [nvarchar] (256) NOT NULL CONSTRAINT [DF_McSmtpS_ss_retFrom] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McSmtpS] ADD [ss_retSubject] [nvarchar] (256) NOT NULL CONSTRAINT [DF_McSmtpS_ss_retSubject] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McSmtpS] ADD [ss_retMsg] [nvarchar] (4000) NOT NULL CONSTRAINT [DF_McSmtpS_ss_retMsg] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McSmtpS] ADD [ss_helo] [nvarchar] (256) NOT NULL CONSTRAINT [DF_McSmtpS_ss_helo] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McSmtpS] ADD [ss_tls] [int] NOT NULL CONSTRAINT [DF_McSmtpS_ss_tls] DEFAULT (0)
+GO
+CREATE TABLE [dbo].[McIp4DomesticUserDefined] (
+	[mi_sip] [bigint] NOT NULL ,
+	[mi_eip] [bigint] NOT NULL ,
+	[mi_snoip] [nvarchar] (64) NOT NULL ,
+	[mi_enoip] [nvarchar] (64) NOT NULL
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McSmtpsMsgQueue] (
+	[sq_msgid] [uniqueidentifier] NOT NULL ,
+	[ss_id] [uniqueidentifier] NOT NULL ,
+	[fg_id] [uniqueidentifier] NOT NULL ,
+	[sq_flag] [int] NOT NULL CONSTRAINT [DF_McSmtpsMsgQueue_sq_flag] DEFAULT (0),
+	CONSTRAINT [PK_McSmtpsMsgQueue] PRIMARY KEY CLUSTERED ([sq_msgid]) ON [PRIMARY]
+) ON [PRIMARY]
+GO

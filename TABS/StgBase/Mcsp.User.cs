@@ -37,6 +37,8 @@ namespace TABS.MailCarrier.StgBase
             // A domain's administrators.
             DomainAdmin = DomainOperator,
             DOMAIN = DomainOperator,
+            SuAdministrator = ROOTGROUP,
+            EntireAdmin = ROOTGROUP,
         }
 
         /// <summary>Adds an account; quotas are in bytes.</summary>

@@ -14,7 +14,8 @@
         'license': 'Etc/License.aspx',
         'domain_cfg': 'Domain/DomainConfig.aspx', 'domain_user': 'Domain/User/UserList.aspx', 'domain_mlist': 'Domain/Mailing/MailingList.aspx',
         'domain_spam': 'Domain/SpamConfig.aspx', 'domain_filter': 'Domain/FilterConfig.aspx', 'domain_calendar': 'Domain/Calendar/CalendarList.aspx',
-        'domain_board': 'Domain/Board/BoardList.aspx', 'domain_template': 'Domain/Approval/TemplateList.aspx', 'permit_send': 'Domain/PermitSend/List.aspx'
+        'domain_board': 'Domain/Board/BoardList.aspx', 'domain_template': 'Domain/Approval/TemplateList.aspx', 'permit_send': 'Domain/PermitSend/List.aspx',
+        'smtpr': 'MailServer/SmtprConfig.aspx', 'smtps': 'MailServer/SmtpsConfig.aspx'
     };
     function MainTree_NodeClicked(sender, args) {
         var value = args.get_node().get_value() || '';
