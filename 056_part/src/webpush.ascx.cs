@@ -87,7 +87,7 @@ public partial class MailServer_WebPush : System.Web.UI.UserControl
     {
 	// Call WebPush Generate Key Executable
 	System.Diagnostics.Process webpushCreateKeyProcess = new System.Diagnostics.Process();
-        webpushCreateKeyProcess.StartInfo.FileName = AppSetting.AppPath + "\\Tools\\WebPush\\mc7webpush.exe";
+        webpushCreateKeyProcess.StartInfo.FileName = System.IO.Path.Combine(AppSetting.AppPath, "Tools", "WebPush", "mc7webpush.exe");
         webpushCreateKeyProcess.StartInfo.Arguments = "createkey";
         webpushCreateKeyProcess.StartInfo.RedirectStandardOutput = true;
         webpushCreateKeyProcess.StartInfo.RedirectStandardInput = false;

@@ -32,31 +32,5 @@ INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'Pro
 GO
 INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'ProtectServerSendQueueThreshold', N'1024')
 GO
-INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'NotifyStorageUsageApply', N'false')
-GO
-INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'NotifyAdminEmails', N'')
-GO
-INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'NotifyMailboxLimitApply', N'false')
-GO
-INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'NotifyMailboxLimitPercent', N'90')
-GO
-INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'NotifyPwdExpireApply', N'false')
-GO
-INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'NotifyPwdExpireDays', N'7')
-GO
-INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'AutoPop3Retrieval', N'false')
-GO
-INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'AutoPop3RetrInterval', N'10')
-GO
-INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'AutoPop3MaxRetrCount', N'10')
-GO
-INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'AutoPop3RetrTimeoutSec', N'30')
-GO
 INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'RemoveAllMsgRetainDays', N'0')
-GO
-INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'WebPushApply', N'false')
-GO
-INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'WebPushAppServerPublicKey', N'')
-GO
-INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'WebPushAppServerPrivateKey', N'')
 GO
