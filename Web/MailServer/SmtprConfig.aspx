@@ -10,14 +10,15 @@
     <script type="text/javascript">
         // After the server applied the settings: says so, then loads the page afresh from the database.
         function OptionChangeApplied() { window.setTimeout(function () { alert("The settings were applied."); window.location.replace(window.location.href); }, 0); }
-        // Asks for an address, "address,mask" or "first-last" and adds it as a tagged list entry.
+        // Asks for an address, "address/mask" or "first-last" and adds it as a tagged list entry, through the
+        // ajax manager's postback (the ScriptManager's $find does not know the manager).
         function AddIpEntry(prefix) {
             var s = prompt("Address, address/mask or first-last address"); if (!s) return false;
             var m = s.split("/"), r = s.split("-"), value, text;
             if (m.length == 2) { value = "b" + m[0] + "," + m[1]; text = m[0] + "(" + m[1] + ")"; }
             else if (r.length == 2) { value = "c" + r[0] + "," + r[1]; text = r[0] + "~" + r[1]; }
             else { value = "a" + s; text = s; }
-            $find("RadAjaxManager1").ajaxRequest(prefix + "|" + text + "|" + value);
+            __doPostBack("RadAjaxManager1", prefix + "|" + text + "|" + value);
             return false;
         }
     </script>

@@ -3,7 +3,7 @@
     function Ip4Domestic_Add() {
         var ip1 = prompt("First address of the range"); if (!ip1) return false;
         var ip2 = prompt("Last address of the range", ip1); if (!ip2) return false;
-        $find("RadAjaxManager1").ajaxRequest("Ip4Domestic|" + ip1 + "|" + ip2);
+        __doPostBack("RadAjaxManager1", "Ip4Domestic|" + ip1 + "|" + ip2);
         return false;
     }
 </script>

@@ -5,5 +5,5 @@
 <tr><td>Private key</td><td><asp:TextBox ID="PrivateKeyTextBox" runat="server" Columns="50" /></td></tr>
 </table>
 <asp:Button ID="CreateKeyButton" runat="server" Text="Create keys" Enabled="false" UseSubmitBehavior="false"
-    OnClientClick="$find('RadAjaxManager1').ajaxRequest('CreateWebPushKey'); return false;" />
+    OnClientClick="__doPostBack('RadAjaxManager1', 'CreateWebPushKey'); return false;" />
 <asp:Label ID="ErrorLabel" runat="server" ForeColor="Red" />
