@@ -42,6 +42,8 @@ namespace TABS.MailCarrier.StgBase
             Admin = ROOTGROUP,
             Config = ROOTGROUP,
             GlobalAdministrator = ROOTGROUP,
+            SuAdministrator = ROOTGROUP,
+            EntireAdmin = ROOTGROUP,
         }
 
         /// <summary>Adds an account; quotas are in bytes.</summary>

@@ -71,7 +71,7 @@ namespace Tests.Web
             {
                 Guid msgId = Guid.NewGuid(), mrrId = Guid.NewGuid();
                 Site.Sql("INSERT INTO PsConfirmListMsg(cl_id, cm_msgid, cm_to, mrr_id) VALUES (@cl, @m, @to, @r)", "@cl", clId, "@m", msgId, "@to", rcpt, "@r", mrrId);
-                Site.Sql("INSERT INTO McSmtpsMsgQueue(sq_msgid, sq_flag) VALUES (@m, 33)", "@m", msgId);
+                Site.Sql("INSERT INTO McSmtpsMsgQueue(sq_msgid, ss_id, fg_id, sq_flag) VALUES (@m, NEWID(), NEWID(), 33)", "@m", msgId);
                 Site.Sql("INSERT INTO McMailboxRr(mrr_id, mrr_sendstatus) VALUES (@r, 0)", "@r", mrrId);
             }
             return clId;
