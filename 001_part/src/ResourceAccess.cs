@@ -11,7 +11,7 @@ public class ResourceAccess
     /// <summary>
     /// Tells whether OwnerId names a group or a user.
     /// </summary>
-    public enum EnumOwnerType { GROUP, USER };
+    public enum EnumOwnerType { AccessGroup, DomainUser, Group = AccessGroup, administratorsgroup = AccessGroup, GROUP = AccessGroup, USER = DomainUser };
 
     public EnumOwnerType OwnerType;
     public Guid OwnerId;

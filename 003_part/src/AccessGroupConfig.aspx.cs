@@ -166,7 +166,8 @@ public class Domain_Access_AccessGroupConfig : System.Web.UI.Page
 				ListItem item = UserListBox.Items[i];
 				if (item.Selected)
 				{
-					string value = "A" + item.Value.Substring(1); // 추가대상은 'A'
+					// 추가대상은 'A'; a member taken out and put back stays as it was ('N')
+					string value = (item.Value[0] == 'D' ? "N" : "A") + item.Value.Substring(1);
 					ListItem newItem = new ListItem(item.Text, value);
 					GroupListBox.Items.Add(newItem);
 
@@ -191,7 +192,8 @@ public class Domain_Access_AccessGroupConfig : System.Web.UI.Page
 				ListItem item = GroupListBox.Items[i];
 				if (item.Selected)
 				{
-					string value = "D" + item.Value.Substring(1); // 삭제대상은 'D'
+					// 삭제대상은 'D'; an account put in and taken out again is no change ('N')
+					string value = (item.Value[0] == 'A' ? "N" : "D") + item.Value.Substring(1);
 					ListItem newItem = new ListItem(item.Text, value);
 					UserListBox.Items.Add(newItem);
 

@@ -210,7 +210,7 @@ public class Domain_User_UserList : System.Web.UI.Page, System.Web.SessionState.
             {
                 long used = (long)dr["du_usedMboxSize"];
                 long permit = (long)dr["du_permitMboxSize"];
-                if (used * 100 / permit >= 80)
+                if (permit > 0 && used * 100 / permit >= 80)
                     drsForSize[n++] = dr;
             }
 
@@ -415,7 +415,7 @@ public class Domain_User_UserList : System.Web.UI.Page, System.Web.SessionState.
         DateTime pwdSetDate = McspUtil.IsNull(pwdSetDateField, DateTime.UtcNow);
 
         string status;
-        if (GlobalConfig.UseOnewayPassword == true)
+        if (OnewayPassword.Applied == true)
         {
             _pp.Check4OnewayPassword(account, DateTime.UtcNow, false, out status);
         }

@@ -7,17 +7,11 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Telerik.Web.UI;
-using TABS.Util;
-using TABS.ResourceKey;
-using TABS.MailCarrier.Web.Template.Render;
 using TABS.MailCarrier.StgBase;
 using System.Globalization;
 using System.Threading;
 using System.Resources;
 using System.Data.SqlClient;
-using TABS.MailCarrier.IniTableAccess;
-using TABS.MailCarrier.ModFilterBase;
-using TABS.MailCarrier.ModRouterBase;
 
 public partial class Domain_Access_GroupDlg: System.Web.UI.Page
 {

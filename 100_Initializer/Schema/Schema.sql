@@ -331,3 +331,80 @@ CREATE TABLE [dbo].[AsSyncKeyCache] (
 	[sc_time] [datetime] NOT NULL
 ) ON [PRIMARY]
 GO
+ALTER TABLE [dbo].[McAccessGroup] ADD [ag_desc] [nvarchar] (256) NULL
+GO
+ALTER TABLE [dbo].[McDomainUser] ADD [du_imapclient] [int] NULL
+GO
+ALTER TABLE [dbo].[McDomainUser] ADD [du_permitSentDaily] [int] NULL
+GO
+ALTER TABLE [dbo].[McDomainUser] ADD [du_otpSecret] [nvarchar] (128) NULL
+GO
+ALTER TABLE [dbo].[McDomainUser] ADD [du_2ndUserId] [nvarchar] (64) NULL
+GO
+ALTER TABLE [dbo].[McDomainUser] ADD [du_useSignature] [bit] NOT NULL CONSTRAINT [DF_McDomainUser_du_useSignature] DEFAULT (0)
+GO
+ALTER TABLE [dbo].[McDomainUser] ADD [du_textSignature] [ntext] NULL
+GO
+ALTER TABLE [dbo].[McDomainUser] ADD [du_htmlSignature] [ntext] NULL
+GO
+ALTER TABLE [dbo].[McDomainUser] ADD [du_pwdSetDate] [datetime] NULL
+GO
+CREATE TABLE [dbo].[McDomainUserInfo] (
+	[du_id] [uniqueidentifier] NOT NULL ,
+	[du_firstname] [nvarchar] (64) NULL ,
+	[du_lastname] [nvarchar] (64) NULL ,
+	[du_memo] [nvarchar] (1024) NULL ,
+	[du_home_zipcode] [nvarchar] (32) NULL ,
+	[du_home_country] [nvarchar] (64) NULL ,
+	[du_home_state] [nvarchar] (64) NULL ,
+	[du_home_city] [nvarchar] (64) NULL ,
+	[du_home_street] [nvarchar] (256) NULL ,
+	[du_home_phone] [nvarchar] (64) NULL ,
+	[du_home_mobile] [nvarchar] (64) NULL ,
+	[du_job_company] [nvarchar] (128) NULL ,
+	[du_job_zipcode] [nvarchar] (32) NULL ,
+	[du_job_country] [nvarchar] (64) NULL ,
+	[du_job_state] [nvarchar] (64) NULL ,
+	[du_job_city] [nvarchar] (64) NULL ,
+	[du_job_street] [nvarchar] (256) NULL ,
+	[du_job_department] [nvarchar] (128) NULL ,
+	[du_job_title] [nvarchar] (128) NULL ,
+	[du_job_phone] [nvarchar] (64) NULL ,
+	[du_job_fax] [nvarchar] (64) NULL ,
+	[du_job_webpage] [nvarchar] (256) NULL ,
+	[du_picture] [image] NULL ,
+	CONSTRAINT [PK_McDomainUserInfo] PRIMARY KEY CLUSTERED ([du_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McReferee] (
+	[dm_id] [uniqueidentifier] NOT NULL ,
+	[rf_owner] [nvarchar] (64) NOT NULL ,
+	[rf_userId] [nvarchar] (64) NOT NULL
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McResourceAccessGroup] (
+	[ag_id] [uniqueidentifier] NOT NULL ,
+	[rs_id] [uniqueidentifier] NOT NULL ,
+	[ra_rights] [int] NOT NULL ,
+	CONSTRAINT [PK_McResourceAccessGroup] PRIMARY KEY CLUSTERED ([ag_id], [rs_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McMailingList] (
+	[ml_id] [uniqueidentifier] NOT NULL ,
+	[dm_id] [uniqueidentifier] NOT NULL ,
+	[ml_mailId] [nvarchar] (64) NOT NULL ,
+	[ml_name] [nvarchar] (128) NULL ,
+	[ml_list] [ntext] NULL ,
+	[ml_flag] [int] NOT NULL CONSTRAINT [DF_McMailingList_ml_flag] DEFAULT (0),
+	CONSTRAINT [PK_McMailingList] PRIMARY KEY CLUSTERED ([ml_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McRetiree] (
+	[du_id] [uniqueidentifier] NOT NULL ,
+	[du_userId] [nvarchar] (64) NOT NULL ,
+	[du_name] [nvarchar] (128) NULL ,
+	[rt_time] [datetime] NOT NULL ,
+	[rt_intime] [datetime] NOT NULL ,
+	CONSTRAINT [PK_McRetiree] PRIMARY KEY CLUSTERED ([du_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO

@@ -18,10 +18,12 @@ namespace TABS.MailCarrier.AuxLib
         private readonly string _bindPassword;
         private readonly string _baseDn;
         private readonly string _domainName;
+        private readonly string _connString;
 
         /// <summary>Reads the Ldap* settings and the name of the domain the users belong to.</summary>
         public LdapConnector(string connString, Guid domainId)
         {
+            _connString = connString;
             using (SqlConnection conn = new SqlConnection(connString))
             {
                 conn.Open();
@@ -90,6 +92,85 @@ namespace TABS.MailCarrier.AuxLib
             finally
             {
                 Close(entry, domain);
+            }
+        }
+
+        /// <summary>Sets the name and password of the user's entry; a missing entry is made.</summary>
+        public void ModifyUser(string user, string plainPassword, string alias)
+        {
+            if (_server == "")
+            {
+                return;
+            }
+            DirectoryEntry entry = Find(user);
+            if (entry == null)
+            {
+                CreateUser(user, plainPassword, alias);
+                return;
+            }
+            try
+            {
+                entry.Properties["cn"].Value = alias;
+                entry.Properties["sn"].Value = alias;
+                entry.Properties["userPassword"].Value = plainPassword;
+                entry.CommitChanges();
+            }
+            finally
+            {
+                Close(entry);
+            }
+        }
+
+        /// <summary>Removes the entry of the account (by its id in the database), if it has one.</summary>
+        public void DeleteUser(Guid duId)
+        {
+            if (_server == "")
+            {
+                return;
+            }
+            string user;
+            using (SqlConnection conn = new SqlConnection(_connString))
+            {
+                conn.Open();
+                SqlCommand cmd = new SqlCommand("SELECT du_userId FROM McDomainUser WHERE du_id = @id", conn);
+                cmd.Parameters.AddWithValue("@id", duId);
+                user = cmd.ExecuteScalar() as string;
+            }
+            DirectoryEntry entry = user == null ? null : Find(user);
+            if (entry == null)
+            {
+                return;
+            }
+            try
+            {
+                entry.DeleteTree();
+            }
+            finally
+            {
+                Close(entry);
+            }
+        }
+
+        /// <summary>The user's entry below the domain's; null when there is none.</summary>
+        private DirectoryEntry Find(string user)
+        {
+            DirectoryEntry domain = Open("ou=" + _domainName + "," + _baseDn);
+            DirectorySearcher searcher = null;
+            try
+            {
+                searcher = new DirectorySearcher(domain);
+                searcher.SearchScope = SearchScope.OneLevel;
+                searcher.Filter = "(uid=" + user + ")";
+                SearchResult found = searcher.FindOne();
+                return found == null ? null : Open("uid=" + user + ",ou=" + _domainName + "," + _baseDn);
+            }
+            catch (System.Runtime.InteropServices.COMException)
+            {
+                return null;
+            }
+            finally
+            {
+                Close(searcher, domain);
             }
         }
 

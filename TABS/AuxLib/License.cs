@@ -56,6 +56,23 @@ namespace TABS.MailCarrier.AuxLib
             }
         }
 
+        /// <summary>
+        /// Whether the accounts that exist are within the licence: no more than a valid key permits,
+        /// or, without one, while the trial lasts.
+        /// </summary>
+        public bool IsValidUserLicense()
+        {
+            LicenseSummary summary = GetLicenseSummary();
+            if (summary.IsTrial)
+            {
+                return !summary.IsTrialExpired;
+            }
+            using (SqlConnection conn = new SqlConnection(_connString))
+            {
+                return Mcsp.McDomainUserCount(conn) <= summary.UserCount;
+            }
+        }
+
         /// <summary>A maintenance key's terms; not Valid unless the activation server confirms them.</summary>
         public class MaintenanceLicenseInfo
         {

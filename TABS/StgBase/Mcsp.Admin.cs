@@ -71,7 +71,11 @@ namespace TABS.MailCarrier.StgBase
 
         public static DataSet McDomainUserSelectById(SqlConnection conn, Guid duId)
         {
-            return Fill(NewCommand(conn, null, "SELECT du_id, du_userId, du_name FROM McDomainUser WHERE du_id = @duId", "@duId", duId));
+            return Fill(NewCommand(conn, null,
+                "SELECT du_id, du_userId, du_name, du_status, ISNULL(du_password, '') AS du_pwd, du_maxMbox AS du_permitMboxSize, du_maxFbox AS du_permitFboxSize, "
+                + "du_forwardFlag AS du_forward, ISNULL(du_forwardList, '') AS du_forwardList, du_serviceFlag AS du_permitProtocol, du_spamFlag AS du_SpamOption, "
+                + "du_imapclient, du_etcflag, du_permitSentDaily, du_otpSecret, du_2ndUserId, du_useSignature, du_textSignature, du_htmlSignature "
+                + "FROM McDomainUser WHERE du_id = @duId", "@duId", duId));
         }
 
         public static DataSet McDomainUserSelectById2(SqlConnection conn, Guid duId)

@@ -9,11 +9,20 @@ namespace TABS.MailCarrier.StgBase
         public enum UserForwardFlag
         {
             None = 0,
+            FwApply = 1,
+            FwCopy = 2,
         }
 
         public enum UserSpamFlag
         {
             TagAndDeliver = 1,
+            None = 0,
+            SpamSubjectMark = 1,
+            SpamboxCheck = 2,
+            CharsetEngliesh = 256,
+            CharsetJapanese = 512,
+            CharsetChinese = 1024,
+            CharsetRussian = 2048,
         }
 
         [Flags]
@@ -22,6 +31,20 @@ namespace TABS.MailCarrier.StgBase
             MailIn = 0x01,
             MailOut = 0x02,
             InternetAccess = 0x04,
+            None = 0,
+            AllowSmtp = 0x01,
+            Smtp = AllowSmtp,
+            AllowPop3 = 0x02,
+            Pop3 = AllowPop3,
+            AllowWebAccess = 0x04,
+            Web = AllowWebAccess,
+            AllowImap = 0x08,
+            Imap = AllowImap,
+            AllowWebAccessForMobile = 0x20,
+            AllowSmtpEx = 0x10000,
+            AllowPop3Ex = 0x20000,
+            AllowImapEx = 0x80000,
+            AllowIpBlockByUserDefine = 0x1000000,
         }
 
         public enum AccessGroupType
@@ -37,6 +60,20 @@ namespace TABS.MailCarrier.StgBase
             // A domain's administrators.
             DomainAdmin = DomainOperator,
             DOMAIN = DomainOperator,
+            Domain = DomainOperator,
+            SubAdmin = DomainOperator,
+            DM_SUPERVISOR = DomainOperator,
+            DomainAdministrator = DomainOperator,
+            Agent = DomainOperator,
+            Master = ROOTGROUP,
+            SystemManager = ROOTGROUP,
+            // A group an administrator made; a built-in group no one edits; the groups new
+            // accounts join or never list; guests.
+            Individual = 4,
+            FULL = 5,
+            PublicUser = 6,
+            PrivateUser = 7,
+            DomainGuest = 8,
         }
 
         /// <summary>Adds an account; quotas are in bytes.</summary>

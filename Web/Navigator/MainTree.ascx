@@ -12,7 +12,7 @@
         'domain': 'Domain/DomainList.aspx', 'rtdslist': 'Rtds/RtdsBlockedIPs.aspx', 'antivirus': 'Antivirus/AvConfig.aspx',
         'spamout': 'Spamout/SpamoutConfig.aspx', 'sysadmin': 'SysAdmin/AdminList.aspx', 'adminaccess_log': 'SysAdmin/AdminAccessLogList.aspx',
         'license': 'Etc/License.aspx',
-        'domain_cfg': 'Domain/DomainConfig.aspx', 'domain_user': 'Domain/User/UserList.aspx', 'domain_mlist': 'Domain/Mailing/MailingList.aspx',
+        'domain_cfg': 'Domain/DomainConfig.aspx', 'domain_user': 'Domain/User/UserList.aspx', 'domain_access': 'Domain/Access/AccessGroupList.aspx', 'domain_mlist': 'Domain/Mailing/MailingList.aspx',
         'domain_spam': 'Domain/SpamConfig.aspx', 'domain_filter': 'Domain/FilterConfig.aspx', 'domain_calendar': 'Domain/Calendar/CalendarList.aspx',
         'domain_board': 'Domain/Board/BoardList.aspx', 'domain_template': 'Domain/Approval/TemplateList.aspx', 'permit_send': 'Domain/PermitSend/List.aspx'
     };

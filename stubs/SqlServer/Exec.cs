@@ -262,6 +262,21 @@ CREATE TEMP VIEW information_schema_routines AS SELECT name AS ROUTINE_NAME, 'PR
                         throw new SqlErr(50000, "ALTER TABLE ... ADD DEFAULT ... FOR is not supported by the stand-in: declare the default in CREATE TABLE.");
                 }
                 return Flow.Next;
+            case UpdateTextStatement ut:
+                {
+                    // UPDATETEXT table.column pointer offset delete bytes, on the row TEXTPTR named.
+                    var ids = ut.Column.MultiPartIdentifier.Identifiers;
+                    string table = Render.Q(ids[ids.Count - 2].Value), col = Render.Q(ids[ids.Count - 1].Value);
+                    long row = long.Parse(System.Text.Encoding.ASCII.GetString((byte[])Eval(ut.TextId, c)));
+                    byte[] old = Scalar($"SELECT {col} FROM {table} WHERE rowid = ?", null, row) as byte[] ?? new byte[0];
+                    int at = ut.InsertOffset == null ? old.Length : (int)Conv.Long(Eval(ut.InsertOffset, c));
+                    object del = ut.DeleteLength == null ? null : Eval(ut.DeleteLength, c);
+                    int cut = del == null ? old.Length - at : (int)Conv.Long(del);
+                    byte[] add = ut.SourceParameter == null ? new byte[0] : Eval(ut.SourceParameter, c) as byte[] ?? new byte[0];
+                    byte[] now = old.Take(at).Concat(add).Concat(old.Skip(at + cut)).ToArray();
+                    Run($"UPDATE {table} SET {col} = ? WHERE rowid = ?", null, now, row);
+                    return Flow.Next;
+                }
             case ProcedureStatementBody p: StoreProc(p, s); return Flow.Next;
             case DropProcedureStatement dp:
                 foreach (var o in dp.Objects)

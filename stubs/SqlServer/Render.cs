@@ -164,6 +164,7 @@ sealed class Render : TSqlFragmentVisitor
             case "error_number": return (s.LastError?.Number ?? 0).ToString();
             case "count_big": return $"count({(f.UniqueRowFilter == UniqueRowFilter.Distinct ? "DISTINCT " : "")}{string.Join(", ", a)})";
             case "ceiling": return $"ceil({a[0]})";
+            case "textptr": return "CAST(printf('%016d', rowid) AS BLOB)";   // the row's id, as the 16 bytes UPDATETEXT takes
         }
         return f.FunctionName.Value + "(" + (f.UniqueRowFilter == UniqueRowFilter.Distinct ? "DISTINCT " : "") + string.Join(", ", a) + ")"
             + (f.OverClause != null ? " " + Of(f.OverClause) : "");

@@ -337,6 +337,14 @@ namespace Telerik.Web.UI
         {
             if (source is DataSet) return ((DataSet)source).Tables[0].DefaultView;
             if (source is DataTable) return ((DataTable)source).DefaultView;
+            if (source is DataRow[])
+            {
+                DataRow[] rows = (DataRow[])source;
+                if (rows.Length == 0) return rows;
+                DataTable table = rows[0].Table.Clone();
+                foreach (DataRow row in rows) table.ImportRow(row);
+                return table.DefaultView;
+            }
             return source as IEnumerable ?? new object[0];
         }
 

@@ -111,6 +111,7 @@ namespace Telerik.Web.UI
                     writer.RenderBeginTag(HtmlTextWriterTag.Img);
                     writer.RenderEndTag();
                 }
+                if (CheckBoxes) writer.Write("<input type=\"checkbox\" value=\"{0}\" />", System.Web.HttpUtility.HtmlAttributeEncode(node.Value));
                 writer.AddAttribute(HtmlTextWriterAttribute.Href, "#");
                 writer.AddAttribute("data-value", node.Value);
                 writer.AddAttribute(HtmlTextWriterAttribute.Onclick, "return __radTreeClick(this, '" + OnClientNodeClicked + "')");

@@ -18,6 +18,8 @@ namespace Tests.Web
     {
         public static readonly string Database;
         public static readonly string Url;
+        /// <summary>The folder the site is served from.</summary>
+        public static readonly string Folder;
 
         static Site()
         {
@@ -34,6 +36,7 @@ namespace Tests.Web
             string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", ".."));
             string site = Path.Combine(Path.GetTempPath(), "admin-tests-web-" + Guid.NewGuid().ToString("N"));
             Copy(Path.Combine(root, "Web"), site);
+            Folder = site;
             string config = Path.Combine(site, "web.config");
             File.WriteAllText(config, File.ReadAllText(config).Replace("127.0.0.1,1433;Initial Catalog=MC7", SqlServer.Server + ";Initial Catalog=" + Database));
 

@@ -22,6 +22,24 @@ namespace TABS.MailCarrier.WebSDK.User
             }
         }
 
+        public DomainUser(Guid duId)
+        {
+            _domainUserId = duId;
+        }
+
+        /// <summary>Sets (or, with "", clears) the account's one-time password secret; actor names who did it.</summary>
+        public void SetOtpSecretKey(string secret, string actor)
+        {
+            using (SqlConnection conn = new SqlConnection(GlobalConfig.ConnString))
+            {
+                conn.Open();
+                SqlCommand cmd = new SqlCommand("UPDATE McDomainUser SET du_otpSecret = @secret WHERE du_id = @id", conn);
+                cmd.Parameters.AddWithValue("@secret", secret == "" ? (object)System.DBNull.Value : secret);
+                cmd.Parameters.AddWithValue("@id", _domainUserId);
+                cmd.ExecuteNonQuery();
+            }
+        }
+
         public Guid DomainUserID
         {
             get { return _domainUserId; }

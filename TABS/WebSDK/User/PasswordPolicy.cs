@@ -35,6 +35,37 @@ namespace TABS.MailCarrier.WebSDK.User
             }
         }
 
+        /// <summary>
+        /// The rules a password meets, as "ACDL" with '-' for each one it breaks: A it does not
+        /// hold the account id, C it mixes MatchRuleCount kinds of characters (upper, lower,
+        /// digit, symbol), D it is younger than MaxPasswordAge days (or never expires), L it is
+        /// MinPasswordLen long.
+        /// </summary>
+        public void Check(string account, string pwd, System.DateTime pwdSetDate, bool noPasswordAge, out string code)
+        {
+            int kinds = 0;
+            foreach (System.Func<char, bool> kind in new System.Func<char, bool>[] { char.IsUpper, char.IsLower, char.IsDigit, c => !char.IsLetterOrDigit(c) })
+            {
+                foreach (char c in pwd)
+                {
+                    if (kind(c)) { kinds++; break; }
+                }
+            }
+            code = (account.Length > 0 && pwd.IndexOf(account, System.StringComparison.OrdinalIgnoreCase) >= 0 ? "-" : "A")
+                + (kinds >= MatchRuleCount ? "C" : "-")
+                + (noPasswordAge || MaxPasswordAge <= 0 || (System.DateTime.UtcNow - pwdSetDate).TotalDays <= MaxPasswordAge ? "D" : "-")
+                + (pwd.Length >= MinPasswordLen ? "L" : "-");
+        }
+
+        /// <summary>
+        /// For one-way (hashed) passwords nothing but the hash is kept, so no rule can be checked:
+        /// the code is "ACDL".
+        /// </summary>
+        public void Check4OnewayPassword(string account, System.DateTime now, bool noPasswordAge, out string code)
+        {
+            code = "ACDL";
+        }
+
         private static int Read(SqlConnection conn, string name)
         {
             string value;

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" Class="Domain_User_UserIDPhotoHandler" %>

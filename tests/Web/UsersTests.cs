@@ -1,0 +1,187 @@
+using System;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Tests.Web
+{
+    /// <summary>Accounts (list, edit, details and photo) and security groups, over HTTP as the system admin.</summary>
+    public class UsersTests
+    {
+        private static string Md5(string text)
+        {
+            var sb = new StringBuilder();
+            foreach (byte b in MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(text))) sb.Append(b.ToString("x2"));
+            return sb.ToString();
+        }
+
+        private static Browser LogOn(string user, string password)
+        {
+            var browser = new Browser();
+            browser.Get("Logon.aspx");
+            string key = Regex.Match(browser.Html, @"md5\('([A-Z]{10})'").Groups[1].Value;
+            browser.Click("LogonButton", "UserTextbox", user, "PwdTextbox", Md5(key + password), "LangComboBox", "en");
+            return browser;
+        }
+
+        private static Guid AddDomain()
+        {
+            Guid id = Guid.NewGuid();
+            Site.Sql("INSERT INTO McDomain(dm_id, dm_name) VALUES (@id, @name)", "@id", id, "@name", "u" + id.ToString("N").Substring(0, 8) + ".example");
+            return id;
+        }
+
+        private static Guid AddUser(Guid dmId, string uid, string pwd, long maxMbox = 100L << 20, int etcFlag = 0)
+        {
+            Guid du = Guid.NewGuid();
+            Site.Sql("INSERT INTO McDomainUser(du_id, dm_id, du_userId, du_name, du_password, du_status, du_maxMbox, du_serviceFlag, du_etcflag) "
+                + "VALUES (@du, @dm, @uid, @uid, @pwd, 1, @max, 15, @etc)", "@du", du, "@dm", dmId, "@uid", uid, "@pwd", pwd, "@max", maxMbox, "@etc", etcFlag);
+            return du;
+        }
+
+        private static Guid AddGroup(Guid dmId, string name, int type)
+        {
+            Guid ag = Guid.NewGuid();
+            Site.Sql("INSERT INTO McAccessGroup(ag_id, dm_id, ag_name, ag_type) VALUES (@ag, @dm, @name, @type)", "@ag", ag, "@dm", dmId, "@name", name, "@type", type);
+            return ag;
+        }
+
+        private static int Count(string sql, params object[] nameValues)
+        {
+            return Convert.ToInt32(Site.Sql(sql, nameValues));
+        }
+
+        [Fact]
+        public void UserListFiltersShowsPolicyCodesAndDeletes()
+        {
+            Guid dm = AddDomain();
+            Guid alice = AddUser(dm, "alice", "abc");
+            AddUser(dm, "bob", "Str0ng!pass99", etcFlag: 1);
+            Guid carol = AddUser(dm, "carol", "An0ther!pass7");
+            Site.Sql("INSERT INTO McRsMailBox(mb_id, mb_owner_id, mb_name, mb_resourceType, mb_order, mb_usedSize) VALUES (NEWID(), @du, 'mcInbox', 1, 1, @used)",
+                "@du", carol, "@used", 90L << 20);
+            Browser browser = LogOn("sa", "admin");
+            string list = "Domain/User/UserList.aspx?value=" + dm;
+
+            browser.Get(list);
+            Assert.Contains("alice", browser.Text);
+            Assert.Contains("carol", browser.Text);
+            // The weak password breaks the kinds (C) and length (L) rules; the others meet all four.
+            Assert.Matches("<span class=\"policy\">A-D-</span>", browser.Html);
+            Assert.Equal(2, Regex.Matches(browser.Html, "<span class=\"policy\">ACDL</span>").Count);
+
+            browser.Click("ApplyButton", "NoComplexCheckBox", "on");
+            Assert.Contains("alice", browser.Text);
+            Assert.DoesNotContain("carol", browser.Text);
+            browser.Click("ApplyButton", "FullMailboxCheckBox", "on");
+            Assert.Contains("carol", browser.Text);
+            Assert.DoesNotContain("alice", browser.Text);
+            browser.Click("ApplyButton", "BlockSendingCheckBox", "on");
+            Assert.Contains("bob", browser.Text);
+            Assert.DoesNotContain("carol", browser.Text);
+
+            browser.Get(list);
+            browser.PostBack("UserGrid$Item0$DeleteButton", "");
+            Assert.Equal(0, Count("SELECT COUNT(*) FROM McDomainUser WHERE du_id = @du", "@du", alice));
+            Assert.DoesNotContain("alice", browser.Text);
+        }
+
+        [Fact]
+        public void AccountIsEditedButNotCreatedWithoutLicence()
+        {
+            Guid dm = AddDomain();
+            Guid bob = AddUser(dm, "bob", "Str0ng!pass99");
+            Guid staff = AddGroup(dm, "Staff", 3);
+            Browser browser = LogOn("sa", "admin");
+
+            browser.Get("Domain/User/UserConfig.aspx?newuser=true&domain=" + dm);
+            Assert.Contains("The licence does not permit more accounts.", browser.Text);
+            Assert.Matches("name=\"ApplyButton\"[^>]*disabled", browser.Html);
+
+            browser.Get("Domain/User/UserConfig.aspx?user=" + bob + "&domain=" + dm);
+            Assert.Equal("bob", browser.Field("UserTextBox"));
+            browser.Click("GroupAddButton", "GroupListBox", "N" + staff, "UseCheckBox", "on", "MaxRelay", "LimitMaxRelayButton");
+            Assert.Matches("<option value=\"A" + staff + "\">Staff", browser.Html);
+            browser.Click("ApplyButton", "NameTextBox", "Bob Builder", "SizeTextBox", "200", "FileboxSizeTextBox", "50",
+                "UseCheckBox", "on", "SmtpCheckBox", "on", "ImapCheckBox", "on", "BlockCheckBox", "on", "ClientDropDownList", "0", "MaxRelay", "LimitMaxRelayButton", "MaxRelayTextBox", "300");
+            Assert.EndsWith("/Domain/User/UserList.aspx", browser.Address.AbsolutePath);
+            Assert.Contains("Bob Builder", browser.Text);
+            Assert.Equal(200L << 20, Convert.ToInt64(Site.Sql("SELECT du_maxMbox FROM McDomainUser WHERE du_id = @du", "@du", bob)));
+            Assert.Equal(1 | 8, Convert.ToInt32(Site.Sql("SELECT du_serviceFlag FROM McDomainUser WHERE du_id = @du", "@du", bob)));
+            Assert.Equal(1, Convert.ToInt32(Site.Sql("SELECT du_etcflag FROM McDomainUser WHERE du_id = @du", "@du", bob)));
+            Assert.Equal(300, Convert.ToInt32(Site.Sql("SELECT du_permitSentDaily FROM McDomainUser WHERE du_id = @du", "@du", bob)));
+            Assert.Equal(1, Count("SELECT COUNT(*) FROM McAccessGroupUser WHERE ag_id = @ag AND du_id = @du", "@ag", staff, "@du", bob));
+        }
+
+        [Fact]
+        public void UserInfoAndPhotoAreSaved()
+        {
+            Guid dm = AddDomain();
+            Guid dan = AddUser(dm, "dan", "Str0ng!pass99");
+            byte[] photo = { 0x89, (byte)'P', (byte)'N', (byte)'G', 1, 2, 3, 0, 4, 5 };
+            File.WriteAllBytes(Path.Combine(Site.Folder, "WebTemp", "dan.png"), photo);
+            Browser browser = LogOn("sa", "admin");
+
+            browser.Get("Domain/User/UserInfo.aspx?user=" + dan + "&domain=" + dm);
+            browser.Click("ApplyButton", "DispNameTextBox", "Dan Smith", "JobCompanyTextBox", "Example Ltd", "ImageIDHiddenField", "dan.png");
+            Assert.EndsWith("/Domain/User/UserList.aspx", browser.Address.AbsolutePath);
+            Assert.Equal("Dan Smith", Site.Sql("SELECT du_name FROM McDomainUser WHERE du_id = @du", "@du", dan));
+            Assert.Equal("Example Ltd", Site.Sql("SELECT du_job_company FROM McDomainUserInfo WHERE du_id = @du", "@du", dan));
+            Assert.Equal(photo, (byte[])Site.Sql("SELECT du_picture FROM McDomainUserInfo WHERE du_id = @du", "@du", dan));
+
+            browser.Get("Domain/User/UserInfo.aspx?user=" + dan + "&domain=" + dm);
+            Assert.Equal("Example Ltd", browser.Field("JobCompanyTextBox"));
+            Assert.Contains("UserIDPhotoHandler.ashx?IDPhoto=" + dan, browser.Html);
+        }
+
+        [Fact]
+        public void SecurityGroupIsMadeEditedListedAndDeleted()
+        {
+            Guid dm = AddDomain();
+            Guid eve = AddUser(dm, "eve", "x"), fay = AddUser(dm, "fay", "x");
+            Browser browser = LogOn("sa", "admin");
+
+            browser.Get("Domain/Access/AccessGroupConfig.aspx?new=true&domain=" + dm);
+            browser.Click("AddButton", "UserListBox", "N" + eve);
+            Assert.Matches("<option value=\"A" + eve + "\">eve", browser.Html);
+            browser.Click("ApplyButton", "NameTextBox", "Sales", "DescTextBox", "The sales team");
+            Assert.EndsWith("/Domain/Access/AccessGroupList.aspx", browser.Address.AbsolutePath);
+            Assert.Contains("The sales team", browser.Text);
+            Guid ag = (Guid)Site.Sql("SELECT ag_id FROM McAccessGroup WHERE dm_id = @dm AND ag_name = 'Sales'", "@dm", dm);
+
+            // Markers: eve taken out and put back stays a member (N), fay goes in (A).
+            browser.Get("Domain/Access/AccessGroupConfig.aspx?group=" + ag + "&domain=" + dm);
+            browser.Click("DelButton", "GroupListBox", "N" + eve, "NameTextBox", "Sales");
+            Assert.Matches("<option value=\"D" + eve + "\">eve", browser.Html);
+            browser.Click("AddButton", "UserListBox", "D" + eve, "NameTextBox", "Sales");
+            Assert.Matches("<option value=\"N" + eve + "\">eve", browser.Html);
+            browser.Click("AddButton", "UserListBox", "N" + fay, "NameTextBox", "Sales");
+            browser.Click("ApplyButton", "NameTextBox", "Sales", "DescTextBox", "Sales and more");
+            Assert.EndsWith("/Domain/Access/AccessGroupList.aspx", browser.Address.AbsolutePath);
+            Assert.Equal(2, Count("SELECT COUNT(*) FROM McAccessGroupUser WHERE ag_id = @ag", "@ag", ag));
+
+            browser.PostBack("AccessGroupGrid$Item0$DeleteButton", "");
+            Assert.Equal(0, Count("SELECT COUNT(*) FROM McAccessGroup WHERE ag_id = @ag", "@ag", ag));
+            Assert.Equal(0, Count("SELECT COUNT(*) FROM McAccessGroupUser WHERE ag_id = @ag", "@ag", ag));
+        }
+
+        [Fact]
+        public void DomainAdminIsKeptToItsOwnDomain()
+        {
+            Guid own = AddDomain(), other = AddDomain();
+            Guid boss = AddUser(own, "boss", "secret");
+            Site.Sql("INSERT INTO McAccessGroupUser(ag_id, du_id) VALUES (@ag, @du)", "@ag", AddGroup(own, "Admins", 2), "@du", boss);
+            AddUser(other, "stranger", "x");
+            Browser browser = LogOn("boss@" + Site.Sql("SELECT dm_name FROM McDomain WHERE dm_id = @dm", "@dm", own), "secret");
+
+            browser.Get("Domain/User/UserList.aspx?value=" + other);
+            Assert.DoesNotContain("stranger", browser.Text);
+            browser.Get("Domain/User/UserList.aspx?value=" + own);
+            Assert.Contains("boss", browser.Text);
+            browser.Get("Domain/Access/AccessGroupConfig.aspx?new=true&domain=" + other);
+            Assert.Matches("name=\"ApplyButton\"[^>]*disabled", browser.Html);
+        }
+    }
+}
