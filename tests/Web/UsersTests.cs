@@ -59,9 +59,10 @@ namespace Tests.Web
             Guid dm = AddDomain();
             Guid alice = AddUser(dm, "alice", "abc");
             AddUser(dm, "bob", "Str0ng!pass99", etcFlag: 1);
-            Guid carol = AddUser(dm, "carol", "An0ther!pass7");
+            // 900 KB of 1 MB used (under a megabyte, so the site's total on About stays 0 MB).
+            Guid carol = AddUser(dm, "carol", "An0ther!pass7", 1L << 20);
             Site.Sql("INSERT INTO McRsMailBox(mb_id, mb_owner_id, mb_name, mb_resourceType, mb_order, mb_usedSize) VALUES (NEWID(), @du, 'mcInbox', 1, 1, @used)",
-                "@du", carol, "@used", 90L << 20);
+                "@du", carol, "@used", 900L << 10);
             Browser browser = LogOn("sa", "admin");
             string list = "Domain/User/UserList.aspx?value=" + dm;
 
