@@ -321,7 +321,9 @@ public partial class Domain_Addrbook_AddrbookConfig : System.Web.UI.Page
 
     private void GotoListPage()
     {
-        Response.Redirect("AddrbookList.aspx?value=" + _domainId.ToString() + "&page=" + _page);
+        // Not ending the request here: the callers redirect inside a try whose catch would take the
+        // abort for a failure (and roll back a committed transaction).
+        Response.Redirect("AddrbookList.aspx?value=" + _domainId.ToString() + "&page=" + _page, false);
     }
 
     private void SetErrorLabel(string text)

@@ -10,7 +10,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using TABS.MailCarrier.WebSDK.Mail;
 using TABS.MailCarrier.WebSDK.Board;
 using TABS.MailCarrier.StgBase;
 using Telerik.Web.UI;
@@ -291,7 +290,9 @@ public partial class Domain_Board_BoardConfig : System.Web.UI.Page
 
     private void GotoListPage()
     {
-        Response.Redirect("BoardList.aspx?value=" + _domainId.ToString() + "&page=" + _page);
+        // Not ending the request here: the callers redirect inside a try whose catch would take the
+        // abort for a failure (and roll back a committed transaction).
+        Response.Redirect("BoardList.aspx?value=" + _domainId.ToString() + "&page=" + _page, false);
     }
 
     private void SetErrorLabel(string text)

@@ -15,7 +15,6 @@ using System.Threading;
 using TABS;
 using TABS.MailCarrier;
 using TABS.MailCarrier.StgBase;
-using TABS.Web;
 
 
 /// <summary>
@@ -173,7 +172,7 @@ public class Domain_Calendar_CalendarConfig : Page
 
         // 권한: 도메인 관리자, 일반 관리자
         ResAccess.AddAccessGroup(Mcsp.AccessGroupType.Domain, 25);
-        ResAccess.AddAccessGroup(Mcsp.AccessGroupType.SubAdmin, 9);
+        ResAccess.AddAccessGroup(Mcsp.AccessGroupType.DomainUser, 9);
 
         if (GlobalConfig.SchemaVersion < 715)
             ShowOrder.Enabled = false;
@@ -307,7 +306,9 @@ public class Domain_Calendar_CalendarConfig : Page
     /// </summary>
     private void GotoListPage()
     {
-        Response.Redirect("CalendarList.aspx?value=" + _domainId + "&page=" + _page);
+        // Not ending the request here: the callers redirect inside a try whose catch would take the
+        // abort for a failure (and roll back a committed transaction).
+        Response.Redirect("CalendarList.aspx?value=" + _domainId + "&page=" + _page, false);
     }
 
     /// <summary>

@@ -281,7 +281,9 @@ public partial class Domain_Filebox_FileboxConfig : Page
 
     private void GotoListPage()
     {
-        Response.Redirect("FileboxList.aspx?value=" + _domainId.ToString() + "&page=" + _page);
+        // Not ending the request here: the callers redirect inside a try whose catch would take the
+        // abort for a failure (and roll back a committed transaction).
+        Response.Redirect("FileboxList.aspx?value=" + _domainId.ToString() + "&page=" + _page, false);
     }
 
     private void SetErrorLabel(string text)

@@ -408,3 +408,21 @@ CREATE TABLE [dbo].[McRetiree] (
 	CONSTRAINT [PK_McRetiree] PRIMARY KEY CLUSTERED ([du_id]) ON [PRIMARY]
 ) ON [PRIMARY]
 GO
+ALTER TABLE [dbo].[McRsAddressBook] ADD [ab_flag] [int] NULL
+GO
+ALTER TABLE [dbo].[McRsBoard] ADD [b_desc] [nvarchar] (256) NULL
+GO
+ALTER TABLE [dbo].[McRsBoard] ADD [b_order] [int] NOT NULL CONSTRAINT [DF_McRsBoard_b_order] DEFAULT (0)
+GO
+ALTER TABLE [dbo].[McRsBoard] ADD [b_flag] [int] NOT NULL CONSTRAINT [DF_McRsBoard_b_flag] DEFAULT (0)
+GO
+ALTER TABLE [dbo].[McRsBoard] ADD [b_foldername] [nvarchar] (128) NULL
+GO
+ALTER TABLE [dbo].[McRsBoard] ADD [b_boardType] [int] NOT NULL CONSTRAINT [DF_McRsBoard_b_boardType] DEFAULT (0)
+GO
+CREATE TABLE [dbo].[McBoardSubscribe] (
+	[b_id] [uniqueidentifier] NOT NULL ,
+	[du_id] [uniqueidentifier] NOT NULL ,
+	CONSTRAINT [PK_McBoardSubscribe] PRIMARY KEY CLUSTERED ([b_id], [du_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO

@@ -151,6 +151,71 @@ namespace TABS.MailCarrier.AuxLib
             }
         }
 
+        /// <summary>Removes the user's (or mailing list's) entry, if it has one.</summary>
+        public void DeleteUser(string user)
+        {
+            if (_server == "")
+            {
+                return;
+            }
+            DirectoryEntry entry = Find(user);
+            if (entry == null)
+            {
+                return;
+            }
+            try
+            {
+                entry.DeleteTree();
+            }
+            finally
+            {
+                Close(entry);
+            }
+        }
+
+        /// <summary>
+        /// Makes the entry ou={address book id},ou={domain},{base} that a shared address book's
+        /// contacts are synchronised under (the domain's entry must exist).
+        /// </summary>
+        public void CreateShareAddressBook(Guid addrbookId)
+        {
+            if (_server == "")
+            {
+                return;
+            }
+            DirectoryEntry domain = Open("ou=" + _domainName + "," + _baseDn);
+            DirectoryEntry ou = null;
+            try
+            {
+                ou = domain.Children.Add("ou=" + addrbookId, "organizationalUnit");
+                ou.Properties["objectClass"].Value = "organizationalUnit";
+                ou.Properties["ou"].Value = addrbookId.ToString();
+                ou.CommitChanges();
+            }
+            finally
+            {
+                Close(ou, domain);
+            }
+        }
+
+        /// <summary>Removes a shared address book's entry with the contacts below it.</summary>
+        public void DeleteShareAddressBook(Guid addrbookId)
+        {
+            if (_server == "")
+            {
+                return;
+            }
+            DirectoryEntry entry = Open("ou=" + addrbookId + ",ou=" + _domainName + "," + _baseDn);
+            try
+            {
+                entry.DeleteTree();
+            }
+            finally
+            {
+                Close(entry);
+            }
+        }
+
         /// <summary>The user's entry below the domain's; null when there is none.</summary>
         private DirectoryEntry Find(string user)
         {

@@ -73,7 +73,8 @@ namespace TABS.MailCarrier.StgBase
         public static void McResourceDomainUserInsert(SqlConnection conn, SqlTransaction tran, Guid duId, Guid rscId, int rights)
         {
             NewCommand(conn, tran,
-                "INSERT INTO McResourceDomainUser(du_id, rs_id, rd_rights) VALUES (@duId, @rscId, @rights)",
+                "DELETE FROM McResourceDomainUser WHERE du_id = @duId AND rs_id = @rscId "
+                + "INSERT INTO McResourceDomainUser(du_id, rs_id, rd_rights) VALUES (@duId, @rscId, @rights)",
                 "@duId", duId, "@rscId", rscId, "@rights", rights).ExecuteNonQuery();
         }
 

@@ -67,6 +67,11 @@ namespace TABS.MailCarrier.StgBase
             Agent = DomainOperator,
             Master = ROOTGROUP,
             SystemManager = ROOTGROUP,
+            Subadmin = DomainOperator,
+            Moderator = DomainOperator,
+            // The domain's group of all its users.
+            GeneralOnly = DomainUser,
+            Max = DomainUser,
             // A group an administrator made; a built-in group no one edits; the groups new
             // accounts join or never list; guests.
             Individual = 4,

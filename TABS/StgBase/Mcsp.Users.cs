@@ -33,7 +33,8 @@ namespace TABS.MailCarrier.StgBase
             return Fill(NewCommand(conn, null,
                 "SELECT d.dm_maxuser, (SELECT COUNT(*) FROM McDomainUser u WHERE u.dm_id = d.dm_id) AS dm_sumuser, "
                 + "d.dm_maxmbox, CAST((SELECT ISNULL(SUM(u.du_maxMbox), 0) FROM McDomainUser u WHERE u.dm_id = d.dm_id) AS bigint) AS dm_summbox, "
-                + "d.dm_maxfbox, CAST((SELECT ISNULL(SUM(u.du_maxFbox), 0) FROM McDomainUser u WHERE u.dm_id = d.dm_id) AS bigint) AS dm_sumfbox "
+                + "d.dm_maxfbox, CAST((SELECT ISNULL(SUM(u.du_maxFbox), 0) FROM McDomainUser u WHERE u.dm_id = d.dm_id) "
+                + "+ (SELECT ISNULL(SUM(f.fb_maxSize), 0) FROM McRsFilebox f WHERE f.fb_owner_id = d.dm_id AND f.fb_maxSize > 0) AS bigint) AS dm_sumfbox "
                 + "FROM McDomain d WHERE d.dm_id = @dmId", "@dmId", dmId));
         }
 

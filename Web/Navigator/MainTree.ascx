@@ -14,7 +14,7 @@
         'license': 'Etc/License.aspx',
         'domain_cfg': 'Domain/DomainConfig.aspx', 'domain_user': 'Domain/User/UserList.aspx', 'domain_access': 'Domain/Access/AccessGroupList.aspx', 'domain_mlist': 'Domain/Mailing/MailingList.aspx',
         'domain_spam': 'Domain/SpamConfig.aspx', 'domain_filter': 'Domain/FilterConfig.aspx', 'domain_calendar': 'Domain/Calendar/CalendarList.aspx',
-        'domain_board': 'Domain/Board/BoardList.aspx', 'domain_template': 'Domain/Approval/TemplateList.aspx', 'permit_send': 'Domain/PermitSend/List.aspx'
+        'domain_board': 'Domain/Board/BoardList.aspx', 'domain_addr': 'Domain/Addrbook/AddrbookList.aspx', 'domain_filebox': 'Domain/Filebox/FileboxList.aspx', 'domain_template': 'Domain/Approval/TemplateList.aspx', 'permit_send': 'Domain/PermitSend/List.aspx'
     };
     function MainTree_NodeClicked(sender, args) {
         var value = args.get_node().get_value() || '';

@@ -150,7 +150,7 @@ namespace Telerik.Web.UI
         {
             foreach (GridColumn column in owner.Columns)
             {
-                TableCell cell = new TableCell();
+                TableCell cell = new TableCell { Visible = column.Visible };
                 Cells.Add(cell);
                 _cells[column.Name] = cell;
                 column.InitializeCell(cell, this);
@@ -296,7 +296,7 @@ namespace Telerik.Web.UI
             TableHeaderRow header = new TableHeaderRow();
             foreach (GridColumn column in _master.Columns)
             {
-                header.Cells.Add(new TableHeaderCell { Text = column.HeaderText, Width = column.HeaderStyleWidth });
+                header.Cells.Add(new TableHeaderCell { Text = column.HeaderText, Width = column.HeaderStyleWidth, Visible = column.Visible });
             }
             _table.Rows.Add(header);
 

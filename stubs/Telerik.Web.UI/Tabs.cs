@@ -207,4 +207,41 @@ namespace Telerik.Web.UI
             set { ViewState["CurrentPageIndex"] = value; }
         }
     }
+
+    public partial class GridColumn
+    {
+        public bool Visible { get; set; } = true;
+        public bool AllowSorting { get; set; }
+        public TableItemStyle HeaderStyle { get; } = new TableItemStyle();
+        public TableItemStyle ItemStyle { get; } = new TableItemStyle();
+    }
+
+    public partial class GridColumnCollection
+    {
+        public void AddAt(int index, GridColumn column)
+        {
+            Insert(index, column);
+        }
+    }
+
+    /// <summary>A column of one button per row that raises its command (Delete: the grid's DeleteCommand).</summary>
+    public partial class GridButtonColumn : GridColumn
+    {
+        public string ButtonType { get; set; }
+        public string CommandName { get; set; } = "";
+        public string Text { get; set; } = "";
+        public string ConfirmText { get; set; }
+
+        internal override void InitializeCell(TableCell cell, GridDataItem item)
+        {
+            LinkButton button = new LinkButton { ID = Name + "Button", CommandName = CommandName, Text = Text, CausesValidation = false };
+            if (!string.IsNullOrEmpty(ConfirmText)) button.OnClientClick = "return confirm('" + ConfirmText.Replace("'", "\\'") + "');";
+            cell.Controls.Add(button);
+        }
+    }
+
+    public partial class RadGrid
+    {
+        public bool AllowPaging { get; set; }
+    }
 }
