@@ -36,7 +36,7 @@ namespace Tests.Tools
             var mail = new Mail();
             Guid domain = (Guid)SqlServer.Scalar(mail.Database, "SELECT dm_id FROM McDomain");
             Guid group = Guid.NewGuid();
-            SqlServer.Scalar(mail.Database, "INSERT INTO McAccessGroup VALUES (@id, @dm, 'Users', 3)", "@id", group, "@dm", domain);
+            SqlServer.Scalar(mail.Database, "INSERT INTO McAccessGroup(ag_id, dm_id, ag_name, ag_type) VALUES (@id, @dm, 'Users', 3)", "@id", group, "@dm", domain);
             var users = new DomainUser(SqlServer.ConnString(mail.Database));
             Assert.Equal(group, users.GetDomainUsersAccessGroup(domain));
 
