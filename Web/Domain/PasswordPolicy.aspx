@@ -19,7 +19,7 @@
     <p id="AppliedMessage" style="display: none; color: green">The password policy is saved.</p>
     <p id="AllDomainMessage" style="display: none; color: green">Every domain now uses the password policy.</p>
     <telerik:RadTabStrip ID="RadTabStrip1" runat="server" MultiPageID="RadMultiPage1">
-        <telerik:RadTab ID="Tab1" runat="server" Text="Policy" />
+        <Tabs><telerik:RadTab ID="Tab1" Text="Policy" /></Tabs>
     </telerik:RadTabStrip>
     <telerik:RadMultiPage ID="RadMultiPage1" runat="server">
         <telerik:RadPageView ID="PageView1" runat="server">

@@ -34,12 +34,7 @@
     <telerik:RadAjaxManager ID="RadAjaxManager1" runat="server" OnAjaxRequest="RadAjaxManager1_AjaxRequest" />
     <h3><asp:Localize ID="Localize1" runat="server" Text="POP3 server:" /> <asp:Label ID="TitleLabel" runat="server" /></h3>
     <telerik:RadTabStrip ID="RadTabStrip1" runat="server" MultiPageID="RadMultiPage1">
-        <telerik:RadTab runat="server" Text="Binding" />
-        <telerik:RadTab runat="server" Text="Authentication" />
-        <telerik:RadTab runat="server" Text="IP access" />
-        <telerik:RadTab runat="server" Text="Account lock" />
-        <telerik:RadTab runat="server" Text="Intranet" />
-        <telerik:RadTab runat="server" Text="Logging" />
+        <Tabs><telerik:RadTab Text="Binding" /><telerik:RadTab Text="Authentication" /><telerik:RadTab Text="IP access" /><telerik:RadTab Text="Account lock" /><telerik:RadTab Text="Intranet" /><telerik:RadTab Text="Logging" /></Tabs>
     </telerik:RadTabStrip>
     <telerik:RadMultiPage ID="RadMultiPage1" runat="server">
         <telerik:RadPageView ID="PageView1" runat="server"><uc:NetBind ID="NetBindPage" runat="server" /></telerik:RadPageView>

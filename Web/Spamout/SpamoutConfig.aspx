@@ -15,9 +15,7 @@
     <telerik:RadScriptManager ID="RadScriptManager1" runat="server" />
     <h3>Spamout <uc:HelpLink ID="HelpLinkButtonControl1" runat="server" /></h3>
     <telerik:RadTabStrip ID="RadTabStrip1" runat="server" MultiPageID="RadMultiPage1">
-        <telerik:RadTab ID="Tab1" runat="server" Text="Limits" />
-        <telerik:RadTab ID="Tab2" runat="server" Text="Learning" />
-        <telerik:RadTab ID="Tab3" runat="server" Text="Corpus" />
+        <Tabs><telerik:RadTab ID="Tab1" Text="Limits" /><telerik:RadTab ID="Tab2" Text="Learning" /><telerik:RadTab ID="Tab3" Text="Corpus" /></Tabs>
     </telerik:RadTabStrip>
     <telerik:RadMultiPage ID="RadMultiPage1" runat="server">
         <telerik:RadPageView ID="PageView1" runat="server">

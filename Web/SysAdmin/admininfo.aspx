@@ -15,7 +15,7 @@
     <telerik:RadScriptManager ID="RadScriptManager1" runat="server" />
     <h3><asp:Label ID="TitleLabel" runat="server"><asp:Localize ID="Localize1" runat="server" Text="My account" /></asp:Label> <uc:HelpLink ID="HelpLinkButtonControl1" runat="server" /></h3>
     <telerik:RadTabStrip ID="RadTabStrip1" runat="server" MultiPageID="RadMultiPage1">
-        <telerik:RadTab ID="Tab1" runat="server" Text="General" />
+        <Tabs><telerik:RadTab ID="Tab1" Text="General" /></Tabs>
     </telerik:RadTabStrip>
     <telerik:RadMultiPage ID="RadMultiPage1" runat="server">
         <telerik:RadPageView ID="PageView1" runat="server">

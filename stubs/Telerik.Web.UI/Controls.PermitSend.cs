@@ -1,5 +1,5 @@
-// Stand-in for Telerik.Web.UI's combo and list boxes, numeric text box,
-// AJAX panel and tool bar (the send permission pages use them), as plain HTML form fields that post
+// Stand-in for Telerik.Web.UI's combo and list boxes, numeric text box
+// and tool bar (the send permission pages use them), as plain HTML form fields that post
 // their values back, and the grid's row selection (a check box column).
 using System;
 using System.Collections.Generic;
@@ -11,20 +11,6 @@ using System.Web.UI.WebControls;
 
 namespace Telerik.Web.UI
 {
-    /// <summary>A panel whose ajax request is an ordinary postback carrying its argument.</summary>
-    [ParseChildren(false), PersistChildren(true)]
-    public partial class RadAjaxPanel : WebControl, IPostBackEventHandler
-    {
-        public RadAjaxPanel() : base(HtmlTextWriterTag.Div) { }
-
-        public event AjaxRequestDelegate AjaxRequest;
-
-        public void RaisePostBackEvent(string eventArgument)
-        {
-            if (AjaxRequest != null) AjaxRequest(this, new AjaxRequestEventArgs(eventArgument));
-        }
-    }
-
     /// <summary>The items of a list or combo box, kept in view state as text/value/selected.</summary>
     public abstract partial class ListControlBase<T> : WebControl, IPostBackDataHandler where T : ListItemBase, new()
     {

@@ -151,7 +151,7 @@ namespace Telerik.Web.UI
         {
             foreach (GridColumn column in owner.Columns)
             {
-                TableCell cell = new TableCell();
+                TableCell cell = new TableCell { Visible = column.Visible };
                 Cells.Add(cell);
                 _cells[column.Name] = cell;
                 column.InitializeCell(cell, this as GridDataItem);
@@ -297,7 +297,7 @@ namespace Telerik.Web.UI
             TableHeaderRow header = new TableHeaderRow();
             foreach (GridColumn column in _master.Columns)
             {
-                header.Cells.Add(new TableHeaderCell { Text = column.HeaderText, Width = column.HeaderStyleWidth });
+                header.Cells.Add(new TableHeaderCell { Text = column.HeaderText, Width = column.HeaderStyleWidth, Visible = column.Visible });
             }
             _table.Rows.Add(header);
 
@@ -340,6 +340,14 @@ namespace Telerik.Web.UI
         {
             if (source is DataSet) return ((DataSet)source).Tables[0].DefaultView;
             if (source is DataTable) return ((DataTable)source).DefaultView;
+            if (source is DataRow[])
+            {
+                DataRow[] rows = (DataRow[])source;
+                if (rows.Length == 0) return rows;
+                DataTable table = rows[0].Table.Clone();
+                foreach (DataRow row in rows) table.ImportRow(row);
+                return table.DefaultView;
+            }
             return source as IEnumerable ?? new object[0];
         }
 

@@ -11,7 +11,7 @@
     <telerik:RadScriptManager ID="RadScriptManager1" runat="server" />
     <h3><asp:Label ID="TitleLabel" runat="server" Text="Confirmer" /></h3>
     <telerik:RadTabStrip ID="RadTabStrip1" runat="server" MultiPageID="RadMultiPage1" SelectedIndex="0">
-        <telerik:RadTab ID="Tab1" runat="server" Text="Confirmer" />
+        <Tabs><telerik:RadTab ID="Tab1" Text="Confirmer" /></Tabs>
     </telerik:RadTabStrip>
     <telerik:RadMultiPage ID="RadMultiPage1" runat="server" SelectedIndex="0">
         <telerik:RadPageView ID="PageView1" runat="server">
