@@ -331,3 +331,65 @@ CREATE TABLE [dbo].[AsSyncKeyCache] (
 	[sc_time] [datetime] NOT NULL
 ) ON [PRIMARY]
 GO
+CREATE TABLE [dbo].[McDomainAlias] (
+	[dm_id] [uniqueidentifier] NOT NULL ,
+	[da_name] [nvarchar] (128) NOT NULL ,
+	CONSTRAINT [PK_McDomainAlias] PRIMARY KEY CLUSTERED ([dm_id], [da_name]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McDomainCalendar] (
+	[dm_id] [uniqueidentifier] NOT NULL ,
+	[dc_auto_del] [int] NOT NULL ,
+	[dc_auto_delday] [int] NOT NULL ,
+	[dc_work_begin] [int] NOT NULL ,
+	[dc_work_end] [int] NOT NULL ,
+	CONSTRAINT [PK_McDomainCalendar] PRIMARY KEY CLUSTERED ([dm_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McDomainManage] (
+	[dm_id] [uniqueidentifier] NOT NULL ,
+	[dmm_notifyfull] [int] NOT NULL ,
+	[dmm_notifyaddr] [nvarchar] (512) NOT NULL ,
+	CONSTRAINT [PK_McDomainManage] PRIMARY KEY CLUSTERED ([dm_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McDomainSpam] (
+	[dm_id] [uniqueidentifier] NOT NULL ,
+	[dms_flag] [int] NOT NULL CONSTRAINT [DF_McDomainSpam_dms_flag] DEFAULT (0),
+	[dms_maxRcpt] [int] NOT NULL CONSTRAINT [DF_McDomainSpam_dms_maxRcpt] DEFAULT (100),
+	[dms_Rbls] [nvarchar] (2000) NOT NULL CONSTRAINT [DF_McDomainSpam_dms_Rbls] DEFAULT (N''),
+	[dms_maxMailSize] [int] NOT NULL CONSTRAINT [DF_McDomainSpam_dms_maxMailSize] DEFAULT (10240),
+	[dms_fromFilter] [ntext] NOT NULL CONSTRAINT [DF_McDomainSpam_dms_fromFilter] DEFAULT (N''),
+	[dms_subjectFilter] [ntext] NOT NULL CONSTRAINT [DF_McDomainSpam_dms_subjectFilter] DEFAULT (N''),
+	[dms_bodyFilter] [ntext] NOT NULL CONSTRAINT [DF_McDomainSpam_dms_bodyFilter] DEFAULT (N''),
+	[dms_attachFilter] [ntext] NOT NULL CONSTRAINT [DF_McDomainSpam_dms_attachFilter] DEFAULT (N''),
+	[dms_blockDomains] [ntext] NOT NULL CONSTRAINT [DF_McDomainSpam_dms_blockDomains] DEFAULT (N''),
+	CONSTRAINT [PK_McDomainSpam] PRIMARY KEY CLUSTERED ([dm_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McDomainSpamExcept] (
+	[dm_id] [uniqueidentifier] NOT NULL ,
+	[ex_ip] [nvarchar] (64) NOT NULL ,
+	[ex_tag] [nvarchar] (128) NULL ,
+	CONSTRAINT [PK_McDomainSpamExcept] PRIMARY KEY CLUSTERED ([dm_id], [ex_ip]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McDomainSpamExcept2] (
+	[dm_id] [uniqueidentifier] NOT NULL ,
+	[ex_domain] [nvarchar] (128) NOT NULL ,
+	CONSTRAINT [PK_McDomainSpamExcept2] PRIMARY KEY CLUSTERED ([dm_id], [ex_domain]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McDomainSpamNotify] (
+	[dm_id] [uniqueidentifier] NOT NULL ,
+	[dmn_apply] [int] NOT NULL ,
+	[dmn_week] [int] NOT NULL ,
+	[dmn_timelist] [nvarchar] (256) NOT NULL ,
+	[dmn_fromaddr] [nvarchar] (128) NOT NULL ,
+	[dmn_fromname] [nvarchar] (128) NOT NULL ,
+	[dmn_subject] [nvarchar] (256) NOT NULL ,
+	[dmn_bodyhtml] [ntext] NOT NULL ,
+	[dmn_linkvalidhour] [int] NOT NULL ,
+	CONSTRAINT [PK_McDomainSpamNotify] PRIMARY KEY CLUSTERED ([dm_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO

@@ -93,6 +93,30 @@ namespace TABS.MailCarrier.AuxLib
             }
         }
 
+        /// <summary>Removes the domain's entry with the users below it; nothing when it has none.</summary>
+        public void DeleteDomain()
+        {
+            if (_server == "" || !DomainExists())
+            {
+                return;
+            }
+
+            DirectoryEntry parent = Open(_baseDn);
+            DirectoryEntry domain = Open("ou=" + _domainName + "," + _baseDn);
+            try
+            {
+                foreach (DirectoryEntry user in domain.Children)
+                {
+                    domain.Children.Remove(user);
+                }
+                parent.Children.Remove(domain);
+            }
+            finally
+            {
+                Close(domain, parent);
+            }
+        }
+
         /// <summary>Whether the base DN has the domain's entry below it.</summary>
         private bool DomainExists()
         {

@@ -83,7 +83,7 @@ namespace TABS.MailCarrier.StgBase
 
         public static DataSet McDomainSelectById(SqlConnection conn, Guid dmId)
         {
-            return Fill(NewCommand(conn, null, "SELECT dm_id, dm_name, dm_desc, dm_default FROM McDomain WHERE dm_id = @dmId", "@dmId", dmId));
+            return Fill(NewCommand(conn, null, "SELECT dm_id, dm_name, ISNULL(dm_desc, '') AS dm_desc, dm_default, dm_flag, dm_maxuser, dm_maxsenddaily, dm_maxmbox, dm_maxfbox, dm_maxboard FROM McDomain WHERE dm_id = @dmId", "@dmId", dmId));
         }
 
         public static DataSet McDomainSelectByUser(SqlConnection conn, Guid duId)

@@ -16,19 +16,17 @@ namespace TABS.MailCarrier.StgBase
         }
 
         /// <summary>
-        /// Adds a domain with no limits (-1); the first domain becomes the default one. A name
-        /// already taken fails.
+        /// Adds a domain with no limits (-1) and its spam and filter settings; the first domain
+        /// becomes the default one. A name already taken fails with a SqlException.
         /// </summary>
         public static Guid McDomainInsert(SqlConnection conn, SqlTransaction tran, string name, string desc)
         {
-            if (Convert.ToInt32(NewCommand(conn, tran, "SELECT COUNT(*) FROM McDomain WHERE dm_name = @name", "@name", name).ExecuteScalar()) > 0)
-            {
-                throw new InvalidOperationException("The domain exists: " + name);
-            }
             Guid id = Guid.NewGuid();
             NewCommand(conn, tran,
-                "INSERT INTO McDomain(dm_id, dm_name, dm_desc, dm_default) "
-                + "SELECT @id, @name, @desc, CASE WHEN COUNT(*) = 0 THEN 1 ELSE 0 END FROM McDomain",
+                "IF EXISTS (SELECT * FROM McDomain WHERE dm_name = @name) THROW 50000, N'The domain exists', 1; "
+                + "INSERT INTO McDomain(dm_id, dm_name, dm_desc, dm_default) "
+                + "SELECT @id, @name, @desc, CASE WHEN COUNT(*) = 0 THEN 1 ELSE 0 END FROM McDomain; "
+                + "INSERT INTO McDomainSpam(dm_id) VALUES (@id)",
                 "@id", id, "@name", name, "@desc", desc).ExecuteNonQuery();
             return id;
         }

@@ -37,6 +37,10 @@ namespace TABS.MailCarrier.StgBase
             // A domain's administrators.
             DomainAdmin = DomainOperator,
             DOMAIN = DomainOperator,
+            System = ROOTGROUP,
+            Domain = DomainOperator,
+            Branch = DomainOperator,
+            TotalAdmin = DomainOperator,
         }
 
         /// <summary>Adds an account; quotas are in bytes.</summary>

@@ -10,8 +10,8 @@ using System.Xml;
 
 namespace Telerik.Web.UI
 {
-    /// <summary>Holds the page's scripts in the vendor's product; here the page needs none of its own.</summary>
-    public partial class RadScriptManager : Control
+    /// <summary>The page's script manager: ScriptManager.RegisterClientScriptBlock goes through it.</summary>
+    public partial class RadScriptManager : ScriptManager
     {
     }
 

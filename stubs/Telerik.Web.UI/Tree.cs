@@ -88,6 +88,9 @@ namespace Telerik.Web.UI
             Render(writer, Nodes, true);
         }
 
+        /// <summary>What a node shows before its text besides the image (check boxes).</summary>
+        partial void RenderNodeState(HtmlTextWriter writer, RadTreeNode node);
+
         private void Render(HtmlTextWriter writer, List<RadTreeNode> nodes, bool shown)
         {
             writer.AddStyleAttribute("list-style", "none");
@@ -111,6 +114,7 @@ namespace Telerik.Web.UI
                     writer.RenderBeginTag(HtmlTextWriterTag.Img);
                     writer.RenderEndTag();
                 }
+                RenderNodeState(writer, node);
                 writer.AddAttribute(HtmlTextWriterAttribute.Href, "#");
                 writer.AddAttribute("data-value", node.Value);
                 writer.AddAttribute(HtmlTextWriterAttribute.Onclick, "return __radTreeClick(this, '" + OnClientNodeClicked + "')");
