@@ -47,8 +47,12 @@ namespace Telerik.Web.UI
             ClientScriptManager cs = Page.ClientScript;
             cs.GetPostBackEventReference(this, "");
             cs.RegisterClientScriptBlock(typeof(RadAjaxManager), "find",
-                "window.__radAjax = window.__radAjax || {};\n"
-                + "window.$find = window.$find || function (id) { var u = __radAjax[id]; return u ? { ajaxRequest: function (a) { __doPostBack(u, a); } } : null; };\n", true);
+                "window.__radAjax = window.__radAjax || {};\n", true);
+            // At the end of the page, after the script manager's own $find (which finds the other
+            // components) is loaded.
+            cs.RegisterStartupScript(typeof(RadAjaxManager), "find",
+                "window.__radFind = window.__radFind || window.$find || function () { return null; };\n"
+                + "window.$find = function (id) { var u = __radAjax[id]; return u ? { ajaxRequest: function (a) { __doPostBack(u, a); } } : __radFind(id); };\n", true);
             cs.RegisterStartupScript(typeof(RadAjaxManager), UniqueID,
                 string.Format("__radAjax['{0}'] = __radAjax['{1}'] = '{2}';\n{3}", ID, ClientID, UniqueID, string.Join("\n", ResponseScripts)), true);
         }
