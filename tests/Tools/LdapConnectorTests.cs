@@ -26,6 +26,18 @@ namespace Tests.Tools
             Assert.Equal("", Ldap.Entry("uid=bob,ou=example.com," + Ldap.BaseDN));
         }
 
+        [Fact]
+        public void DeleteDomainRemovesTheDomainEntryWithItsUsers()
+        {
+            string db = NewDomainDatabase(out Guid domainId, "LdapServer", "127.0.0.1:" + Ldap.Port);
+            var connector = new LdapConnector(SqlServer.ConnString(db), domainId);
+            connector.CreateUser("dave", "pw4", "Dave D");
+            connector.DeleteDomain();
+            Assert.Equal("", Ldap.Entry("uid=dave,ou=example.com," + Ldap.BaseDN));
+            Assert.Equal("", Ldap.Entry("ou=example.com," + Ldap.BaseDN));
+            connector.DeleteDomain();
+        }
+
         /// <summary>A database with the domain example.com and the Ldap* settings but LdapServer, plus the extra ones given.</summary>
         private static string NewDomainDatabase(out Guid domainId, params string[] extraSettings)
         {
