@@ -95,6 +95,30 @@ namespace TABS.MailCarrier.AuxLib
             }
         }
 
+        /// <summary>Removes the domain's entry with the users below it; nothing when it has none.</summary>
+        public void DeleteDomain()
+        {
+            if (_server == "" || !DomainExists())
+            {
+                return;
+            }
+
+            DirectoryEntry parent = Open(_baseDn);
+            DirectoryEntry domain = Open("ou=" + _domainName + "," + _baseDn);
+            try
+            {
+                foreach (DirectoryEntry user in domain.Children)
+                {
+                    domain.Children.Remove(user);
+                }
+                parent.Children.Remove(domain);
+            }
+            finally
+            {
+                Close(domain, parent);
+            }
+        }
+
         /// <summary>Sets the name and password of the user's entry; a missing entry is made.</summary>
         public void ModifyUser(string user, string plainPassword, string alias)
         {

@@ -86,6 +86,9 @@ namespace TABS.MailCarrier.StgBase
             PublicUser = 6,
             PrivateUser = 7,
             DomainGuest = 8,
+            System = ROOTGROUP,
+            Branch = DomainOperator,
+            TotalAdmin = DomainOperator,
         }
 
         /// <summary>Adds an account; quotas are in bytes.</summary>

@@ -13,7 +13,6 @@
 </head>
 <body>
     <form id="form1" runat="server">
-    <asp:ScriptManager ID="ScriptManager1" runat="server" EnablePartialRendering="false" />
     <telerik:RadScriptManager ID="RadScriptManager1" runat="server" />
     <h3><asp:Localize ID="Localize1" runat="server" Text="Password policy" /> <uc:HelpLink ID="HelpLinkButtonControl1" runat="server" /></h3>
     <p id="AppliedMessage" style="display: none; color: green">The password policy is saved.</p>

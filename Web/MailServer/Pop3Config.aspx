@@ -29,7 +29,6 @@
 </head>
 <body>
     <form id="form1" runat="server">
-    <asp:ScriptManager ID="ScriptManager1" runat="server" />
     <telerik:RadScriptManager ID="RadScriptManager1" runat="server" />
     <telerik:RadAjaxManager ID="RadAjaxManager1" runat="server" OnAjaxRequest="RadAjaxManager1_AjaxRequest" />
     <h3><asp:Localize ID="Localize1" runat="server" Text="POP3 server:" /> <asp:Label ID="TitleLabel" runat="server" /></h3>

@@ -120,6 +120,15 @@ namespace Telerik.Web.UI
     public partial class RadPageView : WebControl
     {
         public RadPageView() : base(HtmlTextWriterTag.Div) { }
+
+        /// <summary>Unindented, so that a text area's text does not gain the indentation on each postback.</summary>
+        protected override void RenderContents(HtmlTextWriter writer)
+        {
+            int indent = writer.Indent;
+            writer.Indent = 0;
+            base.RenderContents(writer);
+            writer.Indent = indent;
+        }
     }
 
     /// <summary>A panel whose AjaxRequest is an ordinary postback; Alert shows a message on the answer.</summary>
@@ -161,12 +170,6 @@ namespace Telerik.Web.UI
     [ParseChildren(false), PersistChildren(true)]
     public partial class RadCodeBlock : Control
     {
-    }
-
-    public partial class RadTreeView
-    {
-        /// <summary>Each node gets a box ticked by the user; the page's script reads the ticked values.</summary>
-        public bool CheckBoxes { get; set; }
     }
 
     public partial class GridColumn

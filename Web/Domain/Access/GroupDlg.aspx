@@ -9,7 +9,7 @@
         // Hands the ticked groups to the opener as "G<id>;<id>;..." (ResourceAccess.ascx's AddGroups).
         function OKClicked() {
             var ids = [], boxes = document.getElementById('<%= GroupView.ClientID %>').getElementsByTagName('input');
-            for (var i = 0; i < boxes.length; i++) if (boxes[i].checked) ids.push(boxes[i].value);
+            for (var i = 0; i < boxes.length; i++) if (boxes[i].type == 'checkbox' && boxes[i].checked) ids.push(boxes[i].value);
             if (window.opener && window.opener.ResourceAccess_Add) window.opener.ResourceAccess_Add('G' + ids.join(';'));
             window.close(); return false;
         }
