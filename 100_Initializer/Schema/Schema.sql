@@ -202,6 +202,23 @@ CREATE TABLE [dbo].[McSmtpR] (
 	[sr_status] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_status] DEFAULT (0),
 	[sr_reqflag] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_reqflag] DEFAULT (0),
 	[sr_ssl_certname] [nvarchar] (1024) NULL ,
+	[sr_ip] [nvarchar] (64) NOT NULL CONSTRAINT [DF_McSmtpR_sr_ip] DEFAULT (''),
+	[sr_port] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_port] DEFAULT (25),
+	[sr_dnsIp1] [nvarchar] (64) NOT NULL CONSTRAINT [DF_McSmtpR_sr_dnsIp1] DEFAULT (''),
+	[sr_dnsIp2] [nvarchar] (64) NOT NULL CONSTRAINT [DF_McSmtpR_sr_dnsIp2] DEFAULT (''),
+	[sr_authType] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_authType] DEFAULT (3),
+	[sr_listenType] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_listenType] DEFAULT (0),
+	[sr_listenAllowIps] [ntext] NOT NULL CONSTRAINT [DF_McSmtpR_sr_listenAllowIps] DEFAULT (''),
+	[sr_listenDenyIps] [ntext] NOT NULL CONSTRAINT [DF_McSmtpR_sr_listenDenyIps] DEFAULT (''),
+	[sr_relayType] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_relayType] DEFAULT (1),
+	[sr_relayAllowIps] [ntext] NOT NULL CONSTRAINT [DF_McSmtpR_sr_relayAllowIps] DEFAULT (''),
+	[sr_relayDenyIps] [ntext] NOT NULL CONSTRAINT [DF_McSmtpR_sr_relayDenyIps] DEFAULT (''),
+	[sr_uselock] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_uselock] DEFAULT (0),
+	[sr_locktime] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_locktime] DEFAULT (600),
+	[sr_lockfail] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_lockfail] DEFAULT (5),
+	[sr_intranet] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_intranet] DEFAULT (0),
+	[sr_intranet_ips] [ntext] NOT NULL CONSTRAINT [DF_McSmtpR_sr_intranet_ips] DEFAULT (''),
+	[sr_etcflag] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_etcflag] DEFAULT (1),
 	CONSTRAINT [PK_McSmtpR] PRIMARY KEY CLUSTERED ([sr_id]) ON [PRIMARY]
 ) ON [PRIMARY]
 GO
@@ -331,7 +348,384 @@ CREATE TABLE [dbo].[AsSyncKeyCache] (
 	[sc_time] [datetime] NOT NULL
 ) ON [PRIMARY]
 GO
+CREATE TABLE [dbo].[McGlobalConfig2] (
+	[gc2_attrname] [nvarchar] (64) NOT NULL ,
+	[gc2_attrvalue] [ntext] NULL ,
+	CONSTRAINT [PK_McGlobalConfig2] PRIMARY KEY CLUSTERED ([gc2_attrname]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+ALTER TABLE [dbo].[McSmtpS] ADD [ss_reqflag] [int] NOT NULL CONSTRAINT [DF_McSmtpS_ss_reqflag] DEFAULT (0)
+GO
+CREATE TABLE [dbo].[McMailboxRr] (
+	[mrr_id] [uniqueidentifier] NOT NULL ,
+	[mrr_sendstatus] [int] NOT NULL ,
+	CONSTRAINT [PK_McMailboxRr] PRIMARY KEY CLUSTERED ([mrr_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[PsConfirmRule] (
+	[cr_id] [uniqueidentifier] NOT NULL ,
+	[dm_id] [uniqueidentifier] NOT NULL ,
+	[cr_name] [nvarchar] (256) NULL ,
+	[cr_create] [datetime] NOT NULL ,
+	[cr_modify] [datetime] NOT NULL
+) ON [PRIMARY]
+GO
+CREATE UNIQUE INDEX [IX_PsConfirmRule] ON [dbo].[PsConfirmRule] ([cr_id])
+GO
+CREATE TABLE [dbo].[PsConfirmRuleSender] (
+	[cr_id] [uniqueidentifier] NOT NULL ,
+	[cr_senderid] [uniqueidentifier] NOT NULL ,
+	[cr_sendername] [nvarchar] (256) NULL
+) ON [PRIMARY]
+GO
+CREATE UNIQUE INDEX [IX_PsConfirmRuleSender] ON [dbo].[PsConfirmRuleSender] ([cr_senderid])
+GO
+CREATE TABLE [dbo].[PsConfirmList] (
+	[cl_id] [uniqueidentifier] NOT NULL ,
+	[cl_rulerid] [uniqueidentifier] NOT NULL ,
+	[cl_senderid] [uniqueidentifier] NOT NULL ,
+	[cl_from] [nvarchar] (256) NOT NULL ,
+	[cl_to] [nvarchar] (1024) NOT NULL ,
+	[cl_searchto] [ntext] NULL ,
+	[cl_subject] [nvarchar] (512) NOT NULL ,
+	[cl_date] [datetime] NOT NULL ,
+	[cl_flag] [int] NOT NULL CONSTRAINT [DF_PsConfirmList_cl_flag] DEFAULT (0),
+	[cl_confirmdate] [datetime] NULL ,
+	[cl_count] [int] NOT NULL ,
+	[cl_fl_id] [uniqueidentifier] NOT NULL ,
+	CONSTRAINT [PK_PsConfirmList] PRIMARY KEY CLUSTERED ([cl_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[PsConfirmListMsg] (
+	[cl_id] [uniqueidentifier] NOT NULL ,
+	[cm_msgid] [uniqueidentifier] NOT NULL ,
+	[cm_to] [nvarchar] (256) NOT NULL ,
+	[mrr_id] [uniqueidentifier] NULL
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McSmtprLog] (
+	[sl_id] [bigint] IDENTITY (1, 1) NOT NULL ,
+	[sl_btime] [datetime] NOT NULL ,
+	[sl_etime] [datetime] NOT NULL ,
+	[sl_clientip] [nvarchar] (64) NOT NULL ,
+	[sl_fromaddr] [nvarchar] (256) NULL ,
+	[sl_fromdomain] [nvarchar] (256) NULL ,
+	[sl_spamtype] [int] NOT NULL CONSTRAINT [DF_McSmtprLog_sl_spamtype] DEFAULT (0),
+	CONSTRAINT [PK_McSmtprLog] PRIMARY KEY CLUSTERED ([sl_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+ALTER TABLE [dbo].[McSmtprLog] ADD [sl_auth] [int] NOT NULL CONSTRAINT [DF_McSmtprLog_sl_auth] DEFAULT (0)
+GO
+CREATE TABLE [dbo].[McSmtpsLog] (
+	[sl_id] [bigint] IDENTITY (1, 1) NOT NULL ,
+	[sl_time] [datetime] NOT NULL ,
+	[sl_from] [nvarchar] (256) NULL ,
+	[sl_to] [nvarchar] (256) NULL ,
+	[sl_from_domain] [nvarchar] (256) NULL ,
+	[sl_to_domain] [nvarchar] (256) NULL ,
+	[sl_errtype] [int] NOT NULL CONSTRAINT [DF_McSmtpsLog_sl_errtype] DEFAULT (0),
+	[sl_bytes] [int] NOT NULL CONSTRAINT [DF_McSmtpsLog_sl_bytes] DEFAULT (0),
+	CONSTRAINT [PK_McSmtpsLog] PRIMARY KEY CLUSTERED ([sl_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McWebAccessLog] (
+	[wl_id] [bigint] IDENTITY (1, 1) NOT NULL ,
+	[wl_time] [datetime] NOT NULL ,
+	[wl_domain] [uniqueidentifier] NULL ,
+	[wl_ip] [nvarchar] (64) NULL ,
+	[wl_loginaddr] [nvarchar] (256) NULL ,
+	[wl_operation] [int] NOT NULL ,
+	CONSTRAINT [PK_McWebAccessLog] PRIMARY KEY CLUSTERED ([wl_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McWebAccessLock] (
+	[wlk_id] [int] IDENTITY (1, 1) NOT NULL ,
+	[wlk_email] [nvarchar] (256) NOT NULL ,
+	[wlk_ip] [nvarchar] (64) NULL ,
+	[wlk_failcount] [int] NOT NULL CONSTRAINT [DF_McWebAccessLock_wlk_failcount] DEFAULT (0),
+	[wlk_locktime] [datetime] NULL ,
+	CONSTRAINT [PK_McWebAccessLock] PRIMARY KEY CLUSTERED ([wlk_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+ALTER TABLE [dbo].[McGlobal] ADD [UseAv] [int] NOT NULL CONSTRAINT [DF_McGlobal_UseAv] DEFAULT (0)
+GO
+ALTER TABLE [dbo].[McGlobal] ADD [SpamLimit] [float] NOT NULL CONSTRAINT [DF_McGlobal_SpamLimit] DEFAULT (5)
+GO
+ALTER TABLE [dbo].[McGlobal] ADD [HamLimit] [float] NOT NULL CONSTRAINT [DF_McGlobal_HamLimit] DEFAULT (15)
+GO
+ALTER TABLE [dbo].[McGlobal] ADD [KeepSoMailDay] [int] NOT NULL CONSTRAINT [DF_McGlobal_KeepSoMailDay] DEFAULT (30)
+GO
+CREATE TABLE [dbo].[McSpamoutCorpus] (
+	[dm_id] [uniqueidentifier] NOT NULL ,
+	[so_word] [nvarchar] (256) NOT NULL ,
+	[so_ham] [int] NOT NULL ,
+	[so_spam] [int] NOT NULL ,
+	CONSTRAINT [PK_McSpamoutCorpus] PRIMARY KEY CLUSTERED ([dm_id], [so_word]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McSpamoutMsg] (
+	[sm_id] [uniqueidentifier] NOT NULL ,
+	[fg_id] [uniqueidentifier] NULL ,
+	[sm_type] [int] NOT NULL ,
+	[sm_learned] [int] NOT NULL ,
+	[sm_time] [datetime] NOT NULL ,
+	CONSTRAINT [PK_McSpamoutMsg] PRIMARY KEY CLUSTERED ([sm_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McBlockedIP] (
+	[bi_ip] [nvarchar] (64) NOT NULL ,
+	[bi_category] [int] NOT NULL ,
+	[bi_time] [datetime] NOT NULL ,
+	CONSTRAINT [PK_McBlockedIP] PRIMARY KEY CLUSTERED ([bi_ip]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+ALTER TABLE [dbo].[McGlobal] ADD [KeepSmtpRLogDay] [int] NOT NULL CONSTRAINT [DF_McGlobal_KeepSmtpRLogDay] DEFAULT (30)
+GO
+ALTER TABLE [dbo].[McGlobal] ADD [KeepSmtpSLogDay] [int] NOT NULL CONSTRAINT [DF_McGlobal_KeepSmtpSLogDay] DEFAULT (30)
+GO
+ALTER TABLE [dbo].[McGlobal] ADD [KeepPop3LogDay] [int] NOT NULL CONSTRAINT [DF_McGlobal_KeepPop3LogDay] DEFAULT (30)
+GO
+ALTER TABLE [dbo].[McGlobal] ADD [KeepWebLogDay] [int] NOT NULL CONSTRAINT [DF_McGlobal_KeepWebLogDay] DEFAULT (30)
+GO
+ALTER TABLE [dbo].[McGlobal] ADD [KeepEventLogDay] [int] NOT NULL CONSTRAINT [DF_McGlobal_KeepEventLogDay] DEFAULT (30)
+GO
+ALTER TABLE [dbo].[McGlobal] ADD [KeepSendFailMailDay] [int] NOT NULL CONSTRAINT [DF_McGlobal_KeepSendFailMailDay] DEFAULT (7)
+GO
+ALTER TABLE [dbo].[McGlobal] ADD [KeepTrashboxDay] [int] NOT NULL CONSTRAINT [DF_McGlobal_KeepTrashboxDay] DEFAULT (7)
+GO
+ALTER TABLE [dbo].[McPop3] ADD [p3_reqflag] [int] NOT NULL CONSTRAINT [DF_McPop3_p3_reqflag] DEFAULT (0)
+GO
+ALTER TABLE [dbo].[McPop3] ADD [p3_ip] [nvarchar] (64) NOT NULL CONSTRAINT [DF_McPop3_p3_ip] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McPop3] ADD [p3_port] [int] NOT NULL CONSTRAINT [DF_McPop3_p3_port] DEFAULT (110)
+GO
+ALTER TABLE [dbo].[McPop3] ADD [p3_ssl_port] [int] NOT NULL CONSTRAINT [DF_McPop3_p3_ssl_port] DEFAULT (995)
+GO
+ALTER TABLE [dbo].[McPop3] ADD [p3_authType] [int] NOT NULL CONSTRAINT [DF_McPop3_p3_authType] DEFAULT (3)
+GO
+ALTER TABLE [dbo].[McPop3] ADD [p3_listenType] [int] NOT NULL CONSTRAINT [DF_McPop3_p3_listenType] DEFAULT (0)
+GO
+ALTER TABLE [dbo].[McPop3] ADD [p3_listenAllowIps] [nvarchar] (4000) NOT NULL CONSTRAINT [DF_McPop3_p3_listenAllowIps] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McPop3] ADD [p3_listenDenyIps] [nvarchar] (4000) NOT NULL CONSTRAINT [DF_McPop3_p3_listenDenyIps] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McPop3] ADD [p3_uselock] [int] NOT NULL CONSTRAINT [DF_McPop3_p3_uselock] DEFAULT (0)
+GO
+ALTER TABLE [dbo].[McPop3] ADD [p3_locktime] [int] NOT NULL CONSTRAINT [DF_McPop3_p3_locktime] DEFAULT (600)
+GO
+ALTER TABLE [dbo].[McPop3] ADD [p3_lockfail] [int] NOT NULL CONSTRAINT [DF_McPop3_p3_lockfail] DEFAULT (5)
+GO
+ALTER TABLE [dbo].[McPop3] ADD [p3_intranet] [int] NOT NULL CONSTRAINT [DF_McPop3_p3_intranet] DEFAULT (0)
+GO
+ALTER TABLE [dbo].[McPop3] ADD [p3_intranet_ips] [nvarchar] (4000) NOT NULL CONSTRAINT [DF_McPop3_p3_intranet_ips] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McPop3] ADD [p3_etcflag] [int] NOT NULL CONSTRAINT [DF_McPop3_p3_etcflag] DEFAULT (1)
+GO
+ALTER TABLE [dbo].[McSmtpR] ADD [sr_blockDomains] [nvarchar] (4000) NOT NULL CONSTRAINT [DF_McSmtpR_sr_blockDomains] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McSmtpR] ADD [sr_blockRetFrom] [nvarchar] (256) NOT NULL CONSTRAINT [DF_McSmtpR_sr_blockRetFrom] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McSmtpR] ADD [sr_blockRetSubject] [nvarchar] (256) NOT NULL CONSTRAINT [DF_McSmtpR_sr_blockRetSubject] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McSmtpR] ADD [sr_blockRetMsg] [nvarchar] (4000) NOT NULL CONSTRAINT [DF_McSmtpR_sr_blockRetMsg] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McSmtpS] ADD [ss_ip] [nvarchar] (64) NOT NULL CONSTRAINT [DF_McSmtpS_ss_ip] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McSmtpS] ADD [ss_outbound] [int] NOT NULL CONSTRAINT [DF_McSmtpS_ss_outbound] DEFAULT (0)
+GO
+ALTER TABLE [dbo].[McSmtpS] ADD [ss_outboundIp] [nvarchar] (64) NOT NULL CONSTRAINT [DF_McSmtpS_ss_outboundIp] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McSmtpS] ADD [ss_outboundPort] [int] NOT NULL CONSTRAINT [DF_McSmtpS_ss_outboundPort] DEFAULT (25)
+GO
+ALTER TABLE [dbo].[McSmtpS] ADD [ss_outboundId] [nvarchar] (256) NOT NULL CONSTRAINT [DF_McSmtpS_ss_outboundId] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McSmtpS] ADD [ss_outboundPwd] [nvarchar] (256) NOT NULL CONSTRAINT [DF_McSmtpS_ss_outboundPwd] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McSmtpS] ADD [ss_etcflag] [int] NOT NULL CONSTRAINT [DF_McSmtpS_ss_etcflag] DEFAULT (1)
+GO
+ALTER TABLE [dbo].[McSmtpS] ADD [ss_translog] [int] NOT NULL CONSTRAINT [DF_McSmtpS_ss_translog] DEFAULT (0)
+GO
+ALTER TABLE [dbo].[McSmtpS] ADD [ss_retFrom] [nvarchar] (256) NOT NULL CONSTRAINT [DF_McSmtpS_ss_retFrom] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McSmtpS] ADD [ss_retSubject] [nvarchar] (256) NOT NULL CONSTRAINT [DF_McSmtpS_ss_retSubject] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McSmtpS] ADD [ss_retMsg] [nvarchar] (4000) NOT NULL CONSTRAINT [DF_McSmtpS_ss_retMsg] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McSmtpS] ADD [ss_helo] [nvarchar] (256) NOT NULL CONSTRAINT [DF_McSmtpS_ss_helo] DEFAULT (N'')
+GO
+ALTER TABLE [dbo].[McSmtpS] ADD [ss_tls] [int] NOT NULL CONSTRAINT [DF_McSmtpS_ss_tls] DEFAULT (0)
+GO
+CREATE TABLE [dbo].[McIp4DomesticUserDefined] (
+	[mi_sip] [bigint] NOT NULL ,
+	[mi_eip] [bigint] NOT NULL ,
+	[mi_snoip] [nvarchar] (64) NOT NULL ,
+	[mi_enoip] [nvarchar] (64) NOT NULL
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McSmtpsMsgQueue] (
+	[sq_msgid] [uniqueidentifier] NOT NULL ,
+	[ss_id] [uniqueidentifier] NOT NULL ,
+	[fg_id] [uniqueidentifier] NOT NULL ,
+	[sq_flag] [int] NOT NULL CONSTRAINT [DF_McSmtpsMsgQueue_sq_flag] DEFAULT (0),
+	CONSTRAINT [PK_McSmtpsMsgQueue] PRIMARY KEY CLUSTERED ([sq_msgid]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
 ALTER TABLE [dbo].[McAccessGroup] ADD [ag_desc] [nvarchar] (256) NULL
+GO
+ALTER TABLE [dbo].[McDomainUser] ADD [du_imapclient] [int] NULL
+GO
+ALTER TABLE [dbo].[McDomainUser] ADD [du_permitSentDaily] [int] NULL
+GO
+ALTER TABLE [dbo].[McDomainUser] ADD [du_otpSecret] [nvarchar] (128) NULL
+GO
+ALTER TABLE [dbo].[McDomainUser] ADD [du_2ndUserId] [nvarchar] (64) NULL
+GO
+ALTER TABLE [dbo].[McDomainUser] ADD [du_useSignature] [bit] NOT NULL CONSTRAINT [DF_McDomainUser_du_useSignature] DEFAULT (0)
+GO
+ALTER TABLE [dbo].[McDomainUser] ADD [du_textSignature] [ntext] NULL
+GO
+ALTER TABLE [dbo].[McDomainUser] ADD [du_htmlSignature] [ntext] NULL
+GO
+ALTER TABLE [dbo].[McDomainUser] ADD [du_pwdSetDate] [datetime] NULL
+GO
+CREATE TABLE [dbo].[McDomainUserInfo] (
+	[du_id] [uniqueidentifier] NOT NULL ,
+	[du_firstname] [nvarchar] (64) NULL ,
+	[du_lastname] [nvarchar] (64) NULL ,
+	[du_memo] [nvarchar] (1024) NULL ,
+	[du_home_zipcode] [nvarchar] (32) NULL ,
+	[du_home_country] [nvarchar] (64) NULL ,
+	[du_home_state] [nvarchar] (64) NULL ,
+	[du_home_city] [nvarchar] (64) NULL ,
+	[du_home_street] [nvarchar] (256) NULL ,
+	[du_home_phone] [nvarchar] (64) NULL ,
+	[du_home_mobile] [nvarchar] (64) NULL ,
+	[du_job_company] [nvarchar] (128) NULL ,
+	[du_job_zipcode] [nvarchar] (32) NULL ,
+	[du_job_country] [nvarchar] (64) NULL ,
+	[du_job_state] [nvarchar] (64) NULL ,
+	[du_job_city] [nvarchar] (64) NULL ,
+	[du_job_street] [nvarchar] (256) NULL ,
+	[du_job_department] [nvarchar] (128) NULL ,
+	[du_job_title] [nvarchar] (128) NULL ,
+	[du_job_phone] [nvarchar] (64) NULL ,
+	[du_job_fax] [nvarchar] (64) NULL ,
+	[du_job_webpage] [nvarchar] (256) NULL ,
+	[du_picture] [image] NULL ,
+	CONSTRAINT [PK_McDomainUserInfo] PRIMARY KEY CLUSTERED ([du_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McReferee] (
+	[dm_id] [uniqueidentifier] NOT NULL ,
+	[rf_owner] [nvarchar] (64) NOT NULL ,
+	[rf_userId] [nvarchar] (64) NOT NULL
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McResourceAccessGroup] (
+	[ag_id] [uniqueidentifier] NOT NULL ,
+	[rs_id] [uniqueidentifier] NOT NULL ,
+	[ra_rights] [int] NOT NULL ,
+	CONSTRAINT [PK_McResourceAccessGroup] PRIMARY KEY CLUSTERED ([ag_id], [rs_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McMailingList] (
+	[ml_id] [uniqueidentifier] NOT NULL ,
+	[dm_id] [uniqueidentifier] NOT NULL ,
+	[ml_mailId] [nvarchar] (64) NOT NULL ,
+	[ml_name] [nvarchar] (128) NULL ,
+	[ml_list] [ntext] NULL ,
+	[ml_flag] [int] NOT NULL CONSTRAINT [DF_McMailingList_ml_flag] DEFAULT (0),
+	CONSTRAINT [PK_McMailingList] PRIMARY KEY CLUSTERED ([ml_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McRetiree] (
+	[du_id] [uniqueidentifier] NOT NULL ,
+	[du_userId] [nvarchar] (64) NOT NULL ,
+	[du_name] [nvarchar] (128) NULL ,
+	[rt_time] [datetime] NOT NULL ,
+	[rt_intime] [datetime] NOT NULL ,
+	CONSTRAINT [PK_McRetiree] PRIMARY KEY CLUSTERED ([du_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+ALTER TABLE [dbo].[McRsAddressBook] ADD [ab_flag] [int] NULL
+GO
+ALTER TABLE [dbo].[McRsBoard] ADD [b_desc] [nvarchar] (256) NULL
+GO
+ALTER TABLE [dbo].[McRsBoard] ADD [b_order] [int] NOT NULL CONSTRAINT [DF_McRsBoard_b_order] DEFAULT (0)
+GO
+ALTER TABLE [dbo].[McRsBoard] ADD [b_flag] [int] NOT NULL CONSTRAINT [DF_McRsBoard_b_flag] DEFAULT (0)
+GO
+ALTER TABLE [dbo].[McRsBoard] ADD [b_foldername] [nvarchar] (128) NULL
+GO
+ALTER TABLE [dbo].[McRsBoard] ADD [b_boardType] [int] NOT NULL CONSTRAINT [DF_McRsBoard_b_boardType] DEFAULT (0)
+GO
+CREATE TABLE [dbo].[McBoardSubscribe] (
+	[b_id] [uniqueidentifier] NOT NULL ,
+	[du_id] [uniqueidentifier] NOT NULL ,
+	CONSTRAINT [PK_McBoardSubscribe] PRIMARY KEY CLUSTERED ([b_id], [du_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McDomainAlias] (
+	[dm_id] [uniqueidentifier] NOT NULL ,
+	[da_name] [nvarchar] (128) NOT NULL ,
+	CONSTRAINT [PK_McDomainAlias] PRIMARY KEY CLUSTERED ([dm_id], [da_name]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McDomainCalendar] (
+	[dm_id] [uniqueidentifier] NOT NULL ,
+	[dc_auto_del] [int] NOT NULL ,
+	[dc_auto_delday] [int] NOT NULL ,
+	[dc_work_begin] [int] NOT NULL ,
+	[dc_work_end] [int] NOT NULL ,
+	CONSTRAINT [PK_McDomainCalendar] PRIMARY KEY CLUSTERED ([dm_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McDomainManage] (
+	[dm_id] [uniqueidentifier] NOT NULL ,
+	[dmm_notifyfull] [int] NOT NULL ,
+	[dmm_notifyaddr] [nvarchar] (512) NOT NULL ,
+	CONSTRAINT [PK_McDomainManage] PRIMARY KEY CLUSTERED ([dm_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McDomainSpam] (
+	[dm_id] [uniqueidentifier] NOT NULL ,
+	[dms_flag] [int] NOT NULL CONSTRAINT [DF_McDomainSpam_dms_flag] DEFAULT (0),
+	[dms_maxRcpt] [int] NOT NULL CONSTRAINT [DF_McDomainSpam_dms_maxRcpt] DEFAULT (100),
+	[dms_Rbls] [nvarchar] (2000) NOT NULL CONSTRAINT [DF_McDomainSpam_dms_Rbls] DEFAULT (N''),
+	[dms_maxMailSize] [int] NOT NULL CONSTRAINT [DF_McDomainSpam_dms_maxMailSize] DEFAULT (10240),
+	[dms_fromFilter] [ntext] NOT NULL CONSTRAINT [DF_McDomainSpam_dms_fromFilter] DEFAULT (N''),
+	[dms_subjectFilter] [ntext] NOT NULL CONSTRAINT [DF_McDomainSpam_dms_subjectFilter] DEFAULT (N''),
+	[dms_bodyFilter] [ntext] NOT NULL CONSTRAINT [DF_McDomainSpam_dms_bodyFilter] DEFAULT (N''),
+	[dms_attachFilter] [ntext] NOT NULL CONSTRAINT [DF_McDomainSpam_dms_attachFilter] DEFAULT (N''),
+	[dms_blockDomains] [ntext] NOT NULL CONSTRAINT [DF_McDomainSpam_dms_blockDomains] DEFAULT (N''),
+	CONSTRAINT [PK_McDomainSpam] PRIMARY KEY CLUSTERED ([dm_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McDomainSpamExcept] (
+	[dm_id] [uniqueidentifier] NOT NULL ,
+	[ex_ip] [nvarchar] (64) NOT NULL ,
+	[ex_tag] [nvarchar] (128) NULL ,
+	CONSTRAINT [PK_McDomainSpamExcept] PRIMARY KEY CLUSTERED ([dm_id], [ex_ip]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McDomainSpamExcept2] (
+	[dm_id] [uniqueidentifier] NOT NULL ,
+	[ex_domain] [nvarchar] (128) NOT NULL ,
+	CONSTRAINT [PK_McDomainSpamExcept2] PRIMARY KEY CLUSTERED ([dm_id], [ex_domain]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McDomainSpamNotify] (
+	[dm_id] [uniqueidentifier] NOT NULL ,
+	[dmn_apply] [int] NOT NULL ,
+	[dmn_week] [int] NOT NULL ,
+	[dmn_timelist] [nvarchar] (256) NOT NULL ,
+	[dmn_fromaddr] [nvarchar] (128) NOT NULL ,
+	[dmn_fromname] [nvarchar] (128) NOT NULL ,
+	[dmn_subject] [nvarchar] (256) NOT NULL ,
+	[dmn_bodyhtml] [ntext] NOT NULL ,
+	[dmn_linkvalidhour] [int] NOT NULL ,
+	CONSTRAINT [PK_McDomainSpamNotify] PRIMARY KEY CLUSTERED ([dm_id]) ON [PRIMARY]
+) ON [PRIMARY]
 GO
 CREATE TABLE [dbo].[McRsOrganization] (
 	[or_id] [uniqueidentifier] NOT NULL ,

@@ -71,7 +71,11 @@ namespace TABS.MailCarrier.StgBase
 
         public static DataSet McDomainUserSelectById(SqlConnection conn, Guid duId)
         {
-            return Fill(NewCommand(conn, null, "SELECT du_id, du_userId, du_name FROM McDomainUser WHERE du_id = @duId", "@duId", duId));
+            return Fill(NewCommand(conn, null,
+                "SELECT du_id, du_userId, du_name, du_status, ISNULL(du_password, '') AS du_pwd, du_maxMbox AS du_permitMboxSize, du_maxFbox AS du_permitFboxSize, "
+                + "du_forwardFlag AS du_forward, ISNULL(du_forwardList, '') AS du_forwardList, du_serviceFlag AS du_permitProtocol, du_spamFlag AS du_SpamOption, "
+                + "du_imapclient, du_etcflag, du_permitSentDaily, du_otpSecret, du_2ndUserId, du_useSignature, du_textSignature, du_htmlSignature "
+                + "FROM McDomainUser WHERE du_id = @duId", "@duId", duId));
         }
 
         public static DataSet McDomainUserSelectById2(SqlConnection conn, Guid duId)
@@ -83,7 +87,7 @@ namespace TABS.MailCarrier.StgBase
 
         public static DataSet McDomainSelectById(SqlConnection conn, Guid dmId)
         {
-            return Fill(NewCommand(conn, null, "SELECT dm_id, dm_name, dm_desc, dm_default FROM McDomain WHERE dm_id = @dmId", "@dmId", dmId));
+            return Fill(NewCommand(conn, null, "SELECT dm_id, dm_name, ISNULL(dm_desc, '') AS dm_desc, dm_default, dm_flag, dm_maxuser, dm_maxsenddaily, dm_maxmbox, dm_maxfbox, dm_maxboard FROM McDomain WHERE dm_id = @dmId", "@dmId", dmId));
         }
 
         public static DataSet McDomainSelectByUser(SqlConnection conn, Guid duId)
@@ -112,10 +116,10 @@ namespace TABS.MailCarrier.StgBase
             return Fill(NewCommand(conn, null, "SELECT im_id, im_name, im_status FROM McImap ORDER BY im_name"));
         }
 
-        /// <summary>The MIME type of a file extension (without the dot); null when it has none.</summary>
+        /// <summary>The MIME type of a file extension (with or without the dot); null when it has none.</summary>
         public static void McMimeMapSelectByExt(SqlConnection conn, string ext, out string mime)
         {
-            mime = NewCommand(conn, null, "SELECT mm_mime FROM McMimeMap WHERE mm_ext = @ext", "@ext", ext).ExecuteScalar() as string;
+            mime = NewCommand(conn, null, "SELECT mm_mime FROM McMimeMap WHERE mm_ext = @ext", "@ext", ext.TrimStart('.')).ExecuteScalar() as string;
         }
     }
 }

@@ -21,6 +21,7 @@ namespace TABS.MailCarrier.StgBase
             eUnread = 0,
             eRead = 1,
             mcMarkedAsRead = eRead,
+            New = eUnread,
         }
 
         /// <summary>What was done with a message (the tools spell it in two ways).</summary>
@@ -30,6 +31,7 @@ namespace TABS.MailCarrier.StgBase
             eSent = 1,
             eDraft = 2,
             mcOriginalMessage = eNull,
+            NoAction = eNull,
         }
 
         public static DataSet McDomainSelectAll(SqlConnection conn)
@@ -73,7 +75,8 @@ namespace TABS.MailCarrier.StgBase
         public static void McResourceDomainUserInsert(SqlConnection conn, SqlTransaction tran, Guid duId, Guid rscId, int rights)
         {
             NewCommand(conn, tran,
-                "INSERT INTO McResourceDomainUser(du_id, rs_id, rd_rights) VALUES (@duId, @rscId, @rights)",
+                "DELETE FROM McResourceDomainUser WHERE du_id = @duId AND rs_id = @rscId "
+                + "INSERT INTO McResourceDomainUser(du_id, rs_id, rd_rights) VALUES (@duId, @rscId, @rights)",
                 "@duId", duId, "@rscId", rscId, "@rights", rights).ExecuteNonQuery();
         }
 

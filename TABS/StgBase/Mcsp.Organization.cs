@@ -36,9 +36,6 @@ namespace TABS.MailCarrier.StgBase
             Organization = 9,
         }
 
-        /// <summary>The ag_type of a department's access group.</summary>
-        private const int OrgzAccessGroupType = 5;
-
         public static DataSet McRsOrganizationSelectByOwner(SqlConnection conn, Guid dmId)
         {
             return Fill(NewCommand(conn, null, "SELECT or_id, or_name, or_desc FROM McRsOrganization WHERE or_owner_id = @dmId ORDER BY or_name", "@dmId", dmId));
@@ -175,11 +172,14 @@ namespace TABS.MailCarrier.StgBase
             NewCommand(conn, tran, "DELETE FROM McOrgzTitle WHERE ort_id = @ortId", "@ortId", ortId).ExecuteNonQuery();
         }
 
-        /// <summary>A department's access group, which takes the department's id.</summary>
+        /// <summary>
+        /// A department's access group, which takes the department's id; the chart keeps its
+        /// members, so it is a built-in group (FULL) that the group pages do not edit.
+        /// </summary>
         public static void McAccessGroupInsertByOrgz(SqlConnection conn, SqlTransaction tran, Guid dmId, Guid orzId, string name, string desc)
         {
             NewCommand(conn, tran, "INSERT INTO McAccessGroup(ag_id, dm_id, ag_name, ag_type, ag_desc) VALUES (@id, @dmId, @name, @type, @desc)",
-                "@id", orzId, "@dmId", dmId, "@name", name, "@type", OrgzAccessGroupType, "@desc", desc).ExecuteNonQuery();
+                "@id", orzId, "@dmId", dmId, "@name", name, "@type", (int)AccessGroupType.FULL, "@desc", desc).ExecuteNonQuery();
         }
 
         /// <summary>A null description keeps the stored one.</summary>
@@ -187,32 +187,6 @@ namespace TABS.MailCarrier.StgBase
         {
             NewCommand(conn, tran, "UPDATE McAccessGroup SET ag_name = @name, ag_desc = ISNULL(@desc, ag_desc) WHERE ag_id = @agId",
                 "@agId", agId, "@name", name, "@desc", desc).ExecuteNonQuery();
-        }
-
-        public static void McAccessGroupDelete(SqlConnection conn, SqlTransaction tran, Guid agId)
-        {
-            NewCommand(conn, tran, "DELETE FROM McAccessGroupUser WHERE ag_id = @agId", "@agId", agId).ExecuteNonQuery();
-            NewCommand(conn, tran, "DELETE FROM McAccessGroup WHERE ag_id = @agId", "@agId", agId).ExecuteNonQuery();
-        }
-
-        public static void McAccessGroupUserDelete(SqlConnection conn, SqlTransaction tran, Guid agId, Guid duId)
-        {
-            NewCommand(conn, tran, "DELETE FROM McAccessGroupUser WHERE ag_id = @agId AND du_id = @duId", "@agId", agId, "@duId", duId).ExecuteNonQuery();
-        }
-
-        /// <summary>A domain's accounts; an account without a name shows its id.</summary>
-        public static DataSet McDomainUserSelectAll(SqlConnection conn, Guid dmId)
-        {
-            return Fill(NewCommand(conn, null,
-                "SELECT du_id, du_userId, ISNULL(du_name, du_userId) AS du_name FROM McDomainUser WHERE dm_id = @dmId ORDER BY du_name", "@dmId", dmId));
-        }
-
-        /// <summary>An account and what it owns (the McDomainUserDelete procedure).</summary>
-        public static void McDomainUserDelete(SqlConnection conn, Guid duId)
-        {
-            SqlCommand cmd = NewCommand(conn, null, "McDomainUserDelete", "@Id", duId);
-            cmd.CommandType = CommandType.StoredProcedure;
-            cmd.ExecuteNonQuery();
         }
     }
 }

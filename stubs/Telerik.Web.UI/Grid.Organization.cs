@@ -1,4 +1,4 @@
-// Stand-in for Telerik.Web.UI's grid, continued: button columns, and a row's edit form (the
+// Stand-in for Telerik.Web.UI's grid, continued: a row's edit form (the
 // Edit command shows the edit form template below the row, Update and Cancel close it); the
 // insert form binds the values InsertItem gave it.
 using System;
@@ -9,38 +9,6 @@ using System.Web.UI.WebControls;
 
 namespace Telerik.Web.UI
 {
-    public enum GridButtonColumnType { LinkButton, PushButton, ImageButton }
-
-    public abstract partial class GridColumn
-    {
-        public bool Visible { get; set; } = true;
-    }
-
-    public partial class GridButtonColumn : GridColumn
-    {
-        public string CommandName { get; set; } = "";
-        public string CommandArgument { get; set; } = "";
-        public string Text { get; set; } = "";
-        public string ConfirmText { get; set; }
-        public string ImageUrl { get; set; }
-        public GridButtonColumnType ButtonType { get; set; }
-
-        internal override void InitializeCell(TableCell cell, GridDataItem item)
-        {
-            IButtonControl button;
-            if (ButtonType == GridButtonColumnType.PushButton) button = new Button();
-            else if (ButtonType == GridButtonColumnType.ImageButton) button = new ImageButton { ImageUrl = ImageUrl ?? "", AlternateText = Text };
-            else button = new LinkButton();
-            button.Text = Text;
-            button.CommandName = CommandName;
-            button.CommandArgument = CommandArgument;
-            WebControl control = (WebControl)button;
-            control.ID = Name;
-            if (!string.IsNullOrEmpty(ConfirmText)) control.Attributes["onclick"] = "if (!confirm('" + ConfirmText.Replace("'", "\\'") + "')) return false;";
-            cell.Controls.Add(control);
-        }
-    }
-
     public partial class GridEditFormItem
     {
         internal GridEditFormItem(GridTableView owner, int itemIndex) : base(owner, itemIndex) { }
@@ -96,10 +64,9 @@ namespace Telerik.Web.UI
             }
         }
 
-        protected override void OnInit(EventArgs e)
+        /// <summary>At Init, after the page's own handlers, which were attached from the markup.</summary>
+        private void InitEditForms()
         {
-            base.OnInit(e);
-            // After the page's own handlers, which were attached from the markup.
             ItemCommand += EditCommand;
             ItemCreated += EditFormCreated;
             ItemDataBound += EditRowBound;

@@ -142,18 +142,19 @@ namespace Telerik.Web.UI
         }
     }
 
-    public partial class GridDataItem : GridItem
+    /// <summary>A data row's cells by column (as in the vendor's grid, a data item is an editable item).</summary>
+    public partial class GridEditableItem : GridItem
     {
         private readonly Dictionary<string, TableCell> _cells = new Dictionary<string, TableCell>();
 
-        public GridDataItem(GridTableView owner, int itemIndex) : base(owner, itemIndex)
+        public GridEditableItem(GridTableView owner, int itemIndex) : base(owner, itemIndex)
         {
             foreach (GridColumn column in owner.Columns)
             {
-                TableCell cell = new TableCell();
+                TableCell cell = new TableCell { Visible = column.Visible };
                 Cells.Add(cell);
                 _cells[column.Name] = cell;
-                column.InitializeCell(cell, this);
+                column.InitializeCell(cell, this as GridDataItem);
             }
         }
 
@@ -163,9 +164,9 @@ namespace Telerik.Web.UI
         }
     }
 
-    public partial class GridEditableItem : GridDataItem
+    public partial class GridDataItem : GridEditableItem
     {
-        public GridEditableItem(GridTableView owner, int itemIndex) : base(owner, itemIndex) { }
+        public GridDataItem(GridTableView owner, int itemIndex) : base(owner, itemIndex) { }
     }
 
     public partial class GridEditFormItem : GridItem
@@ -296,7 +297,7 @@ namespace Telerik.Web.UI
             TableHeaderRow header = new TableHeaderRow();
             foreach (GridColumn column in _master.Columns)
             {
-                header.Cells.Add(new TableHeaderCell { Text = column.HeaderText, Width = column.HeaderStyleWidth });
+                header.Cells.Add(new TableHeaderCell { Text = column.HeaderText, Width = column.HeaderStyleWidth, Visible = column.Visible });
             }
             _table.Rows.Add(header);
 
@@ -315,6 +316,7 @@ namespace Telerik.Web.UI
                     column.BindCell(item[column.Name], item);
                 }
                 AddItem(item, true);
+                ItemBound(item);
                 index++;
             }
             if (index == 0)
@@ -323,6 +325,7 @@ namespace Telerik.Web.UI
                 none.WholeRow().Text = _master.NoMasterRecordsText;
                 _table.Rows.Add(none);
             }
+            Bound();
         }
 
         private void AddItem(GridItem item, bool bind)
@@ -337,6 +340,14 @@ namespace Telerik.Web.UI
         {
             if (source is DataSet) return ((DataSet)source).Tables[0].DefaultView;
             if (source is DataTable) return ((DataTable)source).DefaultView;
+            if (source is DataRow[])
+            {
+                DataRow[] rows = (DataRow[])source;
+                if (rows.Length == 0) return rows;
+                DataTable table = rows[0].Table.Clone();
+                foreach (DataRow row in rows) table.ImportRow(row);
+                return table.DefaultView;
+            }
             return source as IEnumerable ?? new object[0];
         }
 
@@ -358,6 +369,9 @@ namespace Telerik.Web.UI
                         break;
                     case "Delete":
                         if (DeleteCommand != null) DeleteCommand(this, e);
+                        break;
+                    default:
+                        OtherCommand(e);
                         break;
                 }
             }

@@ -6,14 +6,9 @@ using TABS.MailCarrier.WebSDK.Mail;
 
 namespace TABS.MailCarrier.WebSDK.User
 {
-    /// <summary>An account by its id, with its mail rules in their order (McUserFilter).</summary>
+    /// <summary>An account's mail rules in their order (McUserFilter).</summary>
     public partial class DomainUser
     {
-        public DomainUser(Guid duId)
-        {
-            _domainUserId = duId;
-        }
-
         public MailRule[] MailRules
         {
             get
