@@ -197,7 +197,29 @@ CREATE TABLE [dbo].[ApvDocument] (
 ) ON [PRIMARY]
 GO
 CREATE TABLE [dbo].[McSmtpR] (
-	[sr_ssl_certname] [nvarchar] (1024) NULL
+	[sr_ssl_certname] [nvarchar] (1024) NULL ,
+	[sr_id] [uniqueidentifier] NOT NULL ,
+	[sr_name] [nvarchar] (128) NOT NULL ,
+	[sr_status] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_status] DEFAULT (0),
+	[sr_reqflag] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_reqflag] DEFAULT (0),
+	[sr_ip] [nvarchar] (64) NOT NULL CONSTRAINT [DF_McSmtpR_sr_ip] DEFAULT (''),
+	[sr_port] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_port] DEFAULT (25),
+	[sr_dnsIp1] [nvarchar] (64) NOT NULL CONSTRAINT [DF_McSmtpR_sr_dnsIp1] DEFAULT (''),
+	[sr_dnsIp2] [nvarchar] (64) NOT NULL CONSTRAINT [DF_McSmtpR_sr_dnsIp2] DEFAULT (''),
+	[sr_authType] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_authType] DEFAULT (3),
+	[sr_listenType] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_listenType] DEFAULT (0),
+	[sr_listenAllowIps] [ntext] NOT NULL CONSTRAINT [DF_McSmtpR_sr_listenAllowIps] DEFAULT (''),
+	[sr_listenDenyIps] [ntext] NOT NULL CONSTRAINT [DF_McSmtpR_sr_listenDenyIps] DEFAULT (''),
+	[sr_relayType] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_relayType] DEFAULT (1),
+	[sr_relayAllowIps] [ntext] NOT NULL CONSTRAINT [DF_McSmtpR_sr_relayAllowIps] DEFAULT (''),
+	[sr_relayDenyIps] [ntext] NOT NULL CONSTRAINT [DF_McSmtpR_sr_relayDenyIps] DEFAULT (''),
+	[sr_uselock] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_uselock] DEFAULT (0),
+	[sr_locktime] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_locktime] DEFAULT (600),
+	[sr_lockfail] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_lockfail] DEFAULT (5),
+	[sr_intranet] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_intranet] DEFAULT (0),
+	[sr_intranet_ips] [ntext] NOT NULL CONSTRAINT [DF_McSmtpR_sr_intranet_ips] DEFAULT (''),
+	[sr_etcflag] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_etcflag] DEFAULT (1),
+	CONSTRAINT [PK_McSmtpR] PRIMARY KEY CLUSTERED ([sr_id]) ON [PRIMARY]
 ) ON [PRIMARY]
 GO
 CREATE TABLE [dbo].[McPop3] (
@@ -230,5 +252,16 @@ CREATE TABLE [dbo].[McAdminAccessLog] (
 	[al_operation] [int] NOT NULL ,
 	[al_remark] [nvarchar] (1024) NULL ,
 	CONSTRAINT [PK_McAdminAccessLog] PRIMARY KEY CLUSTERED ([al_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[McSmtprLog] (
+	[sl_id] [bigint] IDENTITY (1, 1) NOT NULL ,
+	[sl_btime] [datetime] NOT NULL ,
+	[sl_etime] [datetime] NOT NULL ,
+	[sl_clientip] [nvarchar] (64) NOT NULL ,
+	[sl_fromaddr] [nvarchar] (256) NULL ,
+	[sl_fromdomain] [nvarchar] (256) NULL ,
+	[sl_spamtype] [int] NOT NULL CONSTRAINT [DF_McSmtprLog_sl_spamtype] DEFAULT (0),
+	CONSTRAINT [PK_McSmtprLog] PRIMARY KEY CLUSTERED ([sl_id]) ON [PRIMARY]
 ) ON [PRIMARY]
 GO

@@ -1,4 +1,8 @@
+using System.Data;
+using System.Data.SqlClient;
 using System.IO;
+using Microsoft.ManagementConsole.MceSnapin.MailServer.Archive;
+using TABS.MailCarrier.StgBase;
 
 namespace Microsoft.ManagementConsole.MceSnapin
 {
@@ -13,8 +17,28 @@ namespace Microsoft.ManagementConsole.MceSnapin
         {
             TABS.MailCarrier.WebSDK.GlobalConfig.Initialize(GlobalConfig.ConnString, Path.GetTempPath(), false);
             RootNode = new MceSnapinRoot();
-            RootNode.Children.Add(new MailServerRootNode());
+            MailServerRootNode mailServer = new MailServerRootNode();
+            RootNode.Children.Add(mailServer);
+            AddMailServers(mailServer);
             RootNode.Children.Add(new DomainRootNode());
+        }
+
+        /// <summary>Each SMTP receive server with its log, then the archive server with its search and access log.</summary>
+        private static void AddMailServers(ScopeNode mailServer)
+        {
+            using (SqlConnection conn = new SqlConnection(GlobalConfig.ConnString))
+            {
+                foreach (DataRow row in Mcsp.McSmtpRSelectAll(conn).Tables[0].Rows)
+                {
+                    SmtprSvrNode smtpr = new SmtprSvrNode((System.Guid)row["sr_id"], (string)row["sr_name"]);
+                    smtpr.Children.Add(new SmtprLogNode());
+                    mailServer.Children.Add(smtpr);
+                }
+            }
+            ArchiveSvrNode archive = new ArchiveSvrNode();
+            archive.Children.Add(new ArchiveSearchNode());
+            archive.Children.Add(new ArchiveAccessLogNode());
+            mailServer.Children.Add(archive);
         }
     }
 }

@@ -60,14 +60,14 @@ namespace Microsoft.ManagementConsole.MceSnapin
         internal const string ArchiveSvrPage1 = "Connection";
         internal const string ArchiveSvrPage2 = "Storage";
         internal const string ArchiveSvrPage3 = "Archiving";
-        internal const string ArchiveSvrPage4 = "Retention";
+        internal const string ArchiveSvrPage4 = "Access Log";
         internal const string SmtprPage1 = "General";
         internal const string SmtprPage2 = "DNS";
         internal const string SmtprPage3 = "Authentication";
         internal const string SmtprPage4 = "IP Access";
         internal const string SmtprPage5 = "Relay";
-        internal const string SmtprPage6 = "Intranet";
-        internal const string SmtprPage7 = "Account Lock";
+        internal const string SmtprPage6 = "Account Lock";
+        internal const string SmtprPage7 = "Intranet";
         internal const string SmtprPage8 = "Message Size";
         internal const string SmtprPage9 = "Options";
         internal const string SmtprPage10 = "SSL";

@@ -21,6 +21,7 @@ namespace TABS.MailCarrier.StgBase
             eUnread = 0,
             eRead = 1,
             mcMarkedAsRead = eRead,
+            NEW_MAIL = eUnread,
         }
 
         /// <summary>What was done with a message (the tools spell it in two ways).</summary>
@@ -30,6 +31,7 @@ namespace TABS.MailCarrier.StgBase
             eSent = 1,
             eDraft = 2,
             mcOriginalMessage = eNull,
+            NONE = eNull,
         }
 
         public static DataSet McDomainSelectAll(SqlConnection conn)

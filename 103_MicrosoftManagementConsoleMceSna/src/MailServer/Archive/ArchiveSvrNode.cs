@@ -56,9 +56,9 @@ namespace Microsoft.ManagementConsole.MceSnapin.MailServer.Archive
       // from an earlier open.
       LoadFromDatabase();
       propertyPageCollection.Add(new McePropPage(Resource1.ArchiveSvrPage1, 0, this, typeof(Archive.ArchiveSvrPropControl1)));
-      propertyPageCollection.Add(new McePropPage(Resource1.ArchiveSvrPage2, 0, this, typeof(Archive.ArchiveSvrPropControl2)));
-      propertyPageCollection.Add(new McePropPage(Resource1.ArchiveSvrPage3, 0, this, typeof(Archive.ArchiveSvrPropControl3)));
-      propertyPageCollection.Add(new McePropPage(Resource1.ArchiveSvrPage4, 0, this, typeof(Archive.ArchiveSvrPropControl4)));
+      propertyPageCollection.Add(new McePropPage(Resource1.ArchiveSvrPage2, 1, this, typeof(Archive.ArchiveSvrPropControl2)));
+      propertyPageCollection.Add(new McePropPage(Resource1.ArchiveSvrPage3, 2, this, typeof(Archive.ArchiveSvrPropControl3)));
+      propertyPageCollection.Add(new McePropPage(Resource1.ArchiveSvrPage4, 3, this, typeof(Archive.ArchiveSvrPropControl4)));
     }
 
     /// <summary>
