@@ -30,5 +30,5 @@ INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'Maj
 GO
 INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'MajCurrentChange', N'0')
 GO
-INSERT INTO [dbo].[McSmtpR] ([sr_id], [sr_name], [sr_ssl_certname]) VALUES ('4c8e3f0a-2d6b-4f1e-9a57-0b3c1d2e5f60', N'SMTPR', N'')
+INSERT INTO [dbo].[McSmtpR] ([sr_id], [sr_name], [sr_ssl_certname]) VALUES ('4c8e3f0a-2d6b-4f1e-9a57-0b3c1d2e5f60', N'SMTP Receive', N'')
 GO

@@ -226,7 +226,7 @@ namespace Microsoft.ManagementConsole.MceSnapin
                 try
                 {
                     System.Diagnostics.ProcessStartInfo si = new System.Diagnostics.ProcessStartInfo();
-                    si.FileName = GlobalConfig.AppPath + @"\Tools\solleno.exe";
+                    si.FileName = System.IO.Path.Combine(GlobalConfig.AppPath, "Tools", "solleno.exe");
                     si.Arguments = String.Format(@"makepem -force -xmlresult ""{0}""", validateCertFormat);
                     si.RedirectStandardOutput = true;
                     si.RedirectStandardInput = false;

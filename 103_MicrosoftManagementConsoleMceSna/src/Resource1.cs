@@ -72,8 +72,8 @@ namespace Microsoft.ManagementConsole.MceSnapin
         internal const string SmtprPage9 = "Options";
         internal const string SmtprPage10 = "SSL";
         internal const string MakePemError01 = "The certificate was not found in the certificate store.";
-        internal const string MakePemError02 = "The certificate's private key cannot be exported.";
-        internal const string MakePemError03 = "The certificate file could not be written.";
+        internal const string MakePemError02 = "The certificate could not be exported with its key.";
+        internal const string MakePemError03 = "No valid certificate for the host is in the certificate store.";
         internal const string MakePemError10 = "The certificate file must be a .pem file.";
     }
 }

@@ -13,7 +13,7 @@ namespace Tests.Snapin
     /// <summary>The snap-in in the console window, over a database with the Initializer's first rows.</summary>
     public class SnapinTests
     {
-        private static string NewDatabase()
+        internal static string NewDatabase()
         {
             string db = SqlServer.NewDatabase("Snap");
             string text = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Schema", "Initialize.sql"));
@@ -24,7 +24,7 @@ namespace Tests.Snapin
             return db;
         }
 
-        private static ConsoleWindow Open(string db)
+        internal static ConsoleWindow Open(string db)
         {
             Setup.SetRegistry("Conn String", string.Format("Provider=SQLOLEDB;Data Source={0};Initial Catalog={1};User ID=sa;Password=pw", SqlServer.Server, db));
             var window = new ConsoleWindow(new MceSnapIn());
@@ -44,7 +44,7 @@ namespace Tests.Snapin
             return window.ActionsPane.Controls.OfType<Button>().Select(b => b.Text).ToList();
         }
 
-        private static List<Type> Click(ConsoleWindow window, string action, Func<Form, bool> handler)
+        internal static List<Type> Click(ConsoleWindow window, string action, Func<Form, bool> handler)
         {
             Button button = window.ActionsPane.Controls.OfType<Button>().Single(b => b.Text == action);
             return Forms.Answer(button.PerformClick, handler);
