@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using Microsoft.ManagementConsole;
 using Microsoft.ManagementConsole.MceSnapin;
 using Microsoft.ManagementConsole.MceSnapin.MailServer.Archive;
+using Microsoft.Win32;
 using TABS.MailCarrier.AuxLib;
 using TABS.MailCarrier.StgBase;
 using Xunit;
@@ -220,6 +221,29 @@ namespace Tests.Snapin
             File.WriteAllText(Path.Combine(_dir, "plan[1].eml"), "");
             File.WriteAllText((string)Forms.Call(search, "RenameToUnique", _dir, "plan.eml"), "");
             Assert.True(File.Exists(Path.Combine(_dir, "plan[2].eml")));
+        }
+        [Fact]
+        public void CertificateFilesMissingFromCertAreMadeBySollenoInTheToolsFolder()
+        {
+            string install = Path.Combine(_dir, "install");
+            Directory.CreateDirectory(Path.Combine(install, "Tools"));
+            Directory.CreateDirectory(Path.Combine(install, "Cert"));
+            foreach (string file in new[] { "solleno.exe", "TABS.dll" })
+            {
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file), Path.Combine(install, "Tools", file));
+            }
+            File.WriteAllText(Path.Combine(install, "Cert", "a.example.com.pem"), "");
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Tab\MailCarrier Enterprise\7"))
+            {
+                key.SetValue("", install);
+            }
+            Tests.Initializer.Setup.SetRegistry("Conn String", SqlServer.ConnString(_db));
+
+            string error;
+            Assert.False(GlobalUtil.MakePemFileFromCertStore("a.example.com.pem;b.example.com.pem", out error));
+            Assert.Equal("CN=b.example.com - No valid certificate for the host is in the certificate store.\n", error);
+            Assert.False(GlobalUtil.MakePemFileFromCertStore("a.example.com.crt", out error));
+            Assert.True(GlobalUtil.MakePemFileFromCertStore("a.example.com.pem", out error));
         }
     }
 }
