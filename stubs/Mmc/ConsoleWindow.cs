@@ -243,7 +243,7 @@ namespace Microsoft.ManagementConsole
             _actionsPane.Controls.Add(button);
         }
 
-        /// <summary>The Refresh verb: the node reloads, and a list view shows its rows again.</summary>
+        /// <summary>The Refresh verb: the node reloads, and a list or message view shows it again.</summary>
         public void RefreshNode()
         {
             Run(_node.DoRefresh);
@@ -251,6 +251,11 @@ namespace Microsoft.ManagementConsole
             if (listView != null && _list != null)
             {
                 FillList(listView);
+            }
+            else if (_view == null)
+            {
+                // A message view shows the node's description, which its refresh may have replaced.
+                ShowNode(_node);
             }
         }
 

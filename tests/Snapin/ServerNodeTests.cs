@@ -119,6 +119,35 @@ namespace Tests.Snapin
         }
 
         [Fact]
+        public void TheReceiveLogPagesTheSessionsOfTheDaysNewestFirstAndFiltersByClient()
+        {
+            DateTime start = DateTime.Today.AddHours(8);
+            for (int i = -1; i < 52; i++)
+            {
+                DateTime begin = i < 0 ? start.AddDays(-10) : start.AddMinutes(i);
+                SqlServer.Scalar(_db, "INSERT INTO McSmtprLog (sl_btime, sl_etime, sl_clientip, sl_fromaddr, sl_fromdomain, sl_spamtype) VALUES (@b, @e, @ip, 'bob@example.org', 'example.org', @spam)",
+                    "@b", begin, "@e", begin.AddSeconds(30), "@ip", i == 51 ? "198.51.100.7" : "192.0.2.1", "@spam", i == 51 ? 4 : 0);
+            }
+            using (ConsoleWindow window = SnapinTests.Open(_db))
+            {
+                Select(window, "Mail Server", "SMTP Receive", "Logs");
+                SmtprLogControl log = ViewControl<SmtprLogControl>(window);
+                ListView list = Forms.Field<ListView>(log, "_list");
+                Assert.Equal(50, list.Items.Count);
+                Assert.Equal(new[] { start.AddMinutes(51).ToString("s"), "30sec", "198.51.100.7", "bob@example.org", "example.org", "RBL" },
+                    list.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(i => i.Text));
+                Assert.Equal("of 2 (52 sessions)", Forms.Field<Label>(log, "_pagesLabel").Text);
+                Forms.Field<NumericUpDown>(log, "_pageUpDown").Value = 2;
+                Assert.Equal(2, list.Items.Count);
+
+                Forms.Field<TextBox>(log, "_clientIpTextBox").Text = "198.51.100.7";
+                Forms.Field<Button>(log, "_searchButton").PerformClick();
+                Assert.Equal(1, list.Items.Count);
+                Assert.Equal(1m, Forms.Field<NumericUpDown>(log, "_pageUpDown").Value);
+            }
+        }
+
+        [Fact]
         public void ArchivePropertiesBumpTheChangeCounterBeforeSavingAndStopOnABadCounter()
         {
             SqlServer.Scalar(_db, "UPDATE McGlobalConfig SET gc_attrvalue = '41' WHERE gc_attrname = 'MajCurrentChange'");
