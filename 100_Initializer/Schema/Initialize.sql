@@ -8,7 +8,7 @@ INSERT INTO [dbo].[McGlobal] ([InstallDate], [ExpireDate]) VALUES (GETDATE(), DA
 GO
 INSERT INTO [dbo].[McSystemAdmin] ([sa_id], [sa_pwd], [sa_desc]) VALUES (N'sa', N'admin', N'System administrator')
 GO
-INSERT INTO [dbo].[McSmtpR] ([sr_id], [sr_name], [sr_status]) VALUES (NEWID(), N'SMTP receiving', 1)
+INSERT INTO [dbo].[McSmtpR] ([sr_id], [sr_name], [sr_status], [sr_ssl_certname]) VALUES (NEWID(), N'SMTP receiving', 1, N'')
 GO
 INSERT INTO [dbo].[McSmtpS] ([ss_id], [ss_name], [ss_status]) VALUES (NEWID(), N'SMTP sending', 1)
 GO
@@ -71,4 +71,24 @@ GO
 INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'UserDefaultMailboxSizeMB', N'')
 GO
 INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'UserDefaultFileboxSizeMB', N'')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'MaxSmtpRecvMsgSize', N'20971520')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'MajServerIP', N'127.0.0.1')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'MajListenPort', N'19997')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'MajIPFilter', N'127.0.0.1')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'MajSendFlag', N'0')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'MajRecvFlag', N'1')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'MajSaveFolder', N'')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'MajLogRetainDays', N'365')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'MajMsgRetainDays', N'1825')
+GO
+INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'MajEdbCacheMB', N'512')
 GO

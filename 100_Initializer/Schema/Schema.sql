@@ -202,6 +202,23 @@ CREATE TABLE [dbo].[McSmtpR] (
 	[sr_status] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_status] DEFAULT (0),
 	[sr_reqflag] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_reqflag] DEFAULT (0),
 	[sr_ssl_certname] [nvarchar] (1024) NULL ,
+	[sr_ip] [nvarchar] (64) NOT NULL CONSTRAINT [DF_McSmtpR_sr_ip] DEFAULT (''),
+	[sr_port] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_port] DEFAULT (25),
+	[sr_dnsIp1] [nvarchar] (64) NOT NULL CONSTRAINT [DF_McSmtpR_sr_dnsIp1] DEFAULT (''),
+	[sr_dnsIp2] [nvarchar] (64) NOT NULL CONSTRAINT [DF_McSmtpR_sr_dnsIp2] DEFAULT (''),
+	[sr_authType] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_authType] DEFAULT (3),
+	[sr_listenType] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_listenType] DEFAULT (0),
+	[sr_listenAllowIps] [ntext] NOT NULL CONSTRAINT [DF_McSmtpR_sr_listenAllowIps] DEFAULT (''),
+	[sr_listenDenyIps] [ntext] NOT NULL CONSTRAINT [DF_McSmtpR_sr_listenDenyIps] DEFAULT (''),
+	[sr_relayType] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_relayType] DEFAULT (1),
+	[sr_relayAllowIps] [ntext] NOT NULL CONSTRAINT [DF_McSmtpR_sr_relayAllowIps] DEFAULT (''),
+	[sr_relayDenyIps] [ntext] NOT NULL CONSTRAINT [DF_McSmtpR_sr_relayDenyIps] DEFAULT (''),
+	[sr_uselock] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_uselock] DEFAULT (0),
+	[sr_locktime] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_locktime] DEFAULT (600),
+	[sr_lockfail] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_lockfail] DEFAULT (5),
+	[sr_intranet] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_intranet] DEFAULT (0),
+	[sr_intranet_ips] [ntext] NOT NULL CONSTRAINT [DF_McSmtpR_sr_intranet_ips] DEFAULT (''),
+	[sr_etcflag] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_etcflag] DEFAULT (1),
 	CONSTRAINT [PK_McSmtpR] PRIMARY KEY CLUSTERED ([sr_id]) ON [PRIMARY]
 ) ON [PRIMARY]
 GO
@@ -503,18 +520,6 @@ GO
 ALTER TABLE [dbo].[McPop3] ADD [p3_intranet_ips] [nvarchar] (4000) NOT NULL CONSTRAINT [DF_McPop3_p3_intranet_ips] DEFAULT (N'')
 GO
 ALTER TABLE [dbo].[McPop3] ADD [p3_etcflag] [int] NOT NULL CONSTRAINT [DF_McPop3_p3_etcflag] DEFAULT (1)
-GO
-ALTER TABLE [dbo].[McSmtpR] ADD [sr_dnsIp1] [nvarchar] (64) NOT NULL CONSTRAINT [DF_McSmtpR_sr_dnsIp1] DEFAULT (N'')
-GO
-ALTER TABLE [dbo].[McSmtpR] ADD [sr_dnsIp2] [nvarchar] (64) NOT NULL CONSTRAINT [DF_McSmtpR_sr_dnsIp2] DEFAULT (N'')
-GO
-ALTER TABLE [dbo].[McSmtpR] ADD [sr_relayType] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_relayType] DEFAULT (1)
-GO
-ALTER TABLE [dbo].[McSmtpR] ADD [sr_relayAllowIps] [nvarchar] (4000) NOT NULL CONSTRAINT [DF_McSmtpR_sr_relayAllowIps] DEFAULT (N'')
-GO
-ALTER TABLE [dbo].[McSmtpR] ADD [sr_relayDenyIps] [nvarchar] (4000) NOT NULL CONSTRAINT [DF_McSmtpR_sr_relayDenyIps] DEFAULT (N'')
-GO
-ALTER TABLE [dbo].[McSmtpR] ADD [sr_etcflag] [int] NOT NULL CONSTRAINT [DF_McSmtpR_sr_etcflag] DEFAULT (1)
 GO
 ALTER TABLE [dbo].[McSmtpR] ADD [sr_blockDomains] [nvarchar] (4000) NOT NULL CONSTRAINT [DF_McSmtpR_sr_blockDomains] DEFAULT (N'')
 GO

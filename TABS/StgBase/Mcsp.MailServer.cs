@@ -8,8 +8,10 @@ namespace TABS.MailCarrier.StgBase
     public static partial class Mcsp
     {
         /// <summary>Written into a server's request flag when its settings change: the daemon reloads them.</summary>
+        /// <summary>What a settings change asks of the running service (sr_reqflag).</summary>
         public enum ServiceRequestFlag
         {
+            SERVICE_REQUEST_FLAG_SET_CLEAR = 0,
             Use = 1,
         }
 
