@@ -285,7 +285,7 @@ public partial class Domain_Organization_OrganizationConfig : System.Web.UI.Page
     private void GotoListPage()
     {
         Response.Redirect("OrganizationList.aspx?value=" + _domainId.ToString()
-                + "&page=" + _page);
+                + "&page=" + _page, false);
     }
     /// <summary>
     /// 에러 메시지를 표시한다.

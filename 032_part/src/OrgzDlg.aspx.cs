@@ -16,7 +16,6 @@ using ASP;
 
 using TABS;
 using TABS.MailCarrier;
-using TABS.General;
 using TABS.MailCarrier.StgBase;
 
 /// <summary>

@@ -68,6 +68,7 @@ namespace TABS.MailCarrier.StgBase
             NewCommand(conn, tran, "DELETE FROM McOrganization WHERE or_id = @orId", "@orId", orId).ExecuteNonQuery();
             NewCommand(conn, tran, "DELETE FROM McOrgzTitle WHERE or_id = @orId", "@orId", orId).ExecuteNonQuery();
             NewCommand(conn, tran, "DELETE FROM McResourceDomainUser WHERE rs_id = @orId", "@orId", orId).ExecuteNonQuery();
+            NewCommand(conn, tran, "DELETE FROM McResourceAccessGroup WHERE rs_id = @orId", "@orId", orId).ExecuteNonQuery();
             NewCommand(conn, tran, "DELETE FROM McRsOrganization WHERE or_id = @orId", "@orId", orId).ExecuteNonQuery();
         }
 

@@ -70,9 +70,15 @@ namespace Tests.Web
         {
             Browser browser = LogOn();
             browser.Get("Domain/Organization/OrganizationList.aspx?value=" + _dm);
+            browser.Click("NewButton");
+            browser.Click("ApplyButton", "NameTextBox", "Branch office", "DescTextBox", "Busan");
+            Assert.EndsWith("/OrganizationList.aspx", browser.Address.AbsolutePath);
             Assert.Contains("Head office", browser.Text);
+            Guid branch = (Guid)Site.Sql("SELECT or_id FROM McRsOrganization WHERE or_owner_id = @dm AND or_name = 'Branch office'", "@dm", _dm);
+            Assert.Contains("OrganizationEdit.aspx?id=" + branch, browser.Html);
+            string editor = "Domain/Organization/OrganizationEdit.aspx?id=" + branch + "&domain=" + _dm;
 
-            browser.Get(Editor);
+            browser.Get(editor);
             browser.PostBack("RadAjaxManager1", "AddPart", "OrgzTree$selected", "0", "PartTextBox", "Sales");
             browser.PostBack("RadAjaxManager1", "AddPart", "OrgzTree$selected", "0", "PartTextBox", "Support");
             browser.PostBack("RadAjaxManager1", "AddMember", "OrgzTree$selected", Place(browser, "Sales"), "MemberList", _users["alice"].ToString());
@@ -84,10 +90,10 @@ namespace Tests.Web
             Assert.Equal(1, GroupMembers(support));
 
             // The move dialog offers neither Sales nor anything below it.
-            browser.Get("Domain/Organization/OrgzPartSelect.aspx?orid=" + _or + "&id=" + sales);
+            browser.Get("Domain/Organization/OrgzPartSelect.aspx?orid=" + branch + "&id=" + sales);
             Assert.DoesNotContain("Sales", browser.Text);
             Assert.DoesNotContain("Support", browser.Text);
-            browser.Get("Domain/Organization/OrgzPartSelect.aspx?orid=" + _or + "&id=" + support);
+            browser.Get("Domain/Organization/OrgzPartSelect.aspx?orid=" + branch + "&id=" + support);
             Assert.Contains("Sales", browser.Text);
 
             browser.Get("Domain/Organization/OrgzPartItem.aspx?id=" + sales);
@@ -95,9 +101,15 @@ namespace Tests.Web
             Assert.Contains("CloseOnReload();", browser.Html);
             Assert.Equal("Sales and Marketing", Site.Sql("SELECT ag_name FROM McAccessGroup WHERE ag_id = @id", "@id", new Guid(sales)));
 
-            browser.Get(Editor);
+            browser.Get(editor);
             var nodes = Nodes(browser).Select(n => n.Key).ToList();
             Assert.Equal(new[] { "Sales and Marketing", "Support", "bob", "alice" }, nodes.Skip(1));
+
+            // The rights picker offers the departments' groups.
+            browser.Get("Domain/Access/OrgzDlg.aspx?domain=" + _dm);
+            browser.PostBack("OrgzComboBox", "", "OrgzComboBox", branch.ToString());
+            Assert.Contains("value=\"" + sales + "\"", browser.Html);
+            browser.Get(editor);
 
             // Deleting bob's node takes him out of both groups; deleting Support drops its group.
             browser.PostBack("RadAjaxManager1", "Delete", "OrgzTree$selected", Place(browser, "bob"));
