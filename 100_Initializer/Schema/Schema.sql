@@ -773,3 +773,34 @@ CREATE TABLE [dbo].[McUserFilter] (
 	CONSTRAINT [PK_McUserFilter] PRIMARY KEY CLUSTERED ([uf_id]) ON [PRIMARY]
 ) ON [PRIMARY]
 GO
+CREATE TABLE [dbo].[ApvTemplate] (
+	[apt_id] [uniqueidentifier] NOT NULL ,
+	[dm_id] [uniqueidentifier] NOT NULL ,
+	[apt_code] [nvarchar] (64) NOT NULL ,
+	[apt_name] [nvarchar] (256) NOT NULL ,
+	[apt_remark] [nvarchar] (1024) NOT NULL ,
+	[apt_content] [ntext] NOT NULL ,
+	[apt_keepdays] [int] NOT NULL ,
+	[apt_category] [nvarchar] (128) NULL ,
+	[apt_referee] [ntext] NULL ,
+	[apt_apvline] [ntext] NULL ,
+	[apt_apvline_flag] [int] NULL ,
+	[apt_flag] [int] NULL ,
+	CONSTRAINT [PK_ApvTemplate] PRIMARY KEY CLUSTERED ([apt_id]) ON [PRIMARY]
+) ON [PRIMARY]
+GO
+CREATE TABLE [dbo].[ApvDocPerson4Report] (
+	[apd_id] [uniqueidentifier] NOT NULL ,
+	[apd_code] [nvarchar] (64) NOT NULL ,
+	[apd_status] [int] NOT NULL ,
+	[apd_subject] [nvarchar] (512) NULL ,
+	[apd_createdate] [datetime] NOT NULL ,
+	[app_step] [int] NOT NULL ,
+	[app_name] [nvarchar] (128) NULL ,
+	[app_department] [nvarchar] (128) NULL ,
+	[app_status] [int] NOT NULL ,
+	[app_decisiondate] [datetime] NULL ,
+	[app_reject] [nvarchar] (1024) NULL ,
+	[app_rights] [int] NOT NULL
+) ON [PRIMARY]
+GO

@@ -91,6 +91,9 @@ namespace TABS.MailCarrier.StgBase
             Branch = DomainOperator,
             TotalAdmin = DomainOperator,
             DomainManager = DomainOperator,
+            User = DomainOperator,
+            Default = DomainOperator,
+            Group = DomainOperator,
         }
 
         /// <summary>Adds an account; quotas are in bytes.</summary>

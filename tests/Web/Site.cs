@@ -99,6 +99,16 @@ namespace Tests.Web
     {
         private readonly CookieContainer _cookies = new CookieContainer();
 
+        public Browser()
+        {
+        }
+
+        /// <summary>Another window of the same browser (its cookies, so its session).</summary>
+        public Browser(Browser other)
+        {
+            _cookies = other._cookies;
+        }
+
         /// <summary>The address and the HTML of the last page.</summary>
         public Uri Address { get; private set; }
         public string Html { get; private set; }
