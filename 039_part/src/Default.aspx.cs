@@ -268,7 +268,7 @@ public partial class MailServer_Archive_Search : System.Web.UI.Page
 
             // 임시 파일을 관리할 그룹을 만듬
             string tempDir = Server.MapPath("~/WebTemp");
-            FileGroup fileGrp = new FileGroup(connString, tempDir);
+            TABS.MailCarrier.AuxLib.FileGroup fileGrp = new TABS.MailCarrier.AuxLib.FileGroup(connString, tempDir);
 
             // 보관 서버로 연결하기 위한 설정 정보를 추출
             GetConnInfo(conn, out serverIp, out port);

@@ -22,6 +22,7 @@ namespace TABS.MailCarrier.StgBase
             eRead = 1,
             mcMarkedAsRead = eRead,
             New = eUnread,
+            OldMsg = eRead,
         }
 
         /// <summary>What was done with a message (the tools spell it in two ways).</summary>
@@ -32,6 +33,7 @@ namespace TABS.MailCarrier.StgBase
             eDraft = 2,
             mcOriginalMessage = eNull,
             NoAction = eNull,
+            None = eNull,
         }
 
         public static DataSet McDomainSelectAll(SqlConnection conn)

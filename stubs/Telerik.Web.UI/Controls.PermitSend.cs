@@ -223,7 +223,7 @@ namespace Telerik.Web.UI
             foreach (RadToolBarButton button in Items)
             {
                 writer.AddAttribute(HtmlTextWriterAttribute.Type, "button");
-                writer.AddAttribute(HtmlTextWriterAttribute.Onclick, OnClientButtonClicked + "('" + HttpUtility.JavaScriptStringEncode(button.Value) + "')");
+                writer.AddAttribute(HtmlTextWriterAttribute.Onclick, ClickScript(button));
                 writer.RenderBeginTag(HtmlTextWriterTag.Button);
                 writer.WriteEncodedText(button.Text);
                 writer.RenderEndTag();

@@ -10,9 +10,23 @@ using System.Xml;
 
 namespace Telerik.Web.UI
 {
-    /// <summary>Holds the page's scripts in the vendor's product; here the page needs none of its own.</summary>
-    public partial class RadScriptManager : Control
+    /// <summary>The page's script manager: ScriptManager.RegisterStartupScript hands the page's
+    /// scripts on through it. It loads no script library and renders nothing of its own. Where the
+    /// page declares an asp:ScriptManager before it, that one stays the page's.</summary>
+    public partial class RadScriptManager : ScriptManager
     {
+        protected override void OnInit(EventArgs e)
+        {
+            if (GetCurrent(Page) == null) base.OnInit(e);
+        }
+
+        protected override void OnPreRender(EventArgs e)
+        {
+        }
+
+        protected override void Render(HtmlTextWriter writer)
+        {
+        }
     }
 
     /// <summary>Panes side by side (Vertical, the default) or one above the other (Horizontal).</summary>

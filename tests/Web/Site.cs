@@ -136,6 +136,19 @@ namespace Tests.Web
             get { return HttpUtility.HtmlDecode(Regex.Replace(Regex.Replace(Html, "<script.*?</script>|<style.*?</style>", "", RegexOptions.Singleline), "<[^>]*>", " ")); }
         }
 
+        /// <summary>The bytes a GET of that path (from the last page) answers: a download.</summary>
+        public byte[] Bytes(string path)
+        {
+            var request = (HttpWebRequest)WebRequest.Create(new Uri(Address, path));
+            request.CookieContainer = _cookies;
+            using (var response = request.GetResponse())
+            using (var data = new MemoryStream())
+            {
+                response.GetResponseStream().CopyTo(data);
+                return data.ToArray();
+            }
+        }
+
         private Dictionary<string, string> Form(string[] fields)
         {
             var form = new Dictionary<string, string>();

@@ -2,7 +2,7 @@ using System.IO;
 using System.Web;
 
 /// <summary>
-/// Serves the attachments View.aspx saved into WebTemp: ?file=&amp;name= as a download under the
+/// Serves the files View.aspx (and the archive pages, through MailServer/Archive/Download.ashx) saved into WebTemp: ?file=&amp;name= as a download under the
 /// attachment's name, ?content= inline (images inside the body). Only files of WebTemp are served.
 /// </summary>
 public class Mail_PermitSend_Download : IHttpHandler
