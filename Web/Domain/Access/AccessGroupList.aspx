@@ -9,7 +9,7 @@
 <body>
     <form id="form1" runat="server">
     <h3>Security groups</h3>
-    <telerik:RadGrid ID="AccessGroupGrid" runat="server" OnNeedDataSource="AccessGroupGrid_NeedDataSource" OnDeleteCommand="AccessGroupGrid_DeleteCommand">
+    <telerik:RadGrid ID="AccessGroupGrid" runat="server" OnNeedDataSource="Grid_NeedDataSource" OnDeleteCommand="Grid_DeleteCommand">
         <MasterTableView DataKeyNames="ag_id,ag_name" NoMasterRecordsText="No security groups.">
             <Columns>
                 <telerik:GridTemplateColumn UniqueName="ag_name" HeaderText="Name">

@@ -11,7 +11,7 @@
     <form id="form1" runat="server">
     <telerik:RadScriptManager ID="RadScriptManager1" runat="server" />
     <h3><asp:Image ID="Image1" runat="server" Visible="false" /><asp:Localize ID="Localize1" runat="server" Text="Shared address books" /> <uc:HelpLink ID="HelpLinkButtonControl1" runat="server" /></h3>
-    <telerik:RadGrid ID="AddrbookGrid" runat="server" OnNeedDataSource="AddrbookGrid_NeedDataSource" OnDeleteCommand="AddrbookGrid_DeleteCommand">
+    <telerik:RadGrid ID="AddrbookGrid" runat="server" OnNeedDataSource="Grid_NeedDataSource" OnDeleteCommand="Grid_DeleteCommand">
         <MasterTableView DataKeyNames="ab_id,ab_name" NoMasterRecordsText="None.">
             <Columns>
                 <telerik:GridTemplateColumn UniqueName="ab_name" HeaderText="Name">

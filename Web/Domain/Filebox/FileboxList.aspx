@@ -11,7 +11,7 @@
     <form id="form1" runat="server">
     <telerik:RadScriptManager ID="RadScriptManager1" runat="server" />
     <h3><asp:Image ID="Image1" runat="server" Visible="false" /><asp:Localize ID="Localize1" runat="server" Text="Shared file boxes" /> <uc:HelpLink ID="HelpLinkButtonControl1" runat="server" /></h3>
-    <telerik:RadGrid ID="FileboxGrid" runat="server" OnNeedDataSource="FileboxGrid_NeedDataSource" OnDeleteCommand="FileboxGrid_DeleteCommand">
+    <telerik:RadGrid ID="FileboxGrid" runat="server" OnNeedDataSource="Grid_NeedDataSource" OnDeleteCommand="Grid_DeleteCommand">
         <MasterTableView DataKeyNames="fb_id,fb_name" NoMasterRecordsText="None.">
             <Columns>
                 <telerik:GridTemplateColumn UniqueName="fb_name" HeaderText="Name">
