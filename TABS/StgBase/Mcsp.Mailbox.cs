@@ -23,6 +23,7 @@ namespace TABS.MailCarrier.StgBase
             mcMarkedAsRead = eRead,
             New = eUnread,
             NEW_MAIL = eUnread,
+            OldMsg = eRead,
         }
 
         /// <summary>What was done with a message (the tools spell it in two ways).</summary>
@@ -34,6 +35,7 @@ namespace TABS.MailCarrier.StgBase
             mcOriginalMessage = eNull,
             NoAction = eNull,
             NONE = eNull,
+            None = eNull,
         }
 
         public static DataSet McDomainSelectAll(SqlConnection conn)
