@@ -70,12 +70,12 @@ namespace Tests.Web
         {
             Browser browser = LogOn();
             browser.Get("Domain/Organization/OrganizationList.aspx?value=" + _dm);
-            browser.Click("NewButton");
+            browser.Get("Domain/Organization/" + HttpUtility.HtmlDecode(Regex.Match(browser.Html, "id=\"NewButton\" href=\"([^\"]*)\"").Groups[1].Value));
             browser.Click("ApplyButton", "NameTextBox", "Branch office", "DescTextBox", "Busan");
             Assert.EndsWith("/OrganizationList.aspx", browser.Address.AbsolutePath);
             Assert.Contains("Head office", browser.Text);
             Guid branch = (Guid)Site.Sql("SELECT or_id FROM McRsOrganization WHERE or_owner_id = @dm AND or_name = 'Branch office'", "@dm", _dm);
-            Assert.Contains("OrganizationEdit.aspx?id=" + branch, browser.Html);
+            Assert.Contains("OrganizationEdit.aspx?new=false&id=" + branch, browser.Html);
             string editor = "Domain/Organization/OrganizationEdit.aspx?id=" + branch + "&domain=" + _dm;
 
             browser.Get(editor);
