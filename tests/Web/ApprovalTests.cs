@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -17,16 +16,6 @@ namespace Tests.Web
             Site.Sql("INSERT INTO McDomain(dm_id, dm_name) VALUES (@id, @name)", "@id", _dm, "@name", "apv-" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".example");
         }
 
-        private static Browser LogOn()
-        {
-            var browser = new Browser();
-            browser.Get("Logon.aspx");
-            string key = Regex.Match(browser.Html, @"md5\('([A-Z]{10})'").Groups[1].Value;
-            var sb = new StringBuilder();
-            foreach (byte b in MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(key + "admin"))) sb.Append(b.ToString("x2"));
-            browser.Click("LogonButton", "UserTextbox", "sa", "PwdTextbox", sb.ToString(), "LangComboBox", "en");
-            return browser;
-        }
 
         /// <summary>The row keys the line dialog's buttons carry, in grid order.</summary>
         private static string[] Keys(Browser dialog, string opener)
@@ -45,7 +34,7 @@ namespace Tests.Web
         [Fact]
         public void TemplateWithLineIsCreatedListedEditedAndDeleted()
         {
-            Browser page = LogOn();
+            Browser page = new Browser().LogOn("sa", "admin");
             page.Get("Domain/Approval/TemplateEdit.aspx?new=true&domain=" + _dm);
 
             // The line dialog of the same session: a second step with a person and a caption.
@@ -91,7 +80,7 @@ namespace Tests.Web
         [Fact]
         public void LineDialogKeepsTheWriterStepAndClosesEmptiedSteps()
         {
-            Browser page = LogOn();
+            Browser page = new Browser().LogOn("sa", "admin");
             page.Get("Domain/Approval/TemplateEdit.aspx?new=true&domain=" + _dm);
             Browser line = new Browser(page);
             line.Get("Domain/Approval/AppLineEdit.aspx?domain=" + _dm);
@@ -125,7 +114,7 @@ namespace Tests.Web
                 Site.Sql("INSERT INTO ApvDocPerson4Report VALUES (NEWID(), @code, 2, 'Laptop', @date, @step, @name, 'Sales', 2, @date, @reject, 1)",
                     "@code", r[0], "@date", r[1], "@step", r[2], "@name", r[3], "@reject", r[4]);
             }
-            Browser browser = LogOn();
+            Browser browser = new Browser().LogOn("sa", "admin");
             browser.Get("Domain/Approval/Export1.aspx");
             browser.Click("OKButton");
             string[] lines = File.ReadAllLines(Path.Combine(Site.Folder, "WebTemp", "결재.csv"), Encoding.UTF8);

@@ -2,8 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
-using System.Security.Cryptography;
-using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -80,11 +78,7 @@ namespace Tests.Web
         public ArchiveTests(ArchiveServerFixture archive)
         {
             _archive = archive;
-            _browser.Get("Logon.aspx");
-            string key = Regex.Match(_browser.Html, @"md5\('([A-Z]{10})'").Groups[1].Value;
-            var sb = new StringBuilder();
-            foreach (byte b in MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(key + "admin"))) sb.Append(b.ToString("x2"));
-            _browser.Click("LogonButton", "UserTextbox", "sa", "PwdTextbox", sb.ToString(), "LangComboBox", "en");
+            _browser.LogOn("sa", "admin");
             _browser.Get("MailServer/Archive/Search.aspx");
         }
 

@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Security.Cryptography;
-using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -10,16 +8,6 @@ namespace Tests.Web
     /// <summary>The domain list, a domain's settings, its message filters and spam options, over HTTP.</summary>
     public class DomainTests
     {
-        private static Browser LogOn(string user, string password)
-        {
-            var browser = new Browser();
-            browser.Get("Logon.aspx");
-            string key = Regex.Match(browser.Html, @"md5\('([A-Z]{10})'").Groups[1].Value;
-            var sb = new StringBuilder();
-            foreach (byte b in MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(key + password))) sb.Append(b.ToString("x2"));
-            browser.Click("LogonButton", "UserTextbox", user, "PwdTextbox", sb.ToString(), "LangComboBox", "en");
-            return browser;
-        }
 
         private static string NewName(string prefix)
         {
@@ -54,7 +42,7 @@ namespace Tests.Web
             Site.Sql("UPDATE McDomain SET dm_maxuser = 5, dm_maxmbox = 1572864 WHERE dm_id = @id", "@id", limitedId);
             string name = NewName("new");
 
-            Browser browser = LogOn("sa", "admin");
+            Browser browser = new Browser().LogOn("sa", "admin");
             browser.Get("Domain/DomainList.aspx");
             browser.PostBack("DomainGrid$CommandItem$AddButton", "");
             browser.Click("DomainGrid$InsertItem$InsertButton", "DomainGrid$InsertItem$DomainTextBox", " " + name.ToUpper() + " ",
@@ -87,7 +75,7 @@ namespace Tests.Web
             Guid id = AddDomain(name);
             Site.Sql("INSERT INTO McDomainAlias(dm_id, da_name) VALUES (@id, 'old.example')", "@id", id);
 
-            Browser browser = LogOn("sa", "admin");
+            Browser browser = new Browser().LogOn("sa", "admin");
             browser.Get("Domain/DomainConfig.aspx?value=" + id);
             Assert.Contains("<option value=\"old.example\">", browser.Html);
             // A browser posts each group of radio buttons.
@@ -121,7 +109,7 @@ namespace Tests.Web
         public void FilterConfigSavesWordsAndKeepsTheSpamBits()
         {
             Guid id = AddDomain(NewName("filter"));
-            Browser browser = LogOn("sa", "admin");
+            Browser browser = new Browser().LogOn("sa", "admin");
             browser.Get("Domain/FilterConfig.aspx?value=" + id);
             browser.Click("FromFilterPage$AddButton", "FromFilterPage$WordTextBox", "casino");
             browser.Click("FromFilterPage$AddButton", "FromFilterPage$WordTextBox", "Casino");
@@ -147,7 +135,7 @@ namespace Tests.Web
             Guid id = AddDomain(NewName("spam"));
             Site.Sql("INSERT INTO McDomainSpamExcept(dm_id, ex_ip, ex_tag) VALUES (@id, '10.0.0.1', 'old')", "@id", id);
             Site.Sql("INSERT INTO McDomainSpamExcept(dm_id, ex_ip, ex_tag) VALUES (@id, '10.0.0.2', 'kept')", "@id", id);
-            Browser browser = LogOn("sa", "admin");
+            Browser browser = new Browser().LogOn("sa", "admin");
             browser.Get("Domain/SpamConfig.aspx?value=" + id);
             Assert.Contains("postmaster", browser.Field("FromAddrTextBox"));
             browser.Click("RblAddButton", "RblTextBox", "Zen.Example");
@@ -191,7 +179,7 @@ namespace Tests.Web
             Site.Sql("INSERT INTO McDomainUser(du_id, dm_id, du_userId, du_name, du_password) VALUES (@du, @dm, 'boss', 'Boss', 'secret')", "@du", du, "@dm", own);
             Site.Sql("INSERT INTO McAccessGroupUser(ag_id, du_id) VALUES (@ag, @du)", "@ag", admins, "@du", du);
 
-            Browser browser = LogOn("boss@" + name, "secret");
+            Browser browser = new Browser().LogOn("boss@" + name, "secret");
             browser.Get("Domain/DomainConfig.aspx?value=" + own);
             Assert.Equal(name, browser.Field("DomainTextBox"));
             Assert.Matches("name=\"MaxMboxTextBox\"[^>]*disabled", browser.Html);

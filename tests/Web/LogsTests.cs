@@ -1,6 +1,4 @@
 using System;
-using System.Security.Cryptography;
-using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -12,16 +10,6 @@ namespace Tests.Web
     /// </summary>
     public class LogsTests
     {
-        private static Browser LogOn()
-        {
-            var browser = new Browser();
-            browser.Get("Logon.aspx");
-            string key = Regex.Match(browser.Html, @"md5\('([A-Z]{10})'").Groups[1].Value;
-            var sb = new StringBuilder();
-            foreach (byte b in MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(key + "admin"))) sb.Append(b.ToString("x2"));
-            browser.Click("LogonButton", "UserTextbox", "sa", "PwdTextbox", sb.ToString(), "LangComboBox", "en");
-            return browser;
-        }
 
         /// <summary>The page's text with the white space of the markup made single spaces.</summary>
         private static string Flat(Browser browser)
@@ -59,7 +47,7 @@ namespace Tests.Web
             SmtprRow(day.AddHours(1), 5, "10.1.1.2", "c@f2.test", 13, 0);
             SmtprRow(day.AddDays(-3), 5, "10.1.1.2", "d@f2.test", 0, 0);
 
-            Browser browser = LogOn();
+            Browser browser = new Browser().LogOn("sa", "admin");
             browser.Get("MailServer/SmtprLogList.aspx");
             browser.Click("ApplyButton", Days(day, day, "SpamTypeList", "all", "PageTextBox", "2"));
             string text = Flat(browser);
@@ -105,7 +93,7 @@ namespace Tests.Web
             Site.Sql("INSERT INTO McWebAccessLog (wl_time, wl_domain, wl_ip, wl_loginaddr, wl_operation) VALUES (@t, @d, '10.4.0.2', 'bob@w.test', 2)", "@t", day, "@d", dom);
             Site.Sql("INSERT INTO McWebAccessLog (wl_time, wl_domain, wl_ip, wl_loginaddr, wl_operation) VALUES (@t, NULL, '10.4.0.3', 'sa', 2)", "@t", day);
 
-            Browser browser = LogOn();
+            Browser browser = new Browser().LogOn("sa", "admin");
             browser.Get("MailServer/SmtpsLogList.aspx");
             browser.Click("ApplyButton", Days(day, day, "ErrTypeList", "all", "PageTextBox", "10"));
             Assert.Contains("(3 items)", Flat(browser));
@@ -136,7 +124,7 @@ namespace Tests.Web
             Site.Sql("INSERT INTO McWebAccessLock (wlk_email, wlk_ip, wlk_failcount, wlk_locktime) VALUES ('locked@l.test', '10.5.0.1', 5, GETDATE())");
             Site.Sql("INSERT INTO McWebAccessLock (wlk_email, wlk_ip, wlk_failcount, wlk_locktime) VALUES ('trying@l.test', '10.5.0.2', 1, NULL)");
 
-            Browser browser = LogOn();
+            Browser browser = new Browser().LogOn("sa", "admin");
             browser.Get("MailServer/WebAccessLockUser.aspx");
             Assert.Contains("locked@l.test 10.5.0.1 5", Flat(browser));
             Assert.DoesNotContain("trying@l.test", Flat(browser));
@@ -160,7 +148,7 @@ namespace Tests.Web
             SmtpsRow(last.AddHours(8), "a@s.test", "z@bad.test", 2, 70);
             SmtpsRow(last.AddHours(9), "b@s.test", "z@bad.test", 2, 30);
 
-            Browser browser = LogOn();
+            Browser browser = new Browser().LogOn("sa", "admin");
             browser.Get("MailServer/Report/SmtprReportList.aspx");
             Assert.Contains("href=\"SmtprReport3.aspx\"", browser.Html);
             browser.Get("MailServer/Report/SmtprReport3.aspx");

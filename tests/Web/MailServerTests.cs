@@ -10,16 +10,6 @@ namespace Tests.Web
     /// <summary>The mail server settings pages over HTTP: global settings, POP3, SMTP servers, real-time log.</summary>
     public class MailServerTests
     {
-        private static Browser LogOnAsSa()
-        {
-            var browser = new Browser();
-            browser.Get("Logon.aspx");
-            string key = Regex.Match(browser.Html, @"md5\('([A-Z]{10})'").Groups[1].Value;
-            var sb = new StringBuilder();
-            foreach (byte b in MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(key + "admin"))) sb.Append(b.ToString("x2"));
-            browser.Click("LogonButton", "UserTextbox", "sa", "PwdTextbox", sb.ToString(), "LangComboBox", "en");
-            return browser;
-        }
 
         /// <summary>The page's text with its white space runs made one space.</summary>
         private static string Text(Browser browser)
@@ -37,7 +27,7 @@ namespace Tests.Web
         {
             Site.Sql("INSERT INTO McGlobalConfig VALUES ('AutoPop3RetrInterval', '200')");
             Site.Sql("INSERT INTO McGlobalConfig VALUES ('AutoPop3MaxRetrCount', '50')");
-            Browser browser = LogOnAsSa();
+            Browser browser = new Browser().LogOn("sa", "admin");
             browser.Get("MailServer/MtConfig.aspx");
             // Out of range (5-120) shows the default 10; in range stays.
             Assert.Equal("10", browser.Field("Pop3RetrPage$IntervalTextBox"));
@@ -67,7 +57,7 @@ namespace Tests.Web
         public void Pop3ConfigSavesBindAndLock()
         {
             Guid id = (Guid)Site.Sql("SELECT p3_id FROM McPop3");
-            Browser browser = LogOnAsSa();
+            Browser browser = new Browser().LogOn("sa", "admin");
             browser.Get("MailServer/Pop3Config.aspx?value=" + id);
             Assert.Contains("POP3 server: POP3", Text(browser));
             Assert.Equal("10", browser.Field("LockPage$LockTimeTextBox"));
@@ -87,7 +77,7 @@ namespace Tests.Web
             {
                 Site.Sql("INSERT INTO McSmtpsMsgQueue(sq_msgid, ss_id, fg_id) VALUES (NEWID(), @id, NEWID())", "@id", id);
             }
-            Browser browser = LogOnAsSa();
+            Browser browser = new Browser().LogOn("sa", "admin");
             browser.Get("MailServer/SmtpsConfig.aspx?value=" + id);
             Assert.Contains("Messages in the queue: 3", Text(browser));
             browser.Click("SenderQueuePage$DeleteButton", "NetBindPage$NetBind4Smtps", "AllowAllButton");
@@ -107,7 +97,7 @@ namespace Tests.Web
         {
             Guid id = (Guid)Site.Sql("SELECT sr_id FROM McSmtpR");
             Site.Sql("UPDATE McSmtpR SET sr_relayType = 1, sr_relayAllowIps = 'a10.0.0.1;b10.1.0.0,255.255.0.0;', sr_relayDenyIps = 'c1.1.1.1,1.1.1.9;', sr_etcflag = 3");
-            Browser browser = LogOnAsSa();
+            Browser browser = new Browser().LogOn("sa", "admin");
             browser.Get("MailServer/SmtprConfig.aspx?value=" + id);
             // The allowed addresses are the exceptions of "relay for none", the denied ones those of "relay for all".
             Assert.Contains("except: 1.1.1.1~1.1.1.9 Relay for no address, except: 10.0.0.1 10.1.0.0(255.255.0.0)", Text(browser));
@@ -127,7 +117,7 @@ namespace Tests.Web
                 if (File.Exists(Path.Combine(dir, "web.config")) && File.ReadAllText(Path.Combine(dir, "web.config")).Contains("Catalog=" + Site.Database + ";")) site = dir;
             }
             File.WriteAllText(Path.Combine(site, "mc7rtlog.txt"), "2026-12-14 05:01:02\t2\tconnection from 10.0.0.5\n2026-12-14 05:01:03\t3\tuser kim logged on\nnot a log line\n");
-            Browser browser = LogOnAsSa();
+            Browser browser = new Browser().LogOn("sa", "admin");
             browser.Get("MailServer/RealTimeLogView.aspx");
             Assert.Contains("SMTP connection from 10.0.0.5", Text(browser));
             Assert.Contains("POP3 user kim logged on", Text(browser));

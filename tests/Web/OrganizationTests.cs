@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Security.Cryptography;
-using System.Text;
 using System.Text.RegularExpressions;
 using System.Web;
 using Xunit;
@@ -27,16 +25,6 @@ namespace Tests.Web
             Site.Sql("INSERT INTO McRsOrganization(or_id, or_owner_id, or_name) VALUES (@id, @dm, 'Head office')", "@id", _or, "@dm", _dm);
         }
 
-        private static Browser LogOn()
-        {
-            var browser = new Browser();
-            browser.Get("Logon.aspx");
-            string key = Regex.Match(browser.Html, @"md5\('([A-Z]{10})'").Groups[1].Value;
-            var sb = new StringBuilder();
-            foreach (byte b in MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(key + "admin"))) sb.Append(b.ToString("x2"));
-            browser.Click("LogonButton", "UserTextbox", "sa", "PwdTextbox", sb.ToString(), "LangComboBox", "en");
-            return browser;
-        }
 
         /// <summary>The tree's nodes in page order: (text, "type|node id|account id").</summary>
         private static List<KeyValuePair<string, string>> Nodes(Browser browser)
@@ -68,7 +56,7 @@ namespace Tests.Web
         [Fact]
         public void ChartIsBuiltMovedRenamedAndShownAgain()
         {
-            Browser browser = LogOn();
+            Browser browser = new Browser().LogOn("sa", "admin");
             browser.Get("Domain/Organization/OrganizationList.aspx?value=" + _dm);
             browser.Get("Domain/Organization/" + HttpUtility.HtmlDecode(Regex.Match(browser.Html, "id=\"NewButton\" href=\"([^\"]*)\"").Groups[1].Value));
             browser.Click("ApplyButton", "NameTextBox", "Branch office", "DescTextBox", "Busan");
@@ -122,7 +110,7 @@ namespace Tests.Web
         [Fact]
         public void TitlesAreEditedAndGivenToMembers()
         {
-            Browser browser = LogOn();
+            Browser browser = new Browser().LogOn("sa", "admin");
             browser.Get("Domain/Organization/OrgzTitleEdit.aspx?id=" + _or + "&domain=" + _dm);
             foreach (string title in new[] { "Manager", "Director", "Manager" })
             {
@@ -156,7 +144,7 @@ namespace Tests.Web
             Site.Sql("INSERT INTO McOrganization(orz_id, or_id, orz_parent, orz_type, orz_name, orz_member_id, orz_referer) VALUES (@id, @or, @e, 1, 'Sales', @e, @ref)",
                 "@id", part, "@or", _or, "@e", Guid.Empty, "@ref", line);
             string page = "Domain/Organization/AddSendMailReferer.aspx?id=" + part + "&orid=" + _or + "&domain=" + _dm;
-            Browser browser = LogOn();
+            Browser browser = new Browser().LogOn("sa", "admin");
             browser.Get(page);
             // The list would pass 500 characters: the address is not added.
             browser.Click("AddRefererButton", "DomainUserList", "alice@" + _domain);

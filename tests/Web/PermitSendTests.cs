@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Security.Cryptography;
-using System.Text;
 using System.Text.RegularExpressions;
 using TABS.MailCarrier.StgBase;
 using Xunit;
@@ -11,16 +9,6 @@ namespace Tests.Web
     /// <summary>Send permission over HTTP: settings and the tree node, rules, the queue, the held mail viewer and its download.</summary>
     public class PermitSendTests
     {
-        private static Browser LogOn()
-        {
-            var browser = new Browser();
-            browser.Get("Logon.aspx");
-            string key = Regex.Match(browser.Html, @"md5\('([A-Z]{10})'").Groups[1].Value;
-            var sb = new StringBuilder();
-            foreach (byte b in MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(key + "admin"))) sb.Append(b.ToString("x2"));
-            browser.Click("LogonButton", "UserTextbox", "sa", "PwdTextbox", sb.ToString(), "LangComboBox", "en");
-            return browser;
-        }
 
         private static Guid AddDomain()
         {
@@ -91,7 +79,7 @@ namespace Tests.Web
         public void SettingsEnableSendPermissionAndTheTreeShowsItsNode()
         {
             Guid dmId = AddDomain();
-            Browser browser = LogOn();
+            Browser browser = new Browser().LogOn("sa", "admin");
             try
             {
                 browser.Get("Navigator/Navigator.aspx");
@@ -122,7 +110,7 @@ namespace Tests.Web
         {
             Guid dmId = AddDomain();
             Guid boss = AddUser(dmId, "boss"), clerk = AddUser(dmId, "clerk");
-            Browser browser = LogOn();
+            Browser browser = new Browser().LogOn("sa", "admin");
 
             browser.Get("Domain/PermitSend/Confirmer.aspx?new=true&domain=" + dmId);
             browser.Click("AddButton", "ConfirmerComboBox", boss.ToString(), "UserListBox", clerk.ToString());
@@ -155,7 +143,7 @@ namespace Tests.Web
             FileGroup(1, out fgId);
             Guid report = AddHeldMail(confirmer, sender, "Report", DateTime.UtcNow, "to@out.example", "cc@out.example", "hidden@out.example");
             Guid party = AddHeldMail(confirmer, sender, "Party", DateTime.UtcNow.AddHours(-1), "p1@out.example", "p2@out.example", "p3@out.example");
-            Browser browser = LogOn();
+            Browser browser = new Browser().LogOn("sa", "admin");
 
             // The viewer: Bcc is the stored recipients that are in neither To nor Cc.
             browser.Get("Mail/PermitSend/View.aspx?clid=" + report);

@@ -1,7 +1,4 @@
 using System;
-using System.Security.Cryptography;
-using System.Text;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Tests.Web
@@ -18,11 +15,7 @@ namespace Tests.Web
             Site.Sql("INSERT INTO McAccessGroup(ag_id, dm_id, ag_name, ag_type) VALUES (@a, @dm, 'Admins', 2)", "@a", _admins, "@dm", _dm);
             Site.Sql("INSERT INTO McAccessGroup(ag_id, dm_id, ag_name, ag_type) VALUES (@u, @dm, 'Users', 3)", "@u", _users, "@dm", _dm);
             Site.Sql("INSERT INTO McDomainUser(du_id, dm_id, du_userId, du_name, du_maxFbox) VALUES (@du, @dm, 'bob', 'Bob', @fbox)", "@du", _bob, "@dm", _dm, "@fbox", 80L << 20);
-            _browser.Get("Logon.aspx");
-            string key = Regex.Match(_browser.Html, @"md5\('([A-Z]{10})'").Groups[1].Value;
-            var sb = new StringBuilder();
-            foreach (byte b in MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(key + "admin"))) sb.Append(b.ToString("x2"));
-            _browser.Click("LogonButton", "UserTextbox", "sa", "PwdTextbox", sb.ToString(), "LangComboBox", "en");
+            _browser.LogOn("sa", "admin");
         }
 
         private int Rights(string table, string owner, Guid ownerId, Guid rs)

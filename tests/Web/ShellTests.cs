@@ -8,13 +8,6 @@ namespace Tests.Web
     /// <summary>Logon, the shell with its menu and tree, About and License, over HTTP.</summary>
     public class ShellTests
     {
-        private static string Md5(string text)
-        {
-            var sb = new StringBuilder();
-            foreach (byte b in MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(text))) sb.Append(b.ToString("x2"));
-            return sb.ToString();
-        }
-
         private static string Sha256(string text)
         {
             var sb = new StringBuilder();
@@ -27,15 +20,6 @@ namespace Tests.Web
             return (int)Site.Sql("SELECT COUNT(*) FROM McAdminAccessLog WHERE al_loginaddr = @id AND al_operation = @op", "@id", loginId, "@op", op);
         }
 
-        /// <summary>Logs on as the page's script does: md5(challenge key + password).</summary>
-        private static Browser LogOn(string user, string password)
-        {
-            var browser = new Browser();
-            browser.Get("Logon.aspx");
-            string key = System.Text.RegularExpressions.Regex.Match(browser.Html, @"md5\('([A-Z]{10})'").Groups[1].Value;
-            browser.Click("LogonButton", "UserTextbox", user, "PwdTextbox", Md5(key + password), "LangComboBox", "en");
-            return browser;
-        }
 
         private static Guid AddDomain(string name)
         {
@@ -51,7 +35,7 @@ namespace Tests.Web
             AddDomain(first);
             int logons = LogCount("sa", 1);
 
-            Browser browser = LogOn("sa", "admin");
+            Browser browser = new Browser().LogOn("sa", "admin");
             Assert.EndsWith("/Default.aspx", browser.Address.AbsolutePath);
             Assert.Contains("System administrators", browser.Text);
             Assert.Contains("src=\"Navigator/Navigator.aspx\"", browser.Html);
@@ -80,7 +64,7 @@ namespace Tests.Web
         public void WrongPasswordIsRefusedAndLogged()
         {
             int refusals = LogCount("sa", 3);
-            Browser browser = LogOn("sa", "not-the-password");
+            Browser browser = new Browser().LogOn("sa", "not-the-password");
             Assert.EndsWith("/Logon.aspx", browser.Address.AbsolutePath);
             Assert.Contains("The user name or password is wrong.", browser.Text);
             Assert.Equal(refusals + 1, LogCount("sa", 3));
@@ -132,7 +116,7 @@ namespace Tests.Web
         [Fact]
         public void AboutShowsVersionsLicenceAndUsageAndTheUpdateCheckFailure()
         {
-            Browser browser = LogOn("sa", "admin");
+            Browser browser = new Browser().LogOn("sa", "admin");
             browser.Get("Etc/About.aspx");
             string text = System.Text.RegularExpressions.Regex.Replace(browser.Text, @"\s+", " ");
             Assert.Contains("Version 7.4.4", text);
@@ -150,7 +134,7 @@ namespace Tests.Web
         public void LicenseListsTheKeysAndRefusesANewOne()
         {
             Site.Sql("UPDATE McGlobalConfig SET gc_attrvalue = 'ABCDEFGHIJKLMNOPQRSTU' WHERE gc_attrname = 'MaintenanceKey'");
-            Browser browser = LogOn("sa", "admin");
+            Browser browser = new Browser().LogOn("sa", "admin");
             browser.Get("Etc/License.aspx");
             Assert.Contains("ABCDEFG-HIJKLMN-OPQRSTU", browser.Text);
             Assert.Contains("Invalid key", browser.Text);

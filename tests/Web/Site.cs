@@ -109,6 +109,17 @@ namespace Tests.Web
             _cookies = other._cookies;
         }
 
+        /// <summary>Logs on as the logon page's script does: it posts md5(challenge key + password).</summary>
+        public Browser LogOn(string user, string password)
+        {
+            Get("Logon.aspx");
+            string key = System.Text.RegularExpressions.Regex.Match(Html, @"md5\('([A-Z]{10})'").Groups[1].Value;
+            var sb = new System.Text.StringBuilder();
+            foreach (byte b in System.Security.Cryptography.MD5.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes(key + password))) sb.Append(b.ToString("x2"));
+            Click("LogonButton", "UserTextbox", user, "PwdTextbox", sb.ToString(), "LangComboBox", "en");
+            return this;
+        }
+
         /// <summary>The address and the HTML of the last page.</summary>
         public Uri Address { get; private set; }
         public string Html { get; private set; }

@@ -1,6 +1,4 @@
 using System;
-using System.Security.Cryptography;
-using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -12,21 +10,6 @@ namespace Tests.Web
     /// </summary>
     public class SysAdminTests
     {
-        private static string Md5(string text)
-        {
-            var sb = new StringBuilder();
-            foreach (byte b in MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(text))) sb.Append(b.ToString("x2"));
-            return sb.ToString();
-        }
-
-        private static Browser LogOn(string user, string password)
-        {
-            var browser = new Browser();
-            browser.Get("Logon.aspx");
-            string key = Regex.Match(browser.Html, @"md5\('([A-Z]{10})'").Groups[1].Value;
-            browser.Click("LogonButton", "UserTextbox", user, "PwdTextbox", Md5(key + password), "LangComboBox", "en");
-            return browser;
-        }
 
         private static string NewId(string prefix)
         {
@@ -47,7 +30,7 @@ namespace Tests.Web
         public void AdministratorIsCreatedLogsOnIsEditedAndDeletedButSaStays()
         {
             string id = NewId("adm");
-            Browser sa = LogOn("sa", "admin");
+            Browser sa = new Browser().LogOn("sa", "admin");
             sa.Get("SysAdmin/AdminConfig.aspx?new=true");
             sa.Click("ApplyButton", "AdminIdTextBox", " " + id + " ", "PwdTextBox1", "pw-" + id, "PwdTextBox2", "pw-" + id, "DescTextBox", "Night shift");
             Assert.EndsWith("/SysAdmin/AdminList.aspx", sa.Address.AbsolutePath);
@@ -60,7 +43,7 @@ namespace Tests.Web
             Assert.DoesNotContain("DeleteColumn", saRow.Value);
 
             // The new administrator logs on and is sent from the list to the own account page.
-            Browser admin = LogOn(id, "pw-" + id);
+            Browser admin = new Browser().LogOn(id, "pw-" + id);
             Assert.EndsWith("/Default.aspx", admin.Address.AbsolutePath);
             admin.Get("SysAdmin/AdminList.aspx");
             Assert.EndsWith("/SysAdmin/admininfo.aspx", admin.Address.AbsolutePath);
@@ -85,7 +68,7 @@ namespace Tests.Web
         {
             string id = NewId("own");
             Site.Sql("INSERT INTO McSystemAdmin(sa_id, sa_pwd, sa_desc) VALUES (@id, 'old', 'before')", "@id", id);
-            Browser admin = LogOn(id, "old");
+            Browser admin = new Browser().LogOn(id, "old");
             admin.Get("SysAdmin/admininfo.aspx");
             Assert.Equal("before", admin.Field("DescTextBox"));
 
@@ -113,7 +96,7 @@ namespace Tests.Web
             Site.Sql("INSERT INTO McAdminAccessLog(al_id, al_time, al_ip, al_loginaddr, al_operation) VALUES (NEWID(), DATEADD(day, -40, GETDATE()), '10.1.0.9', @a, 3)", "@a", account);
             string today = DateTime.Today.ToString("yyyy-MM-dd"), before = DateTime.Today.AddDays(-3).ToString("yyyy-MM-dd");
 
-            Browser sa = LogOn("sa", "admin");
+            Browser sa = new Browser().LogOn("sa", "admin");
             sa.Get("SysAdmin/AdminAccessLogList.aspx");
             Assert.Equal(DateTime.Today.AddDays(-30).ToString("yyyy-MM-dd"), sa.Field("BeginDatePicker"));
             sa.Click("ApplyButton", "BeginDatePicker", before, "EndDatePicker", today, "ClientipTextBox", "", "AccountTextBox", account, "OperationList", "3", "PageTextBox", "1");
@@ -135,7 +118,7 @@ namespace Tests.Web
         [Fact]
         public void AntivirusSettingsAreSaved()
         {
-            Browser sa = LogOn("sa", "admin");
+            Browser sa = new Browser().LogOn("sa", "admin");
             sa.Get("Antivirus/AvConfig.aspx");
             Assert.Contains("exe;com;bat", sa.Text);
             sa.Click("ApplyButton", "SophosCheckBox", "on", "Engine", "AvastButton", "DenyVbaCheckBox", "on", "UnsafeAttach2", " docm;xlsm ");
@@ -152,7 +135,7 @@ namespace Tests.Web
         {
             Guid dmId = Guid.NewGuid();
             Site.Sql("INSERT INTO McDomain(dm_id, dm_name) VALUES (@id, @name)", "@id", dmId, "@name", NewId("pp") + ".example");
-            Browser sa = LogOn("sa", "admin");
+            Browser sa = new Browser().LogOn("sa", "admin");
             sa.Get("Domain/PasswordPolicy.aspx");
             string minLen = sa.Field("MinLenTextBox"), maxAge = sa.Field("MaxAgeTextBox"), rules = Config("PasswordMatchRuleCount");
             try
@@ -185,7 +168,7 @@ namespace Tests.Web
             Guid msg = Guid.NewGuid();
             Site.Sql("INSERT INTO McSpamoutMsg(sm_id, sm_type, sm_learned, sm_time) VALUES (@id, 1, 1, GETDATE())", "@id", msg);
 
-            Browser sa = LogOn("sa", "admin");
+            Browser sa = new Browser().LogOn("sa", "admin");
             sa.Get("Spamout/SpamoutConfig.aspx");
             Assert.Matches("Learnt messages 150 Spam 120 Ham 30 Ham to spam 25[.,]00 ?% Words 2", Regex.Replace(sa.Text, "\\s+", " "));
             sa.Click("ApplyButton", "SpamLimitTextBox", "7.5", "HamLimitTextBox", "15.00", "KeepDayTextBox", "14");
@@ -204,7 +187,7 @@ namespace Tests.Web
             Site.Sql("DELETE FROM McBlockedIP");
             Site.Sql("INSERT INTO McBlockedIP(bi_ip, bi_category, bi_time) VALUES ('192.0.2.7', 2, GETDATE())");
             Site.Sql("INSERT INTO McBlockedIP(bi_ip, bi_category, bi_time) VALUES ('192.0.2.8', 3, DATEADD(minute, -5, GETDATE()))");
-            Browser sa = LogOn("sa", "admin");
+            Browser sa = new Browser().LogOn("sa", "admin");
             sa.Get("Rtds/RtdsBlockedIPs.aspx");
             Assert.Matches("192\\.0\\.2\\.7 POP3 .* 192\\.0\\.2\\.8 IMAP", Regex.Replace(sa.Text, "\\s+", " "));
             sa.PostBack("RtdsGrid$Item0$DeleteColumn", "");
@@ -223,7 +206,7 @@ namespace Tests.Web
             Site.Sql("INSERT INTO McDomainUser(du_id, dm_id, du_userId, du_name, du_password) VALUES (@du, @dm, 'boss', 'Boss', 'secret')", "@du", du, "@dm", dmId);
             Site.Sql("INSERT INTO McAccessGroupUser(ag_id, du_id) VALUES (@ag, @du)", "@ag", admins, "@du", du);
 
-            Browser boss = LogOn("boss@" + domain, "secret");
+            Browser boss = new Browser().LogOn("boss@" + domain, "secret");
             Assert.EndsWith("/Default.aspx", boss.Address.AbsolutePath);
             boss.Get("SysAdmin/AdminList.aspx");
             Assert.EndsWith("/SysAdmin/admininfo.aspx", boss.Address.AbsolutePath);

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Security.Cryptography;
-using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -10,21 +8,6 @@ namespace Tests.Web
     /// <summary>Accounts (list, edit, details and photo) and security groups, over HTTP as the system admin.</summary>
     public class UsersTests
     {
-        private static string Md5(string text)
-        {
-            var sb = new StringBuilder();
-            foreach (byte b in MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(text))) sb.Append(b.ToString("x2"));
-            return sb.ToString();
-        }
-
-        private static Browser LogOn(string user, string password)
-        {
-            var browser = new Browser();
-            browser.Get("Logon.aspx");
-            string key = Regex.Match(browser.Html, @"md5\('([A-Z]{10})'").Groups[1].Value;
-            browser.Click("LogonButton", "UserTextbox", user, "PwdTextbox", Md5(key + password), "LangComboBox", "en");
-            return browser;
-        }
 
         private static Guid AddDomain()
         {
@@ -63,7 +46,7 @@ namespace Tests.Web
             Guid carol = AddUser(dm, "carol", "An0ther!pass7", 1L << 20);
             Site.Sql("INSERT INTO McRsMailBox(mb_id, mb_owner_id, mb_name, mb_resourceType, mb_order, mb_usedSize) VALUES (NEWID(), @du, 'mcInbox', 1, 1, @used)",
                 "@du", carol, "@used", 900L << 10);
-            Browser browser = LogOn("sa", "admin");
+            Browser browser = new Browser().LogOn("sa", "admin");
             string list = "Domain/User/UserList.aspx?value=" + dm;
 
             browser.Get(list);
@@ -95,7 +78,7 @@ namespace Tests.Web
             Guid dm = AddDomain();
             Guid bob = AddUser(dm, "bob", "Str0ng!pass99");
             Guid staff = AddGroup(dm, "Staff", 3);
-            Browser browser = LogOn("sa", "admin");
+            Browser browser = new Browser().LogOn("sa", "admin");
 
             browser.Get("Domain/User/UserConfig.aspx?newuser=true&domain=" + dm);
             Assert.Contains("The licence does not permit more accounts.", browser.Text);
@@ -123,7 +106,7 @@ namespace Tests.Web
             Guid dan = AddUser(dm, "dan", "Str0ng!pass99");
             byte[] photo = { 0x89, (byte)'P', (byte)'N', (byte)'G', 1, 2, 3, 0, 4, 5 };
             File.WriteAllBytes(Path.Combine(Site.Folder, "WebTemp", "dan.png"), photo);
-            Browser browser = LogOn("sa", "admin");
+            Browser browser = new Browser().LogOn("sa", "admin");
 
             browser.Get("Domain/User/UserInfo.aspx?user=" + dan + "&domain=" + dm);
             browser.Click("ApplyButton", "DispNameTextBox", "Dan Smith", "JobCompanyTextBox", "Example Ltd", "ImageIDHiddenField", "dan.png");
@@ -142,7 +125,7 @@ namespace Tests.Web
         {
             Guid dm = AddDomain();
             Guid eve = AddUser(dm, "eve", "x"), fay = AddUser(dm, "fay", "x");
-            Browser browser = LogOn("sa", "admin");
+            Browser browser = new Browser().LogOn("sa", "admin");
 
             browser.Get("Domain/Access/AccessGroupConfig.aspx?new=true&domain=" + dm);
             browser.Click("AddButton", "UserListBox", "N" + eve);
@@ -175,7 +158,7 @@ namespace Tests.Web
             Guid boss = AddUser(own, "boss", "secret");
             Site.Sql("INSERT INTO McAccessGroupUser(ag_id, du_id) VALUES (@ag, @du)", "@ag", AddGroup(own, "Admins", 2), "@du", boss);
             AddUser(other, "stranger", "x");
-            Browser browser = LogOn("boss@" + Site.Sql("SELECT dm_name FROM McDomain WHERE dm_id = @dm", "@dm", own), "secret");
+            Browser browser = new Browser().LogOn("boss@" + Site.Sql("SELECT dm_name FROM McDomain WHERE dm_id = @dm", "@dm", own), "secret");
 
             browser.Get("Domain/User/UserList.aspx?value=" + other);
             Assert.DoesNotContain("stranger", browser.Text);
