@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Data.SqlClient;
 using System.DirectoryServices;
 using TABS.MailCarrier.StgBase;
@@ -152,26 +153,14 @@ namespace TABS.MailCarrier.AuxLib
             {
                 return;
             }
-            string user;
+            DataTable rows;
             using (SqlConnection conn = new SqlConnection(_connString))
             {
-                conn.Open();
-                SqlCommand cmd = new SqlCommand("SELECT du_userId FROM McDomainUser WHERE du_id = @id", conn);
-                cmd.Parameters.AddWithValue("@id", duId);
-                user = cmd.ExecuteScalar() as string;
+                rows = Mcsp.McDomainUserSelectById(conn, duId).Tables[0];
             }
-            DirectoryEntry entry = user == null ? null : Find(user);
-            if (entry == null)
+            if (rows.Rows.Count > 0)
             {
-                return;
-            }
-            try
-            {
-                entry.DeleteTree();
-            }
-            finally
-            {
-                Close(entry);
+                DeleteUser((string)rows.Rows[0]["du_userId"]);
             }
         }
 
