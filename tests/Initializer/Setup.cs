@@ -51,6 +51,8 @@ namespace Tests.Initializer
             using (RegistryKey key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(SystemKey))
             {
                 key.SetValue(name, value);
+                // Mono writes a changed key to disk later unless flushed; programs the tests start read the disk.
+                key.Flush();
             }
         }
 

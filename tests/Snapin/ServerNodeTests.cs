@@ -265,6 +265,7 @@ namespace Tests.Snapin
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Tab\MailCarrier Enterprise\7"))
             {
                 key.SetValue("", install);
+                key.Flush();
             }
             Tests.Initializer.Setup.SetRegistry("Conn String", SqlServer.ConnString(_db));
 
