@@ -26,6 +26,16 @@ namespace Tests
         {
         }
 
+        /// <summary>
+        /// Sets the tests' registry folder when the test assembly is loaded: Mono takes the folder
+        /// at the first registry use in the process, and the programs the tests start inherit it.
+        /// </summary>
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void Load()
+        {
+            UseTestRegistry();
+        }
+
         public static T Field<T>(object owner, string name)
         {
             return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
@@ -119,5 +129,14 @@ namespace Tests
                 return true;
             };
         }
+    }
+}
+
+namespace System.Runtime.CompilerServices
+{
+    /// <summary>Marks a method the runtime calls when the module loads (the attribute .NET Framework lacks).</summary>
+    [AttributeUsage(AttributeTargets.Method, Inherited = false)]
+    internal sealed class ModuleInitializerAttribute : Attribute
+    {
     }
 }

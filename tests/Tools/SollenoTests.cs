@@ -19,6 +19,26 @@ namespace Tests.Tools
             return Mail.Run("solleno", args);
         }
 
+        /// <summary>
+        /// Runs solleno as a program of its own, as the snap-in starts it: the certificate store it
+        /// reads is then the one on disk, not a copy this process loaded before.
+        /// </summary>
+        private static string Start(params string[] args)
+        {
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "solleno.exe");
+            var info = new ProcessStartInfo("mono", "\"" + exe + "\" " + string.Join(" ", Array.ConvertAll(args, a => "\"" + a + "\"")))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+            };
+            using (Process p = Process.Start(info))
+            {
+                string output = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+                return output;
+            }
+        }
+
         private static string Exec(string file, string args)
         {
             var info = new ProcessStartInfo(file, args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
@@ -77,6 +97,7 @@ namespace Tests.Tools
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Tab\MailCarrier Enterprise\7"))
             {
                 key.SetValue("", install);
+                key.Flush();
             }
             string good = Setup.Unique("mail") + ".example.com", other = Setup.Unique("mail") + ".example.com";
             X509Certificate2 trusted = StoreCertificate(install, good, "Let's Encrypt Test");
@@ -84,7 +105,7 @@ namespace Tests.Tools
             try
             {
                 var xml = new XmlDocument();
-                xml.LoadXml(Run("makepem", "-force", "-xmlresult", good + ";" + other + ";"));
+                xml.LoadXml(Start("makepem", "-force", "-xmlresult", good + ";" + other + ";"));
 
                 XmlNodeList results = xml.SelectNodes("/makepem/result");
                 Assert.Equal(2, results.Count);
@@ -98,8 +119,8 @@ namespace Tests.Tools
                 Assert.Equal(new[] { "CN=" + good + "|" + trusted.Thumbprint }, File.ReadAllLines(Path.Combine(install, "Cert", "mc7certmap.inx")));
                 Assert.Empty(Directory.GetFiles(Path.Combine(install, "Cert"), "*.pfx"));
 
-                Assert.Equal("No certificate to convert", Run("makepem", good));
-                Assert.Equal(good + "/\"\" pem created; ", Run("makepem", "-force", good));
+                Assert.Equal("No certificate to convert", Start("makepem", good));
+                Assert.Equal(good + "/\"\" pem created; ", Start("makepem", "-force", good));
             }
             finally
             {
