@@ -4,7 +4,7 @@ INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'Mce
 GO
 INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'MajCurrentChange', N'0')
 GO
-INSERT INTO [dbo].[McGlobal] ([InstallDate], [ExpireDate]) VALUES (GETDATE(), DATEADD(day, 30, GETDATE()))
+INSERT INTO [dbo].[McGlobal] ([InstallDate]) VALUES (GETDATE())
 GO
 INSERT INTO [dbo].[McSystemAdmin] ([sa_id], [sa_pwd], [sa_desc]) VALUES (N'sa', N'admin', N'System administrator')
 GO

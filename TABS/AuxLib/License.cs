@@ -83,7 +83,8 @@ namespace TABS.MailCarrier.AuxLib
 
         /// <summary>
         /// What the stored licence key allows. Without a confirmed key the installation runs as a
-        /// trial, which expires at McGlobal's ExpireDate.
+        /// trial, which is over unless McGlobal holds an ExpireDate still to come (the maker's
+        /// licensing writes it).
         /// </summary>
         public class LicenseSummary
         {
@@ -121,8 +122,8 @@ namespace TABS.MailCarrier.AuxLib
                 {
                     summary.IsTrial = true;
                     DataTable global = Mcsp.McGlobalSelectAll(conn).Tables[0];
-                    summary.IsTrialExpired = global.Rows.Count > 0 && !McspUtil.IsNull(global.Rows[0]["ExpireDate"])
-                        && (DateTime)global.Rows[0]["ExpireDate"] < DateTime.Now;
+                    summary.IsTrialExpired = global.Rows.Count == 0 || McspUtil.IsNull(global.Rows[0]["ExpireDate"])
+                        || (DateTime)global.Rows[0]["ExpireDate"] < DateTime.Now;
                 }
             }
             return summary;

@@ -121,7 +121,7 @@ namespace Tests.Web
             string text = System.Text.RegularExpressions.Regex.Replace(browser.Text, @"\s+", " ");
             Assert.Contains("Version 7.4.4", text);
             Assert.Contains("Database schema 744", text);
-            Assert.Contains("Trial", text);
+            Assert.Contains("Trial period over", text);
             int users = (int)Site.Sql("SELECT COUNT(*) FROM McDomainUser");
             Assert.Contains("Users / licensed " + users + " / 0", text);
             Assert.Contains("Mail storage 0 MB", text);

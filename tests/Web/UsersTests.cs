@@ -73,30 +73,50 @@ namespace Tests.Web
         }
 
         [Fact]
-        public void AccountIsEditedButNotCreatedWithoutLicence()
+        public void AccountIsNeitherCreatedNorEditedWithoutLicenceOnANewDatabase()
         {
             Guid dm = AddDomain();
             Guid bob = AddUser(dm, "bob", "Str0ng!pass99");
-            Guid staff = AddGroup(dm, "Staff", 3);
             Browser browser = new Browser().LogOn("sa", "admin");
 
             browser.Get("Domain/User/UserConfig.aspx?newuser=true&domain=" + dm);
             Assert.Contains("The licence does not permit more accounts.", browser.Text);
             Assert.Matches("name=\"ApplyButton\"[^>]*disabled", browser.Html);
 
+            // No trial end date is written on a new database, so the trial counts as over.
             browser.Get("Domain/User/UserConfig.aspx?user=" + bob + "&domain=" + dm);
-            Assert.Equal("bob", browser.Field("UserTextBox"));
-            browser.Click("GroupAddButton", "GroupListBox", "N" + staff, "UseCheckBox", "on", "MaxRelay", "LimitMaxRelayButton");
-            Assert.Matches("<option value=\"A" + staff + "\">Staff", browser.Html);
-            browser.Click("ApplyButton", "NameTextBox", "Bob Builder", "SizeTextBox", "200", "FileboxSizeTextBox", "50",
-                "UseCheckBox", "on", "SmtpCheckBox", "on", "ImapCheckBox", "on", "BlockCheckBox", "on", "ClientDropDownList", "0", "MaxRelay", "LimitMaxRelayButton", "MaxRelayTextBox", "300");
-            Assert.EndsWith("/Domain/User/UserList.aspx", browser.Address.AbsolutePath);
-            Assert.Contains("Bob Builder", browser.Text);
-            Assert.Equal(200L << 20, Convert.ToInt64(Site.Sql("SELECT du_maxMbox FROM McDomainUser WHERE du_id = @du", "@du", bob)));
-            Assert.Equal(1 | 8, Convert.ToInt32(Site.Sql("SELECT du_serviceFlag FROM McDomainUser WHERE du_id = @du", "@du", bob)));
-            Assert.Equal(1, Convert.ToInt32(Site.Sql("SELECT du_etcflag FROM McDomainUser WHERE du_id = @du", "@du", bob)));
-            Assert.Equal(300, Convert.ToInt32(Site.Sql("SELECT du_permitSentDaily FROM McDomainUser WHERE du_id = @du", "@du", bob)));
-            Assert.Equal(1, Count("SELECT COUNT(*) FROM McAccessGroupUser WHERE ag_id = @ag AND du_id = @du", "@ag", staff, "@du", bob));
+            Assert.Contains("The licence does not permit more accounts.", browser.Text);
+            Assert.Matches("name=\"ApplyButton\"[^>]*disabled", browser.Html);
+        }
+
+        [Fact]
+        public void AccountIsEditedWhileTheTrialLasts()
+        {
+            Guid dm = AddDomain();
+            Guid bob = AddUser(dm, "bob", "Str0ng!pass99");
+            Guid staff = AddGroup(dm, "Staff", 3);
+            Browser browser = new Browser().LogOn("sa", "admin");
+            Site.Sql("UPDATE McGlobal SET ExpireDate = @date", "@date", DateTime.Now.AddDays(1));
+            try
+            {
+                browser.Get("Domain/User/UserConfig.aspx?user=" + bob + "&domain=" + dm);
+                Assert.Equal("bob", browser.Field("UserTextBox"));
+                browser.Click("GroupAddButton", "GroupListBox", "N" + staff, "UseCheckBox", "on", "MaxRelay", "LimitMaxRelayButton");
+                Assert.Matches("<option value=\"A" + staff + "\">Staff", browser.Html);
+                browser.Click("ApplyButton", "NameTextBox", "Bob Builder", "SizeTextBox", "200", "FileboxSizeTextBox", "50",
+                    "UseCheckBox", "on", "SmtpCheckBox", "on", "ImapCheckBox", "on", "BlockCheckBox", "on", "ClientDropDownList", "0", "MaxRelay", "LimitMaxRelayButton", "MaxRelayTextBox", "300");
+                Assert.EndsWith("/Domain/User/UserList.aspx", browser.Address.AbsolutePath);
+                Assert.Contains("Bob Builder", browser.Text);
+                Assert.Equal(200L << 20, Convert.ToInt64(Site.Sql("SELECT du_maxMbox FROM McDomainUser WHERE du_id = @du", "@du", bob)));
+                Assert.Equal(1 | 8, Convert.ToInt32(Site.Sql("SELECT du_serviceFlag FROM McDomainUser WHERE du_id = @du", "@du", bob)));
+                Assert.Equal(1, Convert.ToInt32(Site.Sql("SELECT du_etcflag FROM McDomainUser WHERE du_id = @du", "@du", bob)));
+                Assert.Equal(300, Convert.ToInt32(Site.Sql("SELECT du_permitSentDaily FROM McDomainUser WHERE du_id = @du", "@du", bob)));
+                Assert.Equal(1, Count("SELECT COUNT(*) FROM McAccessGroupUser WHERE ag_id = @ag AND du_id = @du", "@ag", staff, "@du", bob));
+            }
+            finally
+            {
+                Site.Sql("UPDATE McGlobal SET ExpireDate = NULL");
+            }
         }
 
         [Fact]
