@@ -16,8 +16,10 @@ namespace TABS.MailCarrier.StgBase
         }
 
         /// <summary>
-        /// Adds a domain with no limits (-1) and its spam and filter settings; the first domain
-        /// becomes the default one. A name already taken fails with a SqlException.
+        /// Adds a domain with no limits (-1), its spam and filter settings and its two built-in
+        /// access groups: its administrators (AccessGroupType.DomainAdmin) and all its users
+        /// (AccessGroupType.DomainUser). The first domain becomes the default one. A name already
+        /// taken fails with a SqlException.
         /// </summary>
         public static Guid McDomainInsert(SqlConnection conn, SqlTransaction tran, string name, string desc)
         {
@@ -26,8 +28,11 @@ namespace TABS.MailCarrier.StgBase
                 "IF EXISTS (SELECT * FROM McDomain WHERE dm_name = @name) THROW 50000, N'The domain exists', 1; "
                 + "INSERT INTO McDomain(dm_id, dm_name, dm_desc, dm_default) "
                 + "SELECT @id, @name, @desc, CASE WHEN COUNT(*) = 0 THEN 1 ELSE 0 END FROM McDomain; "
-                + "INSERT INTO McDomainSpam(dm_id) VALUES (@id)",
-                "@id", id, "@name", name, "@desc", desc).ExecuteNonQuery();
+                + "INSERT INTO McDomainSpam(dm_id) VALUES (@id); "
+                + "INSERT INTO McAccessGroup(ag_id, dm_id, ag_name, ag_type) VALUES (NEWID(), @id, N'Domain administrators', @adminType); "
+                + "INSERT INTO McAccessGroup(ag_id, dm_id, ag_name, ag_type) VALUES (NEWID(), @id, N'Domain users', @userType)",
+                "@id", id, "@name", name, "@desc", desc,
+                "@adminType", (int)AccessGroupType.DomainAdmin, "@userType", (int)AccessGroupType.DomainUser).ExecuteNonQuery();
             return id;
         }
     }

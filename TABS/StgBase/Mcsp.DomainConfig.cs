@@ -68,14 +68,9 @@ namespace TABS.MailCarrier.StgBase
             McAdminAccessLogInsert(conn, tran, ip, loginId, (int)op, desc);
         }
 
-        /// <summary>Removes the domain with its settings, exceptions and resources.</summary>
+        /// <summary>Removes the domain with its accounts, settings, resources and access groups (the procedure McDomainDelete).</summary>
         public static void McDomainDelete(SqlConnection conn, SqlTransaction tran, Guid dmId)
         {
-            NewCommand(conn, tran,
-                "DELETE FROM McDomainAlias WHERE dm_id = @id; DELETE FROM McDomainCalendar WHERE dm_id = @id; DELETE FROM McDomainManage WHERE dm_id = @id; "
-                + "DELETE FROM McDomainSpam WHERE dm_id = @id; DELETE FROM McDomainSpamExcept WHERE dm_id = @id; "
-                + "DELETE FROM McDomainSpamExcept2 WHERE dm_id = @id; DELETE FROM McDomainSpamNotify WHERE dm_id = @id",
-                "@id", dmId).ExecuteNonQuery();
             SqlCommand cmd = NewCommand(conn, tran, "McDomainDelete", "@Id", dmId);
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.ExecuteNonQuery();

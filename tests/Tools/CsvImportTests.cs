@@ -35,8 +35,7 @@ namespace Tests.Tools
         {
             var mail = new Mail();
             Guid domain = (Guid)SqlServer.Scalar(mail.Database, "SELECT dm_id FROM McDomain");
-            Guid group = Guid.NewGuid();
-            SqlServer.Scalar(mail.Database, "INSERT INTO McAccessGroup(ag_id, dm_id, ag_name, ag_type) VALUES (@id, @dm, 'Users', 3)", "@id", group, "@dm", domain);
+            Guid group = (Guid)SqlServer.Scalar(mail.Database, "SELECT ag_id FROM McAccessGroup WHERE dm_id = @dm AND ag_type = 3", "@dm", domain);
             var users = new DomainUser(SqlServer.ConnString(mail.Database));
             Assert.Equal(group, users.GetDomainUsersAccessGroup(domain));
 

@@ -1,7 +1,9 @@
 using System;
+using System.Data.SqlClient;
 using System.IO;
 using System.Reflection;
 using Microsoft.Win32;
+using TABS.MailCarrier.StgBase;
 using Tests.Initializer;
 
 namespace Tests.Tools
@@ -21,8 +23,12 @@ namespace Tests.Tools
             Storage = Path.Combine(Path.GetTempPath(), Setup.Unique("Storage"));
             Directory.CreateDirectory(Storage);
             SqlServer.Scalar(Database, "INSERT INTO McFileGroup VALUES (NEWID(), 1, 'Mailbox', @path, 100)", "@path", Storage);
-            Guid domain = Guid.NewGuid();
-            SqlServer.Scalar(Database, "INSERT INTO McDomain (dm_id, dm_name) VALUES (@id, 'example.com')", "@id", domain);
+            Guid domain;
+            using (var conn = new SqlConnection(SqlServer.ConnString(Database)))
+            {
+                conn.Open();
+                domain = Mcsp.McDomainInsert(conn, null, "example.com", "");
+            }
             SqlServer.Scalar(Database, "INSERT INTO McDomainUser (du_id, dm_id, du_userId) VALUES (NEWID(), @dm, 'alice')", "@dm", domain);
             Setup.SetRegistry("Conn String", string.Format("Provider=SQLOLEDB;Data Source={0};Initial Catalog={1};User ID=sa;Password=pw", SqlServer.Server, Database));
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(Setup.SystemKey))

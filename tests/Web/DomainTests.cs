@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
+using TABS.MailCarrier.StgBase;
 
 namespace Tests.Web
 {
@@ -14,12 +15,11 @@ namespace Tests.Web
             return prefix + "-" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".example";
         }
 
-        /// <summary>A domain as the list page makes it: with its spam and filter settings.</summary>
+        /// <summary>A domain as the list page makes it, with a spam option set.</summary>
         private static Guid AddDomain(string name)
         {
-            Guid id = Guid.NewGuid();
-            Site.Sql("INSERT INTO McDomain(dm_id, dm_name) VALUES (@id, @name)", "@id", id, "@name", name);
-            Site.Sql("INSERT INTO McDomainSpam(dm_id, dms_flag) VALUES (@id, 512)", "@id", id);
+            Guid id = Site.AddDomain(name);
+            Site.Sql("UPDATE McDomainSpam SET dms_flag = 512 WHERE dm_id = @id", "@id", id);
             return id;
         }
 
@@ -35,7 +35,7 @@ namespace Tests.Web
         }
 
         [Fact]
-        public void DomainListCreatesRefusesADuplicateShowsLimitsAndDeletes()
+        public void DomainListCreatesWithItsGroupsRefusesADuplicateShowsLimitsAndDeletesWithWhatItHolds()
         {
             string limited = NewName("limited");
             Guid limitedId = AddDomain(limited);
@@ -50,6 +50,8 @@ namespace Tests.Web
             Guid id = (Guid)Site.Sql("SELECT dm_id FROM McDomain WHERE dm_name = @name", "@name", name);
             Assert.True(Runs(browser, "RefreshMainTree()"));
             Assert.Equal(1, Count("SELECT COUNT(*) FROM McDomainSpam WHERE dm_id = @id", id));
+            Assert.Equal("2:Domain administrators,3:Domain users", string.Join(",", new[] { 2, 3 }.Select(type => type + ":"
+                + Site.Sql("SELECT ag_name FROM McAccessGroup WHERE dm_id = @id AND ag_type = @type", "@id", id, "@type", type))));
             string text = Regex.Replace(browser.Text, @"\s+", " ");
             Assert.Contains(name + " Branch no limit 0 no limit no limit", text);
             Assert.Contains(limited + " 5 0 no limit 1 MB", text);
@@ -60,11 +62,24 @@ namespace Tests.Web
             Assert.False(Runs(browser, "RefreshMainTree()"));
             Assert.Equal(1, Convert.ToInt32(Site.Sql("SELECT COUNT(*) FROM McDomain WHERE dm_name = @name", "@name", name)));
 
+            // What the domain holds: an account with a mailbox in its users' group, a calendar with rights and a mailing list.
+            Guid du = Guid.NewGuid(), mb = Guid.NewGuid(), cl = Guid.NewGuid();
+            Site.Sql("INSERT INTO McDomainUser(du_id, dm_id, du_userId, du_name) VALUES (@du, @id, 'ann', 'Ann')", "@du", du, "@id", id);
+            Site.Sql("INSERT INTO McRsMailBox(mb_id, mb_owner_id, mb_name, mb_resourceType, mb_order, mb_usedSize) VALUES (@mb, @du, 'mcInbox', 1, 1, 0)", "@mb", mb, "@du", du);
+            Site.Sql("INSERT INTO McAccessGroupUser(ag_id, du_id) SELECT ag_id, @du FROM McAccessGroup WHERE dm_id = @id AND ag_type = 3", "@du", du, "@id", id);
+            Site.Sql("INSERT INTO McRsCalendar(cl_id, cl_owner_id, cl_name, cl_order) VALUES (@cl, @id, 'Holidays', 1)", "@cl", cl, "@id", id);
+            Site.Sql("INSERT INTO McResourceAccessGroup(ag_id, rs_id, ra_rights) SELECT ag_id, @cl, 9 FROM McAccessGroup WHERE dm_id = @id", "@cl", cl, "@id", id);
+            Site.Sql("INSERT INTO McMailingList(ml_id, dm_id, ml_mailId, ml_name, ml_list, ml_flag) VALUES (NEWID(), @id, 'all', 'All', '', 0)", "@id", id);
+
             int row = Convert.ToInt32(Site.Sql("SELECT COUNT(*) FROM McDomain WHERE dm_name < @name", "@name", name));
             browser.PostBack("DomainGrid$Item" + row + "$DeleteButton", "");
             Assert.True(Runs(browser, "RefreshMainTree()"));
             Assert.Equal(0, Count("SELECT COUNT(*) FROM McDomain WHERE dm_id = @id", id));
             Assert.Equal(0, Count("SELECT COUNT(*) FROM McDomainSpam WHERE dm_id = @id", id));
+            Assert.Equal(0, Count("SELECT COUNT(*) FROM McDomainUser WHERE dm_id = @id", id) + Count("SELECT COUNT(*) FROM McRsMailBox WHERE mb_owner_id = @id", du)
+                + Count("SELECT COUNT(*) FROM McAccessGroupUser WHERE du_id = @id", du) + Count("SELECT COUNT(*) FROM McAccessGroup WHERE dm_id = @id", id)
+                + Count("SELECT COUNT(*) FROM McRsCalendar WHERE cl_owner_id = @id", id) + Count("SELECT COUNT(*) FROM McResourceAccessGroup WHERE rs_id = @id", cl)
+                + Count("SELECT COUNT(*) FROM McMailingList WHERE dm_id = @id", id));
             Assert.DoesNotContain(name, browser.Text);
         }
 
@@ -174,8 +189,7 @@ namespace Tests.Web
             string name = NewName("own");
             string otherName = NewName("other");
             Guid own = AddDomain(name), other = AddDomain(otherName);
-            Guid admins = Guid.NewGuid(), du = Guid.NewGuid();
-            Site.Sql("INSERT INTO McAccessGroup(ag_id, dm_id, ag_name, ag_type) VALUES (@a, @dm, 'Admins', 2)", "@a", admins, "@dm", own);
+            Guid admins = Site.Group(own, Mcsp.AccessGroupType.DomainAdmin), du = Guid.NewGuid();
             Site.Sql("INSERT INTO McDomainUser(du_id, dm_id, du_userId, du_name, du_password) VALUES (@du, @dm, 'boss', 'Boss', 'secret')", "@du", du, "@dm", own);
             Site.Sql("INSERT INTO McAccessGroupUser(ag_id, du_id) VALUES (@ag, @du)", "@ag", admins, "@du", du);
 

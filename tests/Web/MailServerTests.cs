@@ -4,6 +4,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
+using TABS.MailCarrier.StgBase;
 
 namespace Tests.Web
 {
@@ -132,9 +133,8 @@ namespace Tests.Web
         public void ApplyIsDisabledForADomainAdmin()
         {
             string domain = "dom-" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".example";
-            Guid dmId = Guid.NewGuid(), group = Guid.NewGuid(), du = Guid.NewGuid();
-            Site.Sql("INSERT INTO McDomain(dm_id, dm_name) VALUES (@id, @name)", "@id", dmId, "@name", domain);
-            Site.Sql("INSERT INTO McAccessGroup(ag_id, dm_id, ag_name, ag_type) VALUES (@a, @dm, 'Admins', 2)", "@a", group, "@dm", dmId);
+            Guid dmId = Site.AddDomain(domain), du = Guid.NewGuid();
+            Guid group = Site.Group(dmId, Mcsp.AccessGroupType.DomainAdmin);
             var sha = new StringBuilder();
             foreach (byte b in SHA256.Create().ComputeHash(Encoding.ASCII.GetBytes("boss:secret"))) sha.Append(b.ToString("x2"));
             Site.Sql("INSERT INTO McDomainUser(du_id, dm_id, du_userId, du_name, du_password) VALUES (@du, @dm, 'boss', 'boss', @pwd)", "@du", du, "@dm", dmId, "@pwd", sha.ToString());

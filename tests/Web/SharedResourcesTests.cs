@@ -1,19 +1,20 @@
 using System;
 using Xunit;
+using TABS.MailCarrier.StgBase;
 
 namespace Tests.Web
 {
     /// <summary>A domain's shared address books, calendars, file boxes, boards and mailing lists, over HTTP as the system admin.</summary>
     public class SharedResourcesTests
     {
-        private readonly Guid _dm = Guid.NewGuid(), _admins = Guid.NewGuid(), _users = Guid.NewGuid(), _bob = Guid.NewGuid();
+        private readonly Guid _dm, _admins, _users, _bob = Guid.NewGuid();
         private readonly Browser _browser = new Browser();
 
         public SharedResourcesTests()
         {
-            Site.Sql("INSERT INTO McDomain(dm_id, dm_name) VALUES (@id, @name)", "@id", _dm, "@name", "r" + _dm.ToString("N").Substring(0, 8) + ".example");
-            Site.Sql("INSERT INTO McAccessGroup(ag_id, dm_id, ag_name, ag_type) VALUES (@a, @dm, 'Admins', 2)", "@a", _admins, "@dm", _dm);
-            Site.Sql("INSERT INTO McAccessGroup(ag_id, dm_id, ag_name, ag_type) VALUES (@u, @dm, 'Users', 3)", "@u", _users, "@dm", _dm);
+            _dm = Site.AddDomain("r" + _bob.ToString("N").Substring(0, 8) + ".example");
+            _admins = Site.Group(_dm, Mcsp.AccessGroupType.DomainAdmin);
+            _users = Site.Group(_dm, Mcsp.AccessGroupType.DomainUser);
             Site.Sql("INSERT INTO McDomainUser(du_id, dm_id, du_userId, du_name, du_maxFbox) VALUES (@du, @dm, 'bob', 'Bob', @fbox)", "@du", _bob, "@dm", _dm, "@fbox", 80L << 20);
             _browser.LogOn("sa", "admin");
         }

@@ -2,6 +2,7 @@ using System;
 using System.Security.Cryptography;
 using System.Text;
 using Xunit;
+using TABS.MailCarrier.StgBase;
 
 namespace Tests.Web
 {
@@ -20,19 +21,11 @@ namespace Tests.Web
             return (int)Site.Sql("SELECT COUNT(*) FROM McAdminAccessLog WHERE al_loginaddr = @id AND al_operation = @op", "@id", loginId, "@op", op);
         }
 
-
-        private static Guid AddDomain(string name)
-        {
-            Guid id = Guid.NewGuid();
-            Site.Sql("INSERT INTO McDomain(dm_id, dm_name) VALUES (@id, @name)", "@id", id, "@name", name);
-            return id;
-        }
-
         [Fact]
         public void SystemAdminSeesAdminMenuAndTreeAndLogsOff()
         {
             string first = "first-" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".example";
-            AddDomain(first);
+            Site.AddDomain(first);
             int logons = LogCount("sa", 1);
 
             Browser browser = new Browser().LogOn("sa", "admin");
@@ -48,7 +41,7 @@ namespace Tests.Web
 
             // A domain added meanwhile shows once the tree is rebuilt (the pages' RefreshMainTree).
             string second = "second-" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".example";
-            Guid secondId = AddDomain(second);
+            Guid secondId = Site.AddDomain(second);
             browser.PostBack("MainTree1$RadAjaxManager1", "RefreshAll");
             Assert.Contains("data-value=\"domain_cfg|" + secondId + "\"", browser.Html);
             Assert.Single(System.Text.RegularExpressions.Regex.Matches(browser.Html, "data-value=\"root\\|\""));
@@ -75,11 +68,10 @@ namespace Tests.Web
         {
             string domain = "own-" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".example";
             string other = "other-" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".example";
-            Guid dmId = AddDomain(domain);
-            AddDomain(other);
-            Guid admins = Guid.NewGuid(), users = Guid.NewGuid();
-            Site.Sql("INSERT INTO McAccessGroup(ag_id, dm_id, ag_name, ag_type) VALUES (@a, @dm, 'Admins', 2)", "@a", admins, "@dm", dmId);
-            Site.Sql("INSERT INTO McAccessGroup(ag_id, dm_id, ag_name, ag_type) VALUES (@u, @dm, 'Users', 3)", "@u", users, "@dm", dmId);
+            Guid dmId = Site.AddDomain(domain);
+            Site.AddDomain(other);
+            Guid admins = Site.Group(dmId, Mcsp.AccessGroupType.DomainAdmin);
+            Guid users = Site.Group(dmId, Mcsp.AccessGroupType.DomainUser);
             foreach (string uid in new[] { "boss", "clerk" })
             {
                 Guid du = Guid.NewGuid();

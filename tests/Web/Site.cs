@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Web;
+using TABS.MailCarrier.StgBase;
 
 namespace Tests.Web
 {
@@ -85,6 +87,22 @@ namespace Tests.Web
             {
                 if (Path.GetFileName(dir) != "obj") Copy(dir, Path.Combine(to, Path.GetFileName(dir)));
             }
+        }
+
+        /// <summary>Adds a domain as the Domains page does: with its settings and its administrators' and users' groups.</summary>
+        public static Guid AddDomain(string name)
+        {
+            using (var conn = new SqlConnection(SqlServer.ConnString(Database)))
+            {
+                conn.Open();
+                return Mcsp.McDomainInsert(conn, null, name, "");
+            }
+        }
+
+        /// <summary>The domain's built-in access group of that type.</summary>
+        public static Guid Group(Guid dmId, Mcsp.AccessGroupType type)
+        {
+            return (Guid)Sql("SELECT ag_id FROM McAccessGroup WHERE dm_id = @dm AND ag_type = @type", "@dm", dmId, "@type", (int)type);
         }
 
         /// <summary>Runs a parameterised statement on the site's database.</summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Text.RegularExpressions;
 using Xunit;
+using TABS.MailCarrier.StgBase;
 
 namespace Tests.Web
 {
@@ -200,9 +201,8 @@ namespace Tests.Web
         public void DomainAdminIsKeptOutOfSystemPages()
         {
             string domain = NewId("dom") + ".example";
-            Guid dmId = Guid.NewGuid(), admins = Guid.NewGuid(), du = Guid.NewGuid();
-            Site.Sql("INSERT INTO McDomain(dm_id, dm_name) VALUES (@id, @name)", "@id", dmId, "@name", domain);
-            Site.Sql("INSERT INTO McAccessGroup(ag_id, dm_id, ag_name, ag_type) VALUES (@a, @dm, 'Admins', 2)", "@a", admins, "@dm", dmId);
+            Guid dmId = Site.AddDomain(domain), du = Guid.NewGuid();
+            Guid admins = Site.Group(dmId, Mcsp.AccessGroupType.DomainAdmin);
             Site.Sql("INSERT INTO McDomainUser(du_id, dm_id, du_userId, du_name, du_password) VALUES (@du, @dm, 'boss', 'Boss', 'secret')", "@du", du, "@dm", dmId);
             Site.Sql("INSERT INTO McAccessGroupUser(ag_id, du_id) VALUES (@ag, @du)", "@ag", admins, "@du", du);
 

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
+using TABS.MailCarrier.StgBase;
 
 namespace Tests.Web
 {
@@ -11,9 +12,7 @@ namespace Tests.Web
 
         private static Guid AddDomain()
         {
-            Guid id = Guid.NewGuid();
-            Site.Sql("INSERT INTO McDomain(dm_id, dm_name) VALUES (@id, @name)", "@id", id, "@name", "u" + id.ToString("N").Substring(0, 8) + ".example");
-            return id;
+            return Site.AddDomain("u" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".example");
         }
 
         private static Guid AddUser(Guid dmId, string uid, string pwd, long maxMbox = 100L << 20, int etcFlag = 0)
@@ -22,13 +21,6 @@ namespace Tests.Web
             Site.Sql("INSERT INTO McDomainUser(du_id, dm_id, du_userId, du_name, du_password, du_status, du_maxMbox, du_serviceFlag, du_etcflag) "
                 + "VALUES (@du, @dm, @uid, @uid, @pwd, 1, @max, 15, @etc)", "@du", du, "@dm", dmId, "@uid", uid, "@pwd", pwd, "@max", maxMbox, "@etc", etcFlag);
             return du;
-        }
-
-        private static Guid AddGroup(Guid dmId, string name, int type)
-        {
-            Guid ag = Guid.NewGuid();
-            Site.Sql("INSERT INTO McAccessGroup(ag_id, dm_id, ag_name, ag_type) VALUES (@ag, @dm, @name, @type)", "@ag", ag, "@dm", dmId, "@name", name, "@type", type);
-            return ag;
         }
 
         private static int Count(string sql, params object[] nameValues)
@@ -94,7 +86,7 @@ namespace Tests.Web
         {
             Guid dm = AddDomain();
             Guid bob = AddUser(dm, "bob", "Str0ng!pass99");
-            Guid staff = AddGroup(dm, "Staff", 3);
+            Guid staff = Site.Group(dm, Mcsp.AccessGroupType.DomainUser);
             Browser browser = new Browser().LogOn("sa", "admin");
             Site.Sql("UPDATE McGlobal SET ExpireDate = @date", "@date", DateTime.Now.AddDays(1));
             try
@@ -102,7 +94,7 @@ namespace Tests.Web
                 browser.Get("Domain/User/UserConfig.aspx?user=" + bob + "&domain=" + dm);
                 Assert.Equal("bob", browser.Field("UserTextBox"));
                 browser.Click("GroupAddButton", "GroupListBox", "N" + staff, "UseCheckBox", "on", "MaxRelay", "LimitMaxRelayButton");
-                Assert.Matches("<option value=\"A" + staff + "\">Staff", browser.Html);
+                Assert.Matches("<option value=\"A" + staff + "\">Domain users", browser.Html);
                 browser.Click("ApplyButton", "NameTextBox", "Bob Builder", "SizeTextBox", "200", "FileboxSizeTextBox", "50",
                     "UseCheckBox", "on", "SmtpCheckBox", "on", "ImapCheckBox", "on", "BlockCheckBox", "on", "ClientDropDownList", "0", "MaxRelay", "LimitMaxRelayButton", "MaxRelayTextBox", "300");
                 Assert.EndsWith("/Domain/User/UserList.aspx", browser.Address.AbsolutePath);
@@ -166,7 +158,8 @@ namespace Tests.Web
             Assert.EndsWith("/Domain/Access/AccessGroupList.aspx", browser.Address.AbsolutePath);
             Assert.Equal(2, Count("SELECT COUNT(*) FROM McAccessGroupUser WHERE ag_id = @ag", "@ag", ag));
 
-            browser.PostBack("AccessGroupGrid$Item0$DeleteButton", "");
+            // The list shows the domain's administrators' and users' groups first.
+            browser.PostBack("AccessGroupGrid$Item2$DeleteButton", "");
             Assert.Equal(0, Count("SELECT COUNT(*) FROM McAccessGroup WHERE ag_id = @ag", "@ag", ag));
             Assert.Equal(0, Count("SELECT COUNT(*) FROM McAccessGroupUser WHERE ag_id = @ag", "@ag", ag));
         }
@@ -176,7 +169,7 @@ namespace Tests.Web
         {
             Guid own = AddDomain(), other = AddDomain();
             Guid boss = AddUser(own, "boss", "secret");
-            Site.Sql("INSERT INTO McAccessGroupUser(ag_id, du_id) VALUES (@ag, @du)", "@ag", AddGroup(own, "Admins", 2), "@du", boss);
+            Site.Sql("INSERT INTO McAccessGroupUser(ag_id, du_id) VALUES (@ag, @du)", "@ag", Site.Group(own, Mcsp.AccessGroupType.DomainAdmin), "@du", boss);
             AddUser(other, "stranger", "x");
             Browser browser = new Browser().LogOn("boss@" + Site.Sql("SELECT dm_name FROM McDomain WHERE dm_id = @dm", "@dm", own), "secret");
 
