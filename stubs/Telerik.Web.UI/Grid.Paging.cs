@@ -1,6 +1,6 @@
 // Stand-in for Telerik.Web.UI's grid (continued): the pager (custom paging: the page binds one
-// page and sets VirtualItemCount) and detail tables, which a row's Details button opens and
-// DetailTableDataBind fills.
+// page and sets VirtualItemCount; else the grid shows one page of the rows bound) and detail
+// tables, which a row's Details button opens and DetailTableDataBind fills.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -60,9 +60,18 @@ namespace Telerik.Web.UI
             set { ViewState["PageIndex"] = value; }
         }
 
+        /// <summary>The rows bound, when the grid pages them itself.</summary>
+        private int _boundCount;
+
+        /// <summary>All the items: VirtualItemCount under custom paging, else the rows bound.</summary>
+        private int ItemCount
+        {
+            get { return AllowCustomPaging ? _master.VirtualItemCount : _boundCount; }
+        }
+
         private int PageCount
         {
-            get { return Math.Max(1, (_master.VirtualItemCount + PageSize - 1) / Math.Max(1, PageSize)); }
+            get { return Math.Max(1, (ItemCount + PageSize - 1) / Math.Max(1, PageSize)); }
         }
 
         /// <summary>The item indexes whose detail tables are open.</summary>
@@ -116,7 +125,7 @@ namespace Telerik.Web.UI
             if (!AllowPaging) return;
             GridItem pager = new GridItem(_master, -1) { ID = "Pager", CssClass = "rgPager" };
             TableCell cell = pager.WholeRow();
-            cell.Controls.Add(new LiteralControl(string.Format("Page {0} of {1} ({2} items) ", CurrentPageIndex + 1, PageCount, _master.VirtualItemCount)));
+            cell.Controls.Add(new LiteralControl(string.Format("Page {0} of {1} ({2} items) ", CurrentPageIndex + 1, PageCount, ItemCount)));
             cell.Controls.Add(new LinkButton { ID = "PrevButton", CommandName = "Page", CommandArgument = "Prev", Text = "&lt; Previous", CausesValidation = false, Enabled = CurrentPageIndex > 0 });
             for (int i = 0; i < PageCount; i++)
             {

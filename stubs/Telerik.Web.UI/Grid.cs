@@ -7,6 +7,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
+using System.Linq;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
@@ -301,9 +302,19 @@ namespace Telerik.Web.UI
             }
             _table.Rows.Add(header);
 
+            // Without custom paging the grid pages the bound rows itself, on a page that still has rows.
+            bool paged = AllowPaging && !AllowCustomPaging;
+            if (paged)
+            {
+                _boundCount = Rows(DataSource).Cast<object>().Count();
+                if (CurrentPageIndex >= PageCount) CurrentPageIndex = PageCount - 1;
+            }
             int index = 0;
+            int skip = paged ? CurrentPageIndex * PageSize : 0;
             foreach (object row in Rows(DataSource))
             {
+                if (skip-- > 0) continue;
+                if (paged && index == PageSize) break;
                 GridDataItem item = new GridDataItem(_master, index) { ID = "Item" + index, DataItem = row };
                 GridDataKey key = new GridDataKey();
                 foreach (string name in _master.DataKeyNames)

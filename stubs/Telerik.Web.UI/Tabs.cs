@@ -47,6 +47,30 @@ namespace Telerik.Web.UI
 
         public void RaisePostDataChangedEvent() { }
 
+        /// <summary>The tabs' Visible and Enabled are kept across postbacks.</summary>
+        protected override object SaveViewState()
+        {
+            var tabs = new object[Tabs.Count * 2];
+            for (int i = 0; i < Tabs.Count; i++)
+            {
+                tabs[2 * i] = Tabs[i].Visible;
+                tabs[2 * i + 1] = Tabs[i].Enabled;
+            }
+            return new Pair(base.SaveViewState(), tabs);
+        }
+
+        protected override void LoadViewState(object savedState)
+        {
+            Pair state = (Pair)savedState;
+            base.LoadViewState(state.First);
+            object[] tabs = (object[])state.Second;
+            for (int i = 0; i < Tabs.Count && 2 * i < tabs.Length; i++)
+            {
+                Tabs[i].Visible = (bool)tabs[2 * i];
+                Tabs[i].Enabled = (bool)tabs[2 * i + 1];
+            }
+        }
+
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);

@@ -42,7 +42,8 @@ namespace Tests.Web
             line.Get("Domain/Approval/AppLineEdit.aspx?domain=" + _dm);
             line.Click("AddApvLineButton");
             line.PostBack("RadAjaxPanel1", "SetPerson|" + Keys(line, "OpenPersonSelectDialog")[0] + "|Alice|Sales|" + Guid.Empty);
-            line.Click("AddApvPersonButton", "StepNoTextBox", "2", "RightsComboBox", "2");
+            // The person goes to the step the dialog's box starts from.
+            line.Click("AddApvPersonButton", "StepNoTextBox", line.Field("StepNoTextBox"), "RightsComboBox", "2");
             line.PostBack("RadAjaxPanel1", "SetCaption|" + Keys(line, "OpenCaptionDialog")[2] + "|Team leader");
             line.Click("OKButton");
             Assert.Matches(@"ApvLineDataCreated\('[^']+'\);", line.Html);

@@ -19,7 +19,7 @@
         <telerik:RadPageView ID="PageView1" runat="server">
             <p><asp:Localize ID="Localize2" runat="server" Text="Name" />
             <asp:TextBox ID="NameTextBox" runat="server" Columns="30" />
-            <asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="NameTextBox" ErrorMessage="Enter a name." EnableClientScript="false" />
+            <asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="NameTextBox" ErrorMessage="Enter a name." />
             <asp:Label ID="ErrorLabel" runat="server" ForeColor="Red" Visible="false" /></p>
             <p><asp:Localize ID="Localize3" runat="server" Text="Description" /> <asp:Localize ID="Localize4" runat="server" />
             <asp:Localize ID="Localize5" runat="server" /><asp:TextBox ID="DescTextBox" runat="server" Columns="50" /></p>

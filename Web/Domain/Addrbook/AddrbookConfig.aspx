@@ -20,11 +20,11 @@
             <table>
             <tr><td><asp:Localize ID="Localize2" runat="server" Text="Id" /></td><td><asp:Label ID="IDLabel" runat="server" /></td></tr>
             <tr><td><asp:Localize ID="Localize3" runat="server" Text="Name" /></td><td><asp:TextBox ID="NameTextBox" runat="server" Columns="40" />
-                <asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="NameTextBox" ErrorMessage="Enter a name." EnableClientScript="false" /></td></tr>
+                <asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="NameTextBox" ErrorMessage="Enter a name." /></td></tr>
             <tr><td><asp:Localize ID="Localize4" runat="server" Text="Description" /></td><td><asp:TextBox ID="DescTextBox" runat="server" Columns="60" /></td></tr>
             <tr><td><asp:Localize ID="Localize5" runat="server" Text="Display order" /></td><td><asp:TextBox ID="ShowOrder" runat="server" Columns="6" Text="0" />
-                <asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="ShowOrder" ErrorMessage="Enter a number." EnableClientScript="false" />
-                <asp:RangeValidator ID="RangeValidator1" runat="server" ControlToValidate="ShowOrder" Type="Integer" MinimumValue="0" MaximumValue="9999" ErrorMessage="0 to 9999." EnableClientScript="false" /></td></tr>
+                <asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="ShowOrder" ErrorMessage="Enter a number." />
+                <asp:RangeValidator ID="RangeValidator1" runat="server" ControlToValidate="ShowOrder" Type="Integer" MinimumValue="0" MaximumValue="9999" ErrorMessage="0 to 9999." /></td></tr>
             <tr><td></td><td><asp:CheckBox ID="LdapCheckBox" runat="server" Text="Synchronise with the directory (LDAP)" /></td></tr>
             </table>
             <asp:Label ID="ErrorLabel" runat="server" ForeColor="Red" Visible="false" />

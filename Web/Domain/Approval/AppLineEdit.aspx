@@ -44,7 +44,7 @@
             <asp:Button ID="DelApvLineButton" runat="server" Text="Remove the last step" OnClick="DelApvLineButton_Click" />
         </p>
         <p>
-            Step <telerik:RadNumericTextBox ID="StepNoTextBox" runat="server" Width="40px" />
+            Step <telerik:RadNumericTextBox ID="StepNoTextBox" runat="server" Width="40px" Value="2" />
             <telerik:RadComboBox ID="RightsComboBox" runat="server">
                 <Items>
                     <telerik:RadComboBoxItem Text="Approval" Value="1" />

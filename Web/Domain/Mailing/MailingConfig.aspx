@@ -18,9 +18,9 @@
         <telerik:RadPageView ID="PageView1" runat="server">
             <asp:Image ID="Image2" runat="server" Visible="false" /><asp:Localize ID="Localize2" runat="server" />
             <p><asp:Localize ID="Localize3" runat="server" Text="Id" /> <asp:TextBox ID="UserTextBox" runat="server" Columns="20" /><asp:Label ID="DomainLabel" runat="server" />
-               <asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="UserTextBox" ErrorMessage="Enter an id." EnableClientScript="false" ValidationGroup="Save" /></p>
+               <asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="UserTextBox" ErrorMessage="Enter an id." ValidationGroup="Save" /></p>
             <p><asp:Localize ID="Localize4" runat="server" Text="Name" /> <asp:Localize ID="Localize5" runat="server" /><asp:TextBox ID="NameTextBox" runat="server" Columns="30" />
-               <asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="NameTextBox" ErrorMessage="Enter a name." EnableClientScript="false" ValidationGroup="Save" /></p>
+               <asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="NameTextBox" ErrorMessage="Enter a name." ValidationGroup="Save" /></p>
             <p><asp:CheckBox ID="OnlyAuthCheckBox" runat="server" Text="Only signed-in senders may send to the list" /></p>
             <asp:Label ID="ErrorLabel" runat="server" ForeColor="Red" Visible="false" />
         </telerik:RadPageView>
@@ -29,7 +29,7 @@
             <telerik:RadAjaxPanel ID="RadAjaxPanel2" runat="server">
                 <p><asp:Localize ID="Localize8" runat="server" Text="Address" /> <asp:TextBox ID="EmailTextBox" runat="server" Columns="30" />
                    <asp:Button ID="EmailAddButton" runat="server" Text="Add" OnClick="EmailAddButton_Click" ValidationGroup="Email" />
-                   <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="EmailTextBox" ValidationExpression="[^@\s]+@[^@\s]+" ErrorMessage="Not a mail address." EnableClientScript="false" ValidationGroup="Email" /></p>
+                   <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="EmailTextBox" ValidationExpression="[^@\s]+@[^@\s]+" ErrorMessage="Not a mail address." ValidationGroup="Email" /></p>
                 <table><tr>
                     <td><asp:Localize ID="Localize9" runat="server" Text="Accounts of the domain" /><br /><asp:ListBox ID="UserListBox" runat="server" SelectionMode="Multiple" Rows="10" /></td>
                     <td><asp:Button ID="UserAddButton" runat="server" Text="Add &gt;" OnClick="UserAddButton_Click" CausesValidation="false" /><br />

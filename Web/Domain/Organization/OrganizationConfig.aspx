@@ -25,7 +25,7 @@
                 <tr><th><asp:Localize ID="Localize2" runat="server" Text="Id" /></th><td><asp:Label ID="IDLabel" runat="server" /></td></tr>
                 <tr><th><asp:Localize ID="Localize3" runat="server" Text="Name" /></th>
                     <td><asp:TextBox ID="NameTextBox" runat="server" Columns="40" />
-                        <asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="NameTextBox" ErrorMessage="Enter a name." EnableClientScript="false" /></td></tr>
+                        <asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="NameTextBox" ErrorMessage="Enter a name." /></td></tr>
                 <tr><th><asp:Localize ID="Localize4" runat="server" Text="Description" /></th><td><asp:TextBox ID="DescTextBox" runat="server" Columns="60" /></td></tr>
             </table>
             <asp:Localize ID="Localize5" runat="server" Text="" />

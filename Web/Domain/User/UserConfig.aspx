@@ -27,7 +27,7 @@
             <p>Name <asp:TextBox ID="NameTextBox" runat="server" Columns="30" /></p>
             <p>Password <asp:TextBox ID="PwdTextBox1" runat="server" TextMode="Password" Columns="20" />
                Again <asp:TextBox ID="PwdTextBox2" runat="server" TextMode="Password" Columns="20" />
-               <asp:CompareValidator ID="CompareValidator1" runat="server" ControlToValidate="PwdTextBox2" ControlToCompare="PwdTextBox1" ErrorMessage="The passwords differ." EnableClientScript="false" />
+               <asp:CompareValidator ID="CompareValidator1" runat="server" ControlToValidate="PwdTextBox2" ControlToCompare="PwdTextBox1" ErrorMessage="The passwords differ." />
                <asp:Label ID="PwdLabel" runat="server" Text="(empty: unchanged)" /></p>
             <p><asp:CheckBox ID="UseCheckBox" runat="server" Text="In use" />
                <asp:CheckBox ID="NoPwdAgeCheckBox" runat="server" Text="Password never expires" />

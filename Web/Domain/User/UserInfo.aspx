@@ -10,7 +10,7 @@
     <form id="form1" runat="server">
     <h3>Account details</h3>
     <!-- ID photo: the photo uploader puts the picture into WebTemp and its file name into the field (key <%= _psxLicenseKey %>). -->
-    <p><asp:Image ID="IDPhotoImage" runat="server" AlternateText="ID photo" Width="90" />
+    <p><asp:Image ID="IDPhotoImage" runat="server" ImageUrl="~/Styles/Images/Mail/noimage.gif" AlternateText="ID photo" Width="90" />
        <asp:HiddenField ID="ImageIDHiddenField" runat="server" /></p>
     <table>
         <tr><td>Display name</td><td><asp:TextBox ID="DispNameTextBox" runat="server" Columns="40" /></td></tr>
