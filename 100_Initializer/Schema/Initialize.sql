@@ -12,9 +12,9 @@ INSERT INTO [dbo].[McSmtpR] ([sr_id], [sr_name], [sr_status], [sr_ssl_certname])
 GO
 INSERT INTO [dbo].[McSmtpS] ([ss_id], [ss_name], [ss_status]) VALUES (NEWID(), N'SMTP sending', 1)
 GO
-INSERT INTO [dbo].[McPop3] ([p3_id], [p3_name], [p3_status]) VALUES (NEWID(), N'POP3', 1)
+INSERT INTO [dbo].[McPop3] ([p3_id], [p3_name], [p3_status], [p3_ssl_certname]) VALUES (NEWID(), N'POP3', 1, N'')
 GO
-INSERT INTO [dbo].[McImap] ([im_id], [im_name], [im_status]) VALUES (NEWID(), N'IMAP', 1)
+INSERT INTO [dbo].[McImap] ([im_id], [im_name], [im_status], [im_ssl_certname]) VALUES (NEWID(), N'IMAP', 1, N'')
 GO
 INSERT INTO [dbo].[McGlobalConfig] ([gc_attrname], [gc_attrvalue]) VALUES (N'LicenseKey', N'')
 GO

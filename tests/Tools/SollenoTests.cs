@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
+using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Xml;
@@ -78,12 +79,36 @@ namespace Tests.Tools
             return new X509Certificate2(pfx, "x");
         }
 
+        /// <summary>
+        /// Removes the certificate, and the key pair that certmgr stored with it in Mono's machine key
+        /// store, whose container is named after the hash of the certificate's signed part (SHA-256,
+        /// as openssl signs it) in upper-case hex.
+        /// </summary>
         private static void RemoveCertificate(X509Certificate2 cert)
         {
             var store = new X509Store("My", StoreLocation.LocalMachine);
             store.Open(OpenFlags.ReadWrite);
             store.Remove(cert);
             store.Close();
+            byte[] der = cert.RawData;
+            int length;
+            int signed = Header(der, 0, out length);
+            int size = Header(der, signed, out length) + length;
+            string container = BitConverter.ToString(SHA256.Create().ComputeHash(der, signed, size)).Replace("-", "");
+            using (var key = new RSACryptoServiceProvider(new CspParameters { KeyContainerName = container, Flags = CspProviderFlags.UseMachineKeyStore | CspProviderFlags.UseExistingKey }))
+            {
+                key.PersistKeyInCsp = false;
+                key.Clear();
+            }
+        }
+
+        /// <summary>The size of the DER header at that offset; its content's length goes to length.</summary>
+        private static int Header(byte[] der, int at, out int length)
+        {
+            int n = der[at + 1] < 0x80 ? 0 : der[at + 1] & 0x7f;
+            length = n == 0 ? der[at + 1] : 0;
+            for (int i = 0; i < n; i++) length = (length << 8) | der[at + 2 + i];
+            return 2 + n;
         }
 
         [Fact]

@@ -115,7 +115,7 @@ namespace Tests.Web
             string site = null;
             foreach (string dir in Directory.GetDirectories(Path.GetTempPath(), "admin-tests-web-*"))
             {
-                if (File.Exists(Path.Combine(dir, "web.config")) && File.ReadAllText(Path.Combine(dir, "web.config")).Contains("Catalog=" + Site.Database + ";")) site = dir;
+                if (File.Exists(Path.Combine(dir, "Web.config")) && File.ReadAllText(Path.Combine(dir, "Web.config")).Contains("Catalog=" + Site.Database + ";")) site = dir;
             }
             File.WriteAllText(Path.Combine(site, "mc7rtlog.txt"), "2026-12-14 05:01:02\t2\tconnection from 10.0.0.5\n2026-12-14 05:01:03\t3\tuser kim logged on\nnot a log line\n");
             Browser browser = new Browser().LogOn("sa", "admin");

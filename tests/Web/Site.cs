@@ -39,7 +39,7 @@ namespace Tests.Web
             string site = Path.Combine(Path.GetTempPath(), "admin-tests-web-" + Guid.NewGuid().ToString("N"));
             Copy(Path.Combine(root, "Web"), site);
             Folder = site;
-            string config = Path.Combine(site, "web.config");
+            string config = Path.Combine(site, "Web.config");
             File.WriteAllText(config, File.ReadAllText(config).Replace("127.0.0.1,1433;Initial Catalog=MC7", SqlServer.Server + ";Initial Catalog=" + Database));
 
             int port = SqlServer.FreePort();
