@@ -303,18 +303,17 @@ namespace Telerik.Web.UI
             _table.Rows.Add(header);
 
             // Without custom paging the grid pages the bound rows itself, on a page that still has rows.
-            bool paged = AllowPaging && !AllowCustomPaging;
-            if (paged)
+            IEnumerable<object> rows = Rows(DataSource).Cast<object>();
+            if (AllowPaging && !AllowCustomPaging)
             {
-                _boundCount = Rows(DataSource).Cast<object>().Count();
+                List<object> all = rows.ToList();
+                _boundCount = all.Count;
                 if (CurrentPageIndex >= PageCount) CurrentPageIndex = PageCount - 1;
+                rows = all.Skip(CurrentPageIndex * PageSize).Take(PageSize);
             }
             int index = 0;
-            int skip = paged ? CurrentPageIndex * PageSize : 0;
-            foreach (object row in Rows(DataSource))
+            foreach (object row in rows)
             {
-                if (skip-- > 0) continue;
-                if (paged && index == PageSize) break;
                 GridDataItem item = new GridDataItem(_master, index) { ID = "Item" + index, DataItem = row };
                 GridDataKey key = new GridDataKey();
                 foreach (string name in _master.DataKeyNames)
