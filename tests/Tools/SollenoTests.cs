@@ -69,14 +69,24 @@ namespace Tests.Tools
             return SqlServer.Scalar(mail.Database, "SELECT COUNT(*) FROM " + table);
         }
 
-        /// <summary>A self-signed certificate with its key, put into the machine's My store as an administrator would.</summary>
+        /// <summary>
+        /// A self-signed certificate with its key, put into the machine's My store as an administrator would.
+        /// Mono's store reads back without its key a key pair whose private exponent is a byte shorter than
+        /// the modulus (about one in fifty), so such a key is made again.
+        /// </summary>
         private static X509Certificate2 StoreCertificate(string folder, string host, string org)
         {
             string key = Path.Combine(folder, host + ".key"), crt = Path.Combine(folder, host + ".crt"), pfx = Path.Combine(folder, host + ".pfx");
-            Exec("openssl", string.Format("req -x509 -newkey rsa:2048 -nodes -days 2 -subj \"/O={0}/CN={1}\" -keyout \"{2}\" -out \"{3}\"", org, host, key, crt));
-            Exec("openssl", string.Format("pkcs12 -export -in \"{0}\" -inkey \"{1}\" -out \"{2}\" -passout pass:x -certpbe PBE-SHA1-3DES -keypbe PBE-SHA1-3DES -macalg sha1", crt, key, pfx));
+            X509Certificate2 cert;
+            do
+            {
+                Exec("openssl", string.Format("req -x509 -newkey rsa:2048 -nodes -days 2 -subj \"/O={0}/CN={1}\" -keyout \"{2}\" -out \"{3}\"", org, host, key, crt));
+                Exec("openssl", string.Format("pkcs12 -export -in \"{0}\" -inkey \"{1}\" -out \"{2}\" -passout pass:x -certpbe PBE-SHA1-3DES -keypbe PBE-SHA1-3DES -macalg sha1", crt, key, pfx));
+                cert = new X509Certificate2(pfx, "x");
+            }
+            while (((RSA)cert.PrivateKey).ExportParameters(true).D[0] == 0);
             Exec("certmgr", string.Format("-add -c -m -p x My \"{0}\"", pfx));
-            return new X509Certificate2(pfx, "x");
+            return cert;
         }
 
         /// <summary>
