@@ -207,9 +207,13 @@ public partial class Domain_Addrbook_AddrbookConfig : System.Web.UI.Page
         }
         catch (Exception ex)
         {
-            if (tx != null) tx.Rollback();
+            bool committed = tx != null && tx.Connection == null;
+            if (!committed)
+            {
+                if (tx != null) tx.Rollback();
 
-            SetErrorLabel(Resources.ErrorMsg.AddrbookCreateFail);
+                SetErrorLabel(Resources.ErrorMsg.AddrbookCreateFail);
+            }
         }
         finally
         {
@@ -294,9 +298,14 @@ public partial class Domain_Addrbook_AddrbookConfig : System.Web.UI.Page
         }
         catch (Exception ex)
         {
-            if (tx != null) tx.Rollback();
+            bool committed = tx != null && tx.Connection == null;
+            if (!committed)
+            {
+                if (tx != null) tx.Rollback();
 
-            // 失敗　
+                // 失敗　
+                SetErrorLabel(ex.Message);
+            }
         }
         finally
         {
