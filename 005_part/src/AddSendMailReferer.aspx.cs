@@ -171,9 +171,11 @@ public class Domain_Organization_AddSendMailReferer : System.Web.UI.Page
             {
                 foreach (ListItem item in RefererListBox.Items)
                 {
-                    // Each entry must contain '@'; the part before it is the user ID and the part
-                    // after is the domain name.
+                    // Entries without '@' are skipped; the part before it is the user ID and the
+                    // part after is the domain name.
                     string[] emailParts = item.Text.Split('@');
+                    if (emailParts.Length < 2)
+                        continue;
                     DataSet dSet = Mcsp.McDomainUserSelectByUser(conn, emailParts[0], emailParts[1]);
                     // Users that match no row, or more than one, are skipped.
                     if (dSet.Tables[0].Rows.Count == 1)
