@@ -67,7 +67,7 @@ public partial class SysAdmin_AdminAccessLogList : System.Web.UI.Page
         DateTime fromdate = BeginDatePicker.SelectedDate ?? DateTime.Now;
         DateTime todate = EndDatePicker.SelectedDate ?? DateTime.Now;
 
-        condition = string.Format("al_time >= '{0:d}' AND al_time < '{1:d}' ", fromdate, todate.AddDays(1));
+        condition = string.Format(System.Globalization.CultureInfo.InvariantCulture, "al_time >= '{0:yyyyMMdd}' AND al_time < '{1:yyyyMMdd}' ", fromdate, todate.AddDays(1));
 
         if (ClientipTextBox.Text != "")
         {
