@@ -106,6 +106,11 @@ public partial class Antivirus_AvConfig : System.Web.UI.Page
     }
     protected void ApplyButton_Click(object sender, EventArgs e)
     {
+        if (WebUser.CurrentUser.GroupType != Mcsp.AccessGroupType.Admin)
+        {
+            return;
+        }
+
         SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);
 
         try
