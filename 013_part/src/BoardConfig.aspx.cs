@@ -277,10 +277,11 @@ public partial class Domain_Board_BoardConfig : System.Web.UI.Page
 
             GotoListPage();
         }
-        catch (Exception)
+        catch (Exception ex)
         {
             if (trans != null)
                 trans.Rollback();
+            SetErrorLabel(ex.Message);
         }
         finally
         {
