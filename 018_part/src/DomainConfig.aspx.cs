@@ -94,6 +94,13 @@ public partial class Domain_DomainConfig : System.Web.UI.Page, IRequiresSessionS
 
     protected void ApplyButton_Click(object sender, EventArgs e)
     {
+        WebUser.AdminInfo adminInfo = WebUser.CurrentUser;
+
+        if (adminInfo.GroupType == Mcsp.AccessGroupType.Domain && adminInfo.DmId != _domainId)
+        {
+            return;
+        }
+
         string dmName = DomainTextBox.Text;
         string dmDesc = DescTextBox.Text;
         Mcsp.DomainFlag dmFlag = (Mcsp.DomainFlag) ViewState["dm_flag"];
