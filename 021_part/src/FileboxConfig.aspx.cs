@@ -161,6 +161,7 @@ public partial class Domain_Filebox_FileboxConfig : Page
     {
         var cn = new SqlConnection(GlobalConfig.ConnString);
         SqlTransaction tran = null;
+        bool committed = false;
         try
         {
             cn.Open();
@@ -195,6 +196,7 @@ public partial class Domain_Filebox_FileboxConfig : Page
             }
 
             tran.Commit();
+            committed = true;
 
             Mcsp.McAdminAccessLogInsert(cn, null, WebUtil.GetClientIP(),
                 WebUser.CurrentUser.UserId, 9,
@@ -204,6 +206,8 @@ public partial class Domain_Filebox_FileboxConfig : Page
         }
         catch (Exception)
         {
+            if (committed)
+                return;
             if (tran != null)
                 tran.Rollback();
             SetErrorLabel(Resources.ErrorMsg.FileboxCreateFail);
@@ -218,6 +222,7 @@ public partial class Domain_Filebox_FileboxConfig : Page
     {
         var cn = new SqlConnection(GlobalConfig.ConnString);
         SqlTransaction tran = null;
+        bool committed = false;
         try
         {
             cn.Open();
@@ -261,6 +266,7 @@ public partial class Domain_Filebox_FileboxConfig : Page
             }
 
             tran.Commit();
+            committed = true;
 
             Mcsp.McAdminAccessLogInsert(cn, null, WebUtil.GetClientIP(),
                 WebUser.CurrentUser.UserId, 9,
@@ -268,10 +274,13 @@ public partial class Domain_Filebox_FileboxConfig : Page
 
             GotoListPage();
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            if (committed)
+                return;
             if (tran != null)
                 tran.Rollback();
+            SetErrorLabel(ex.Message);
         }
         finally
         {
