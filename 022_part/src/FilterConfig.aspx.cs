@@ -84,6 +84,11 @@ public partial class Domain_FilterConfig : System.Web.UI.Page
 
 	protected void ApplyButton_Click(object sender, EventArgs e)
 	{
+        WebUser.AdminInfo wau = WebUser.CurrentUser;
+        if (wau.GroupType == Mcsp.AccessGroupType.Branch && wau.DmId != _domainId) { // 부서 그룹
+            return;
+        }
+
         SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);
 
         DataSet ds = Mcsp.McDomainSpamSelectById(conn, _domainId); // 원래 레코드를 구함.
@@ -141,7 +146,10 @@ public partial class Domain_FilterConfig : System.Web.UI.Page
 			}
 
 
-            int maxMailSize = int.Parse(SizeTextBox.Text);
+            int maxMailSize;
+            if (!int.TryParse(SizeTextBox.Text, out maxMailSize)) {
+                return;
+            }
 
             string words_from = FromFilterPage.Words;
             string words_subject = SubjectFilterPage.Words;
