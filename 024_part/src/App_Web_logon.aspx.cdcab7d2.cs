@@ -275,6 +275,10 @@ protected global::System.Web.UI.HtmlControls.HtmlForm form1;
         }
         else
         {
+            if (this.Session["secureKey"] == null)
+            {
+                return false;
+            }
             string concat = this.Session["secureKey"].ToString() + cmpPwd;
             return verifyMd5Hash(concat, password);
         }
