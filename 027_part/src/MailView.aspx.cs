@@ -73,7 +73,11 @@ public class MailServer_Archive_MailView : System.Web.UI.Page, IRequiresSessionS
 
     private void LoadMailMessage()
     {
-        Guid duid = (Guid)Session["archive-duid"];
+        object duidValue = Session["archive-duid"];
+        if (duidValue == null) {
+            return;
+        }
+        Guid duid = (Guid)duidValue;
         Guid mid = WebParam.GetGuidParamValue("mid");
         string mbox = WebParam.GetStrParamValue("mbox");
         if (mid == Guid.Empty || (mbox != "inbox" && mbox != "sent")) {
