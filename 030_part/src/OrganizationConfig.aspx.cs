@@ -65,17 +65,17 @@ public partial class Domain_Organization_OrganizationConfig : System.Web.UI.Page
         _orgzId = WebParam.GetGuidParamValue("id");
         _domainId = WebParam.GetGuidParamValue("domain");
         _page = WebParam.GetStrParamValue("page", "0");
+        WebUser.AdminInfo me = WebUser.CurrentUser;
+        if (me.GroupType == Mcsp.AccessGroupType.Domain)
+        {
+            if (me.DmId != _domainId)
+            {
+                ApplyButton.Enabled = false;
+                return;
+            }
+        }
         if (IsPostBack == false)
         {
-            WebUser.AdminInfo me = WebUser.CurrentUser;
-            if (me.GroupType == Mcsp.AccessGroupType.Domain)
-            {
-                if (me.DmId != _domainId)
-                {
-                    ApplyButton.Enabled = false;
-                    return;
-                }
-            }
             if (_new)
             {
                 SetNewOrganizationConfig();
@@ -88,6 +88,8 @@ public partial class Domain_Organization_OrganizationConfig : System.Web.UI.Page
     }
     protected void ApplyButton_Click(object sender, EventArgs e)
     {
+        if (ApplyButton.Enabled == false)
+            return;
         if (_new)
             CreateOrganizationConfig();
         else
@@ -136,6 +138,7 @@ public partial class Domain_Organization_OrganizationConfig : System.Web.UI.Page
     {
         SqlConnection con = new SqlConnection(GlobalConfig.ConnString);
         SqlTransaction trans = null;
+        bool committed = false;
         try
         {
             con.Open();
@@ -168,6 +171,7 @@ public partial class Domain_Organization_OrganizationConfig : System.Web.UI.Page
                 }
             }
             trans.Commit();
+            committed = true;
             // 관리자 로그 작성
             Mcsp.McAdminAccessLogInsert(
                                    con,
@@ -179,20 +183,24 @@ public partial class Domain_Organization_OrganizationConfig : System.Web.UI.Page
                                                 NameTextBox.Text,
                                                 WebUtil.GetDomainName(_domainId),
                                                 organizationId));
-            GotoListPage();
         }
         catch (Exception)
         {
-            if (trans != null)
+            if (committed == false)
             {
-                trans.Rollback();
+                if (trans != null)
+                {
+                    trans.Rollback();
+                }
+                SetErrorLabel(Resources.ErrorMsg.AddrbookCreateFail);
             }
-            SetErrorLabel(Resources.ErrorMsg.AddrbookCreateFail);
         }
         finally
         {
             con.Close();
         }
+        if (committed)
+            GotoListPage();
     }
     /// <summary>
     /// 기존 조직도 정보를 변경한다.
@@ -201,6 +209,7 @@ public partial class Domain_Organization_OrganizationConfig : System.Web.UI.Page
     {
         SqlConnection con = new SqlConnection(GlobalConfig.ConnString);
         SqlTransaction trans = null;
+        bool committed = false;
         try
         {
             con.Open();
@@ -254,6 +263,7 @@ public partial class Domain_Organization_OrganizationConfig : System.Web.UI.Page
                 }
             }
             trans.Commit();
+            committed = true;
             // 관리자 로그 작성
             Mcsp.McAdminAccessLogInsert(
                                    con,
@@ -265,19 +275,24 @@ public partial class Domain_Organization_OrganizationConfig : System.Web.UI.Page
                                                 NameTextBox.Text,
                                                 WebUtil.GetDomainName(_domainId),
                                                 _orgzId));
-            GotoListPage();
         }
         catch (Exception)
         {
-            if (trans != null)
+            if (committed == false)
             {
-                trans.Rollback();
+                if (trans != null)
+                {
+                    trans.Rollback();
+                }
+                SetErrorLabel(Resources.ErrorMsg.AddrbookCreateFail);
             }
         }
         finally 
         {
             con.Close();
         }
+        if (committed)
+            GotoListPage();
     }
     /// <summary>
     /// 도메일 백오피스 공유 조직도 목록 보기로 되돌아 간다.
