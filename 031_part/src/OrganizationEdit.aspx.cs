@@ -31,16 +31,18 @@ public partial class Domain_Organization_OrganizationEdit : System.Web.UI.Page
 		_domainId = WebParam.GetGuidParamValue("domain");
 		_page = WebParam.GetStrParamValue("page", "0");
 
+		WebUser.AdminInfo admin = WebUser.CurrentUser;
+		if (admin.GroupType == Mcsp.AccessGroupType.DomainAdmin && admin.DmId != _domainId)
+		{
+			PartAddButton.Enabled = false;
+			MemberAddButton.Enabled = false;
+			if (IsPostBack)
+				Response.End();
+			return;
+		}
+
 		if (!IsPostBack)
 		{
-			WebUser.AdminInfo admin = WebUser.CurrentUser;
-			if (admin.GroupType == Mcsp.AccessGroupType.DomainAdmin && admin.DmId != _domainId)
-			{
-				PartAddButton.Enabled = false;
-				MemberAddButton.Enabled = false;
-				return;
-			}
-
 			LoadOrganization();
 
 			LoadMailAccounts();
