@@ -144,6 +144,8 @@ public class Domain_Organization_OrgzTitleEdit : System.Web.UI.Page
 
     private void InsertOrgzTitle(string name, int viewOrder)
     {
+        WebUser.AdminInfo currUser = WebUser.CurrentUser;
+        if (currUser.GroupType == Mcsp.AccessGroupType.DomainManager && currUser.DmId != _domainId) return;
         SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);
         try
         {
