@@ -98,6 +98,9 @@ public class MailServer_Pop3Config : System.Web.UI.Page
 
     protected void ApplyButton_Click(object sender, EventArgs e)
     {
+        if (WebUser.CurrentUser.GroupType != Mcsp.AccessGroupType.EntireAdmin)
+            return;
+
         SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);
         try
         {
