@@ -242,7 +242,7 @@ public partial class MailServer_Archive_Search : System.Web.UI.Page
     protected void RecoverButton_Click(object sender, EventArgs e)
     {
         // 검색 대상
-        Guid duId = (Guid)ViewState["duId"];
+        Guid duId = ViewState["duId"] == null ? Guid.Empty : (Guid)ViewState["duId"];
         string mailbox = (string)ViewState["mailbox"];
 
         if (MsgGrid.SelectedItems.Count == 0 || duId == Guid.Empty || mailbox == "")
@@ -363,7 +363,7 @@ public partial class MailServer_Archive_Search : System.Web.UI.Page
         bool isDisconnected = false;    // 로그연결 실패여부
 
         // 압축파일 이름
-        string zipFileName = ToFileName(String.Format("{0}-{1}.zip", MailAddrTextBox.Text.Trim(), mailbox));
+        string zipFileName = ToFileName(String.Format("{0}-{1}-{2}.zip", MailAddrTextBox.Text.Trim(), mailbox, Guid.NewGuid()));
 
         // 데이터베이스 접속 문자열
         string connString = GlobalConfig.ConnString;

@@ -124,7 +124,7 @@ namespace Tests.Web
             Search("ApplyButton", _archive.Address, "2026-09-01", "2026-10-31");
             Search("DownloadButton", _archive.Address, "2026-09-01", "2026-10-31", "", "0,1");
             string url = Regex.Match(Script, @"DownloadResult\('([^']*)'\)").Groups[1].Value.Replace("\\/", "/");
-            Assert.EndsWith("-inbox.zip", url);
+            Assert.Matches(@"-inbox-[0-9a-f]{8}(-[0-9a-f]{4}){3}-[0-9a-f]{12}\.zip$", url);
             using (var zip = new ZipArchive(new MemoryStream(_browser.Bytes(url))))
             {
                 Assert.Equal(2, zip.Entries.Count);
