@@ -128,7 +128,7 @@ public partial class MailServer_ServiceList : System.Web.UI.Page, IRequiresSessi
 			if (result == 0)
 			{
 				Thread.Sleep(3000);
-				ServiceGrid.DataBind();
+				ServiceGrid.Rebind();
 			}
 		}
 		catch (ManagementException excpt)
