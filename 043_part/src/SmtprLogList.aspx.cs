@@ -10,6 +10,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using Telerik.Web.UI;
 using System.Data.SqlClient;
+using System.Globalization;
 
 
 using TABS;
@@ -53,7 +54,7 @@ public partial class MailServer_SmtprLogList : System.Web.UI.Page
             
         // The end day is inclusive: end plus one day as an exclusive bound, so picking 10 to 12
         // keeps sessions ending before the start of day 13.
-        filter = string.Format("sl_btime >= '{0:d}' AND sl_etime < '{1:d}' ", start, end.AddDays(1));
+        filter = string.Format(CultureInfo.InvariantCulture, "sl_btime >= '{0:yyyyMMdd}' AND sl_etime < '{1:yyyyMMdd}' ", start, end.AddDays(1));
         
         if (ClientipTextBox.Text != "")
         {
