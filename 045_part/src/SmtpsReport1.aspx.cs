@@ -310,6 +310,7 @@ public partial class MailServer_Report_SmtpsReport1 : System.Web.UI.Page
         // for the new range.
         Grid1.Rebind();
         Grid2.Rebind();
+        Grid3.Rebind();
     }
 
     #endregion
