@@ -188,6 +188,11 @@ public partial class Domain_SpamConfig : System.Web.UI.Page
 
     protected void ApplyButton_Click(object sender, EventArgs e)
     {
+        WebUser.AdminInfo webUser = WebUser.CurrentUser;
+        if (webUser.GroupType == Mcsp.AccessGroupType.TotalAdmin && webUser.DmId != _domainId)
+        {
+            return;
+        }
         SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);
         DataSet ds = Mcsp.McDomainSpamSelectById(conn, _domainId);
         if (ds.Tables[0].Rows.Count > 0)
@@ -239,7 +244,7 @@ public partial class Domain_SpamConfig : System.Web.UI.Page
                 tran = conn.BeginTransaction();
                 foreach (ListItem item in SpamExListBox.Items)
                 {
-                    if (item.Attributes["new"] != "false")
+                    if (item.Value.Split('|').Length == 3)
                     {
                         string[] str = item.Value.Split('|');
                         Mcsp.McDomainSpamExceptInsert(conn, tran, _domainId, str[0], str[1]);
@@ -300,10 +305,11 @@ public partial class Domain_SpamConfig : System.Web.UI.Page
             }
             catch (SqlException )
             {
-                if (tran != null)
+                if (tran != null && tran.Connection != null)
                 {
                     tran.Rollback();
                 }
+                throw;
             }
             finally
             {
@@ -365,7 +371,7 @@ public partial class Domain_SpamConfig : System.Web.UI.Page
             {
                 ListItem newItem = new ListItem(
                     string.Format("{0} [{1}]", addIp, tag),
-                    string.Format("{0}|{1}", addIp, tag));
+                    string.Format("{0}|{1}|new", addIp, tag));
                 newItem.Attributes["new"] = "true";
                 SpamExListBox.Items.Add(newItem);
 
