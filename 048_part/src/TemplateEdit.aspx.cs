@@ -140,6 +140,24 @@ public partial class Domain_Approval_TemplateEdit : System.Web.UI.Page
                 //
                 // 업데이트.
                 //
+                if (info.GroupType == TABS.MailCarrier.StgBase.Mcsp.AccessGroupType.Group)
+                {
+                    // 도메인 관리자(그룸 관리자)는 다른 도메인의 템플릿을 수정할 수 없음.
+                    DataSet ownerDs = Mcsp.ApvTemplateSelectById(dbConn, _templateId);
+                    if (ownerDs.Tables[0].Rows.Count != 1)
+                    {
+                        ApplyButton.Enabled = false;
+                        return;
+                    }
+                    string currentCode = (string)ownerDs.Tables[0].Rows[0]["apt_code"];
+                    if (!Mcsp.ApvTemplateExistSameCode(dbConn, _domainId, Guid.Empty, currentCode)
+                        || Mcsp.ApvTemplateExistSameCode(dbConn, _domainId, _templateId, currentCode))
+                    {
+                        ApplyButton.Enabled = false;
+                        return;
+                    }
+                }
+
                 if (Mcsp.ApvTemplateExistSameCode(dbConn, _domainId, _templateId, code))
                 {
                     // 동일한 코드.
