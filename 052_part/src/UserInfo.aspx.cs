@@ -194,6 +194,7 @@ public partial class Domain_User_UserInfo : System.Web.UI.Page
         catch (SqlException e)
         {
             Response.Write(string.Format("UserInfo.aspx Error: {0}", e.Message));
+            return;
         }
         finally
         {
