@@ -81,7 +81,7 @@ public partial class MailServer_WebAccessLogList : System.Web.UI.Page
 
         DateTime BeginDate = BeginDatePicker.SelectedDate ?? System.DateTime.Now;
         DateTime EndDate = EndDatePicker.SelectedDate ?? System.DateTime.Now;
-        where = String.Format("wl_time >= '{0:d}' AND wl_time < '{1:d}' ", BeginDate, EndDate.AddDays(1));
+        where = String.Format(CultureInfo.InvariantCulture, "wl_time >= '{0:yyyyMMdd}' AND wl_time < '{1:yyyyMMdd}' ", BeginDate, EndDate.AddDays(1));
 
         if (DomainList.SelectedValue != "all")
         {
