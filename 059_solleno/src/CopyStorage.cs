@@ -114,11 +114,17 @@ namespace solleno
 					// is skipped. This lets the task be run again after a stop.
 					System.IO.File.Copy( mailCompleFile, localFileName, false );
 				}
-				catch( System.IO.FileNotFoundException )
+				catch( System.IO.FileNotFoundException ex )
 				{
+					Console.WriteLine( "Cannot copy file \"{0}\": {1}", mailCompleFile, ex.Message );
 				}
-				catch( System.IO.IOException )
+				catch( System.IO.IOException ex )
 				{
+					if( ! System.IO.File.Exists( localFileName ) )
+					{
+						Console.WriteLine( "Cannot copy file \"{0}\": {1}", mailCompleFile, ex.Message );
+						return false;
+					}
 				}
 				catch( Exception ex )
 				{
@@ -230,11 +236,17 @@ namespace solleno
 
 					System.IO.File.Copy( mailCompleFile, localFileName, false );
 				}
-				catch( System.IO.FileNotFoundException )
+				catch( System.IO.FileNotFoundException ex )
 				{
+					Console.WriteLine( "Cannot copy file \"{0}\": {1}", mailCompleFile, ex.Message );
 				}
-				catch( System.IO.IOException )
+				catch( System.IO.IOException ex )
 				{
+					if( ! System.IO.File.Exists( localFileName ) )
+					{
+						Console.WriteLine( "Cannot copy file \"{0}\": {1}", mailCompleFile, ex.Message );
+						return false;
+					}
 				}
 				catch( Exception ex )
 				{
