@@ -252,14 +252,14 @@ namespace solleno
         }
 
         /// <summary>
-        /// The subject must start with cn and the key must be present. Validity uses local time,
+        /// The subject's first part must be exactly cn and the key must be present. Validity uses local time,
         /// with NotBefore inclusive and NotAfter exclusive.
         /// </summary>
         private bool ValidCertificate(X509Certificate2 x509, string cn)
         {
             bool result = false;
             DateTime now = DateTime.Now;
-            if (x509.Subject.IndexOf(cn) == 0  && MatchIssuer(x509.Issuer) && x509.HasPrivateKey && now >= x509.NotBefore && now < x509.NotAfter)
+            if ((x509.Subject == cn || x509.Subject.IndexOf(cn + ",") == 0)  && MatchIssuer(x509.Issuer) && x509.HasPrivateKey && now >= x509.NotBefore && now < x509.NotAfter)
                 result = true;
             return result;
         }
@@ -633,10 +633,12 @@ namespace solleno
             SqlDataAdapter adapter = new SqlDataAdapter(cmd);
 
             DataSet ds = new DataSet();
-            // A NULL column value makes the string cast below throw.
+            // Rows with a NULL column value are skipped.
             adapter.Fill(ds, "McSmtpR");
             foreach (DataRow dr in ds.Tables[0].Rows)
             {
+                if (dr.IsNull(0))
+                    continue;
 
                 string[] lHosts = ((string)dr[0]).Split(new char[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries);
                 foreach (string lHost in lHosts)
