@@ -69,7 +69,7 @@ public class MailServer_ImapLogList : System.Web.UI.Page
         DateTime bDateTime = BeginDatePicker.SelectedDate ?? DateTime.Now;
         DateTime eDateTime = EndDatePicker.SelectedDate ?? DateTime.Now;
 
-        string queryWhere = string.Format("sl_btime >= '{0:d}' AND sl_etime < '{1:d}' ", bDateTime, eDateTime.AddDays(1));
+        string queryWhere = string.Format(CultureInfo.InvariantCulture, "sl_btime >= '{0:yyyyMMdd}' AND sl_etime < '{1:yyyyMMdd}' ", bDateTime, eDateTime.AddDays(1));
 
         if (ClientipTextBox.Text != "")
             queryWhere += string.Format("AND sl_clientip = '{0}' ", ClientipTextBox.Text.Replace("'", "''"));
