@@ -59,7 +59,7 @@ public partial class Domain_Organization_OrgzPartItem : System.Web.UI.Page
         {
             Guid id = WebParam.GetGuidParamValue("id");
             string name = NameTextBox.Text.Trim();
-            int viewOrder = (int) ViewOrderTextBox.Value.Value;
+            int viewOrder = (int) (ViewOrderTextBox.Value ?? 1);
             conn.Open();
             tran = conn.BeginTransaction();
 
