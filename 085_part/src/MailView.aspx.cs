@@ -83,7 +83,7 @@ public class Spamout_MailView : System.Web.UI.Page, System.Web.SessionState.IReq
 
 		if (mailParser.HtmlText != "")
 		{
-			MsgBodyHolder.Controls.Add(new LiteralControl(mailParser.HtmlText));
+			MsgBodyHolder.Controls.Add(new LiteralControl("<iframe sandbox=\"\" style=\"width:100%;height:600px;border:0\" srcdoc=\"" + HttpUtility.HtmlEncode(mailParser.HtmlText) + "\"></iframe>"));
 		}
 		else
 		{
