@@ -37,7 +37,7 @@ public class MailServer_Maintenance : System.Web.UI.UserControl
     protected RangeValidator RangeValidator6;
     /// <summary>
     /// Unlike the other boxes, this one has a range check but no required-field check, so an empty
-    /// box makes RemoveAllMsgRetainDay throw.
+    /// box makes RemoveAllMsgRetainDay return the value its setter stored.
     /// </summary>
     protected TextBox OldMsgTextBox;
     protected RangeValidator RangeValidator9;
@@ -92,9 +92,9 @@ public class MailServer_Maintenance : System.Web.UI.UserControl
     }
 
     /// <summary>
-    /// Reads back what the administrator typed, not what the setter stored, so after a postback the
-    /// setter's value is never returned. int.Parse throws on empty or non-numeric text, so read
-    /// only after the page's validators have passed.
+    /// Reads back what the administrator typed, not what the setter stored; only an empty
+    /// old-message box returns the setter's value. int.Parse throws on empty or non-numeric text,
+    /// so read only after the page's validators have passed.
     /// </summary>
     public int KeepSmtpRLogDay
     {
@@ -146,7 +146,7 @@ public class MailServer_Maintenance : System.Web.UI.UserControl
 
     public int RemoveAllMsgRetainDay 
     {
-        get { return int.Parse(OldMsgTextBox.Text); }
+        get { return OldMsgTextBox.Text.Trim().Length == 0 ? this._removeAllMsgRetainDay : int.Parse(OldMsgTextBox.Text); }
         set { this._removeAllMsgRetainDay = value; }
     }
 }
