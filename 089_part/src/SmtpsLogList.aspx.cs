@@ -37,7 +37,7 @@ public partial class MailServer_SmtpsLogList : System.Web.UI.Page
         DateTime dt1 = EndDatePicker.SelectedDate ?? DateTime.Now;
 
 
-        subQuery = string.Format("sl_time >= '{0:d}' AND sl_time < '{1:d}' ", dt0, dt1.AddDays(1));
+        subQuery = string.Format(System.Globalization.CultureInfo.InvariantCulture, "sl_time >= '{0:yyyyMMdd}' AND sl_time < '{1:yyyyMMdd}' ", dt0, dt1.AddDays(1));
 
         if (FromTextBox.Text != "")
         {
