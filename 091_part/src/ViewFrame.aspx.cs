@@ -86,9 +86,10 @@ public partial class Mail_PermitSend_ViewFrame : Page, IRequiresSessionState
             transaction = connection.BeginTransaction();
             permitSend.PsConfirmListReject(connection, transaction, _clId);
             transaction.Commit();
+            transaction = null;
             // Runs after the commit and outside the transaction, so a failed mail send leaves the
-            // rejection saved but still shows an alert. Rollback on a committed transaction would
-            // then throw.
+            // rejection saved but still shows an alert; the transaction is cleared, so the catch
+            // does not roll back the committed one.
             permitSend.SendRejectMail(connection, _clId);
             RadAjaxManager1.ResponseScripts.Add("RefreshOpenerAndClose()");
         }
