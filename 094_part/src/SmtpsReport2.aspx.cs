@@ -128,8 +128,8 @@ public class MailServer_Report_SmtpsReport2 : System.Web.UI.Page, IRequiresSessi
 
 	protected DataTable CreateDailyTable()
 	{
-		DateTime from = BeginDatePicker.SelectedDate ?? DateTime.Now;
-		DateTime to = EndDatePicker.SelectedDate ?? DateTime.Now;
+		DateTime from = (BeginDatePicker.SelectedDate ?? DateTime.Now).Date;
+		DateTime to = (EndDatePicker.SelectedDate ?? DateTime.Now).Date;
 
 		Dictionary<DateTime, int> dailyCheLst = new Dictionary<DateTime, int>();
 		// Keys are preseeded so days with no failures still appear with 0; the dictionary lookup
