@@ -275,7 +275,7 @@ namespace Initializer
                     // The -1 entry ends the loop. Every number greater than the stored version
                     // runs in ascending order. For example, a stored 730 runs Update731 through
                     // Update744. The list must stay sorted and keep -1 last.
-                    for (int i = 0; intVersion[i] != -1; i++)
+                    for (int i = 0; intVersion[i] != -1 && !this._isRaiseError; i++)
                     {
                         if (intSchemaVersion < intVersion[i])
                         {
@@ -334,6 +334,12 @@ namespace Initializer
         /// </summary>
         private void InitBgWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null && !this._isRaiseError)
+            {
+                this._isRaiseError = true;
+                this._errorMessage = e.Error.Message;
+            }
+
             // 例外エラー表示
             if (this._isRaiseError)
             {
@@ -449,7 +455,7 @@ namespace Initializer
                             // 存在する場合
                             ChkDatabaseForm dbchk = new ChkDatabaseForm();
                             dbchk.Database = this._dbConn.Database;
-                            DialogResult dresult = dbchk.ShowDialog(this);
+                            DialogResult dresult = this.ShowDialogOnUi(dbchk);
 
                             // OK means rename. The new name is saved to and reloaded from the
                             // connection settings, then the scan continues with the rows after
@@ -458,7 +464,7 @@ namespace Initializer
                             {
                                 // 名前変更
                                 InputForm idlg = new InputForm();
-                                if (idlg.ShowDialog(this) == DialogResult.Cancel)
+                                if (this.ShowDialogOnUi(idlg) == DialogResult.Cancel)
                                 {
                                     dsr.Close();
                                     this._isRaiseError = true;
@@ -1009,6 +1015,15 @@ namespace Initializer
             }
         }
 
+        private DialogResult ShowDialogOnUi(Form dialog)
+        {
+            if (this.InvokeRequired)
+            {
+                return (DialogResult)this.Invoke(new ShowDialogCallback(ShowDialogOnUi), new object[] { dialog });
+            }
+            return dialog.ShowDialog(this);
+        }
+
         private void CloseWindow()
         {
             if (this.InvokeRequired)
@@ -1039,6 +1054,8 @@ namespace Initializer
         /// フォームを閉じる用のデリゲート
         /// </summary>
         private delegate void CloseWindowCallback();
+
+        private delegate DialogResult ShowDialogCallback(Form dialog);
 
     }
 }
