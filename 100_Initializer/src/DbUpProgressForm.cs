@@ -85,7 +85,7 @@ namespace Initializer
           // script in the list runs.
           int.TryParse( version, out intVersion );
 
-          for( int i = 0; update_file_name[i] != -1; i++ )
+          for( int i = 0; update_file_name[i] != -1 && !_isRaiseError; i++ )
           {
             // Only scripts newer than the stored version run. For example, version "715" runs
             // Update716.sql through Update744.sql.
@@ -97,7 +97,7 @@ namespace Initializer
 
           // UpdateSp744.sql runs after the numbered scripts, whenever the starting version is
           // below 744.
-          if( intVersion < 744 )
+          if( intVersion < 744 && !_isRaiseError )
           {
             UpdateDatabase( conn, string.Format( @"{0}\Schema\UpdateSp744.sql", _appPath ) );
           }
