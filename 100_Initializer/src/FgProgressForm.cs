@@ -68,7 +68,8 @@ namespace Initializer
             SetStatusText(Initializer.FILEGROUP_CPY_MSG);
 
             // プログレスバーの値の幅を決める。
-            FgCpyProgressBar.Maximum = GetFilesCountFromDirectory(new DirectoryInfo(_srcPath));
+            DirectoryInfo srcDir = new DirectoryInfo(_srcPath);
+            FgCpyProgressBar.Maximum = srcDir.Exists ? GetFilesCountFromDirectory(srcDir) : 0;
 
             //バックグラウンドコピーのワーカーを走らせる。
             FgBgWorker.RunWorkerAsync(FgCpyProgressBar.Maximum);
@@ -94,7 +95,7 @@ namespace Initializer
 
         private void FgBgWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-             DialogResult = DialogResult.OK;
+             DialogResult = (e.Error != null) ? DialogResult.Cancel : DialogResult.OK;
             CloseWindow();
         }
 
