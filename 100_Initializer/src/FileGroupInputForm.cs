@@ -147,7 +147,7 @@ namespace Initializer
                 DialogResult ret = MessageBox.Show(Initializer.FILEGROUP_COPY_CONFIRM_MSG, Initializer.FILEGROUP_INPUT_TITLE, MessageBoxButtons.YesNo, MessageBoxIcon.Information);
                 if (ret == DialogResult.Yes)
                 {
-                    if (_fgm.EditFileGroup(GetFileGroupFromControl()))
+                    if (FileGroupFolderCopy(_oldPath, FgPathTextBox.Text) && _fgm.EditFileGroup(GetFileGroupFromControl()))
                         DialogResult = DialogResult.OK;
                     else
                         throw new Exception(Initializer.FILEGROUP_EDIT_ERR);
