@@ -103,10 +103,18 @@ namespace Initializer
                 // If the configured credentials are refused, the connection is retried once with
                 // the initial account password. The flag set next makes step 9 switch that
                 // password to the configured one after everything else has succeeded. A second
-                // failure here escapes DoWork without the catch below, so CloseWindow is not
-                // reached on this path.
+                // failure here shows the error and closes the window.
                 myConn.ConnectionString = string.Format(Initializer.CONNSTR_01, _dbConn.Server, _dbConn.Uid, "<SA_INITIAL_PASSWORD>");
-                myConn.Open();
+                try
+                {
+                    myConn.Open();
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(string.Format("{0} ({1})", Initializer.DB_INIT_ERR, ex.Message), Initializer.DB_MGR_EXP_TITLE, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    CloseWindow();
+                    return;
+                }
                 isChangedSaPassword = true;
             }
 
@@ -434,7 +442,7 @@ namespace Initializer
                     }
 
                     //프로그레스 바..
-                    InitProgressBar.Maximum = commandList.Count;
+                    SetProgressMaximum(commandList.Count);
                     SqlCommand myCmd = new SqlCommand();
                     myCmd.Connection = conn;
                     for (int i = 0; i < commandList.Count; i++)
@@ -499,7 +507,7 @@ namespace Initializer
                     }
 
                     //프로그레스 바..
-                    InitProgressBar.Maximum = commandList.Count;
+                    SetProgressMaximum(commandList.Count);
                     SqlCommand myCmd = new SqlCommand();
                     myCmd.Connection = conn;
                     for (int i = 0; i < commandList.Count; i++)
@@ -559,7 +567,7 @@ namespace Initializer
                     }
 
                     //프로그레스 바..
-                    InitProgressBar.Maximum = commandList.Count;
+                    SetProgressMaximum(commandList.Count);
                     SqlCommand myCmd = new SqlCommand();
                     myCmd.Connection = conn;
                     for (int i = 0; i < commandList.Count; i++)
@@ -619,7 +627,7 @@ namespace Initializer
                     }
 
                     //프로그레스 바..
-                    InitProgressBar.Maximum = commandList.Count;
+                    SetProgressMaximum(commandList.Count);
                     SqlCommand myCmd = new SqlCommand();
                     myCmd.Connection = conn;
                     for (int i = 0; i < commandList.Count; i++)
@@ -798,7 +806,7 @@ namespace Initializer
                     }
 
                     //프로그레스 바..
-                    InitProgressBar.Maximum = commandList.Count;
+                    SetProgressMaximum(commandList.Count);
                     SqlCommand myCmd = new SqlCommand();
                     myCmd.Connection = conn;
                     // Zero removes the command timeout. Upgrade scripts that rewrite large tables
@@ -871,7 +879,7 @@ namespace Initializer
                     }
 
                     //프로그레스 바..
-                    InitProgressBar.Maximum = commandList.Count;
+                    SetProgressMaximum(commandList.Count);
                     SqlCommand myCmd = new SqlCommand();
                     myCmd.Connection = conn;
                     myCmd.CommandTimeout = 0;
@@ -1030,6 +1038,20 @@ namespace Initializer
             else
             {
                 label1.Text = text;
+            }
+        }
+
+        private delegate void SetMaximumCallback(int maximum);
+        private void SetProgressMaximum(int maximum)
+        {
+            if (this.InvokeRequired)
+            {
+                SetMaximumCallback myDelegate = new SetMaximumCallback(SetProgressMaximum);
+                Invoke(myDelegate, new object[] { maximum });
+            }
+            else
+            {
+                InitProgressBar.Maximum = maximum;
             }
         }
 
