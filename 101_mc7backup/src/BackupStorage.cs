@@ -414,11 +414,15 @@ namespace mc7backup
                     using (FileStream f = new FileStream(filePath, FileMode.Create, FileAccess.Write, FileShare.None))
                     {
                         byte[] buffer = new byte[BUFFER_SIZE];
-                        int nLeft = (int)fileLength;
+                        long nLeft = fileLength;
                         while (nLeft > 0)
                         {
-                            int size = Math.Min(BUFFER_SIZE, nLeft);
+                            int size = (int)Math.Min(BUFFER_SIZE, nLeft);
                             size = _fileData.Read(buffer, 0, size);
+                            if (size == 0)
+                            {
+                                break;
+                            }
                             f.Write(buffer, 0, size);
                             nLeft -= size;
                         }
