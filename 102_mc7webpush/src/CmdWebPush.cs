@@ -384,10 +384,14 @@ namespace mc7webpush
             Mcsp mcsp = new Mcsp();
 
             using (SqlConnection conn = new SqlConnection(Mcsp.ConnString)) {
-                conn.Open();
+                try {
+                    conn.Open();
 
-                string valid = mcsp.McGlobalConfigGetValue(conn, "WebPushApply");
-                bWebPushApply = (valid == "true");
+                    string valid = mcsp.McGlobalConfigGetValue(conn, "WebPushApply");
+                    bWebPushApply = (valid == "true");
+                } catch (SqlException e) {
+                    LogManager.GetLogger(GetType()).Error("WebPushApply:DB " + e.Message);
+                }
             }
 
             return bWebPushApply;
