@@ -271,7 +271,10 @@ namespace Microsoft.ManagementConsole.MceSnapin
                         }
                     }
                 }
-                catch { }
+                catch (Exception ex)
+                {
+                    makePemError += String.Format("{0} - {1}\n", validateCertFormat, ex.Message);
+                }
             }
 
             return (makePemError == "");
