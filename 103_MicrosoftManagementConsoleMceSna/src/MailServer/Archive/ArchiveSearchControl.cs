@@ -336,7 +336,8 @@ namespace Microsoft.ManagementConsole.MceSnapin.MailServer.Archive
             }
             catch (Exception err)
             {
-               //Do nothing
+               ShowErrorMsg(err.Message);
+               fatal_error = true;
             }
             finally
             {
@@ -446,7 +447,8 @@ namespace Microsoft.ManagementConsole.MceSnapin.MailServer.Archive
             }
             catch (Exception err)
             {
-               //Do nothing
+               ShowErrorMsg(err.Message);
+               fatal_error = true;
             }
             finally
             {
