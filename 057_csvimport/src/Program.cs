@@ -93,14 +93,14 @@ namespace csvimport
 
 			// A missing System key leaves cs empty, so Initialize fails and no database work is
 			// tried.
-			if (cs != "")
+			if (!String.IsNullOrEmpty(cs))
 			{
 				string provider = GetPropValue(cs, "Provider");
 				string server, database, uid, pwd;
 
 				// SQLOLEDB strings use different key names from the native form. Both are
 				// rewritten into one SqlClient string.
-				if (String.Compare(provider, "SQLOLEDB", true) == 0)
+				if (provider.StartsWith("SQLOLEDB", StringComparison.OrdinalIgnoreCase))
 				{
 					server = GetPropValue(cs, "Data Source");
 					database = GetPropValue(cs, "Initial Catalog");

@@ -82,7 +82,7 @@ namespace emlexport
         }
       }
 
-      if (connString != "")
+      if (!string.IsNullOrEmpty(connString))
       {
         string dbServer;
         string dbCatalog;
@@ -91,7 +91,7 @@ namespace emlexport
         string provider = GetPropValue(connString, "Provider");
         // OLE DB style strings use different key names than ODBC style ones; both are rewritten
         // into one SqlClient string.
-        if (string.Compare(provider, "SQLOLEDB", true) == 0)
+        if (provider.StartsWith("SQLOLEDB", StringComparison.OrdinalIgnoreCase))
         {
           dbServer = GetPropValue(connString, "Data Source");
           dbCatalog = GetPropValue(connString, "Initial Catalog");

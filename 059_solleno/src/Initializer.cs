@@ -72,7 +72,7 @@ namespace solleno
 				return false;
 
 			// An OLE DB string names its keys differently from a SqlClient one.
-			if (string.Compare(GetPropValue(configStr, "Provider"), "SQLOLEDB", true) == 0)
+			if (GetPropValue(configStr, "Provider").StartsWith("SQLOLEDB", StringComparison.OrdinalIgnoreCase))
 				_connString = string.Format("Server={0};Database={1};UID={2};PWD={3}", GetPropValue(configStr, "Data Source"),
 					GetPropValue(configStr, "Initial Catalog"), GetPropValue(configStr, "User ID"), GetPropValue(configStr, "Password"));
 			else

@@ -117,7 +117,7 @@ namespace emlimport
                     _impersonatePassword = impersonates[1];
                 }
             }
-            if (connString != "")
+            if (!string.IsNullOrEmpty(connString))
             {
                 // reconstruct new connstring
                 string provider = GetPropValue(connString, "Provider");
@@ -127,7 +127,7 @@ namespace emlimport
                 string pwd;
                 // An OLE DB style string uses different key names, so it is rebuilt into a
                 // SqlClient string with Server, Database, UID and PWD keys.
-                if (string.Compare(provider, "SQLOLEDB", true) == 0)
+                if (provider.StartsWith("SQLOLEDB", StringComparison.OrdinalIgnoreCase))
                 {
                     server = GetPropValue(connString, "Data Source");
                     database = GetPropValue(connString, "Initial Catalog");

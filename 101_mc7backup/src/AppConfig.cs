@@ -75,8 +75,8 @@ namespace mc7backup
 
         /// <summary>
         /// Returns false when the log file cannot be opened or when no connection string is found.
-        /// A missing registry key leaves configStr null, and null is not equal to "", so that case
-        /// continues into parsing instead of returning false.
+        /// A missing registry key leaves configStr null, which is treated the same as an empty
+        /// string and returns false.
         /// </summary>
         public bool Initialize(string logFile, string backupName)
         {
@@ -126,14 +126,14 @@ namespace mc7backup
                 }
             }
 
-            if (configStr != "")
+            if (!String.IsNullOrEmpty(configStr))
             {
                 string provider = GetPropValue(configStr, "Provider");
                 string datasrc, database, user, password;
                 // An OLE DB style string names its keys differently from a SqlClient one, so the
                 // keys to read depend on the provider. A string with no Provider key is read with
                 // the SqlClient names.
-                if (String.Compare(provider, "SQLOLEDB", true) == 0)
+                if (provider.StartsWith("SQLOLEDB", StringComparison.OrdinalIgnoreCase))
                 {
                     datasrc = GetPropValue(configStr, "Data Source");
                     database = GetPropValue(configStr, "Initial Catalog");

@@ -36,9 +36,9 @@ namespace mc7webpush
             string uid;
             string pwd;
 
-            if (conn != "")
+            if (!String.IsNullOrEmpty(conn))
             {
-                if (String.Compare(GetPropValue(conn, "Provider"), "SQLOLEDB", true) == 0)
+                if (GetPropValue(conn, "Provider").StartsWith("SQLOLEDB", StringComparison.OrdinalIgnoreCase))
                 {
                      server = GetPropValue(conn, "Data Source");
                     database = GetPropValue(conn, "Initial Catalog");
