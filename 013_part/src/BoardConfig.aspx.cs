@@ -204,7 +204,7 @@ public partial class Domain_Board_BoardConfig : System.Web.UI.Page
         }
         catch (Exception)
         {
-            if (trans != null)
+            if (trans != null && trans.Connection != null)
                 trans.Rollback();
             SetErrorLabel(Resources.ErrorMsg.BoardCreateFail);
         }
@@ -279,7 +279,7 @@ public partial class Domain_Board_BoardConfig : System.Web.UI.Page
         }
         catch (Exception ex)
         {
-            if (trans != null)
+            if (trans != null && trans.Connection != null)
                 trans.Rollback();
             SetErrorLabel(ex.Message);
         }

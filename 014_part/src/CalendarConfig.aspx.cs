@@ -242,7 +242,7 @@ public class Domain_Calendar_CalendarConfig : Page
         }
         catch (Exception)
         {
-            if (transaction != null) transaction.Rollback();
+            if (transaction != null && transaction.Connection != null) transaction.Rollback();
             SetErrorLabel(Resources.ErrorMsg.BoardCreateFail);
         }
         finally
@@ -293,7 +293,7 @@ public class Domain_Calendar_CalendarConfig : Page
         }
         catch (Exception)
         {
-            if (transaction != null) transaction.Rollback();
+            if (transaction != null && transaction.Connection != null) transaction.Rollback();
         }
         finally
         {
