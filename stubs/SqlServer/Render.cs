@@ -39,8 +39,9 @@ sealed class Render : TSqlFragmentVisitor
         list.Add(n);
     }
 
-    // A date written as text (M/d/yyyy, yyyy/M/d; '-' or '.' between) compared with a value, as
-    // SQL Server (DATEFORMAT mdy) reads it: it becomes the stored form, so text comparison holds.
+    // A date written as text (M/d/yyyy, yyyy/M/d; '-' or '.' between; yyyyMMdd) compared with a
+    // value, as SQL Server (DATEFORMAT mdy) reads it: it becomes the stored form, so text
+    // comparison holds.
     readonly Dictionary<int, string> dates = new();
 
     void MarkDates(BooleanComparisonExpression bc)
@@ -48,7 +49,9 @@ sealed class Render : TSqlFragmentVisitor
         foreach (var side in new[] { bc.FirstExpression, bc.SecondExpression })
         {
             if (side is not StringLiteral sl) continue;
-            var m = System.Text.RegularExpressions.Regex.Match(sl.Value.Trim(), @"^(?:(\d{1,2})[/.-](\d{1,2})[/.-](\d{4})|(\d{4})[/.-](\d{1,2})[/.-](\d{1,2}))$");
+            var v = sl.Value.Trim();
+            if (System.Text.RegularExpressions.Regex.IsMatch(v, @"^\d{8}$")) v = v.Insert(6, "-").Insert(4, "-");
+            var m = System.Text.RegularExpressions.Regex.Match(v, @"^(?:(\d{1,2})[/.-](\d{1,2})[/.-](\d{4})|(\d{4})[/.-](\d{1,2})[/.-](\d{1,2}))$");
             if (!m.Success) continue;
             int y = int.Parse(m.Groups[3].Success ? m.Groups[3].Value : m.Groups[4].Value);
             int mo = int.Parse(m.Groups[1].Success ? m.Groups[1].Value : m.Groups[5].Value);
