@@ -91,6 +91,7 @@ namespace Tests.Initializer
             string schema = Setup.SchemaFolder;
             string older = Path.Combine(schema, "Update740.sql");
             string newer = Path.Combine(schema, "Update744.sql");
+            string failing = Path.Combine(schema, "Update743.sql");
             File.WriteAllText(older, "INSERT INTO McGlobalConfig VALUES ('Ran740', '1')\r\n");
             // Batches end at a line that is only GO, in any case; the text after the last one is a batch too.
             File.WriteAllText(newer, "INSERT INTO McGlobalConfig VALUES ('Ran744', '1')\r\ngo\r\n"
@@ -112,10 +113,25 @@ namespace Tests.Initializer
                 Assert.Null(SqlServer.Scalar(db, "SELECT gc_attrvalue FROM McGlobalConfig WHERE gc_attrname = 'Ran740'"));
                 Assert.Equal("744", SqlServer.Scalar(db, "SELECT gc_attrvalue FROM McGlobalConfig WHERE gc_attrname = 'SchemaVersion'"));
                 Assert.Contains("Database=" + db + ";", (string)Setup.Registry("Init Conn String"));
+
+                // A script that fails stops the update: the newer ones do not run.
+                SqlServer.Scalar(db, "UPDATE McGlobalConfig SET gc_attrvalue = '742' WHERE gc_attrname = 'SchemaVersion'");
+                File.WriteAllText(failing, "INSERT INTO NoSuchTable VALUES (1)\r\n");
+                File.WriteAllText(newer, "INSERT INTO McGlobalConfig VALUES ('After743', '1')\r\n");
+                messages.Clear();
+                using (var form = new UpdatorForm())
+                {
+                    form.Show();
+                    Setup.Fill(form, db);
+                    Forms.Answer(() => Forms.Call(form, "UpdateDatabaseButton_Click", form, EventArgs.Empty), Forms.Messages(messages, DialogResult.OK));
+                }
+                Assert.NotEqual(new[] { "The database was updated." }, messages);
+                Assert.Null(SqlServer.Scalar(db, "SELECT gc_attrvalue FROM McGlobalConfig WHERE gc_attrname = 'After743'"));
             }
             finally
             {
                 File.Delete(older);
+                File.Delete(failing);
                 File.Delete(newer);
             }
         }

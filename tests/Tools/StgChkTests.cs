@@ -31,6 +31,10 @@ namespace Tests.Tools
 
             Assert.Contains("No unlink messages exist", Mail.Run("stgchk", "-mailbox"));
             Assert.Contains("Stgchk Usage:", Mail.Run("stgchk", "-remove"));
+
+            // The versioned provider name that OLE DB link files write.
+            Initializer.Setup.SetRegistry("Conn String", string.Format("Provider=SQLOLEDB.1;Data Source={0};Initial Catalog={1};User ID=sa;Password=pw", SqlServer.Server, mail.Database));
+            Assert.Contains("No unlink messages exist", Mail.Run("stgchk", "-mailbox"));
         }
     }
 }

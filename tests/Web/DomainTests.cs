@@ -142,6 +142,11 @@ namespace Tests.Web
             Assert.Contains("<option value=\"Casino\">", browser.Html);
             Assert.Matches("id=\"FromFilterPage_ApplyCheckBox\" type=\"checkbox\" name=\"FromFilterPage\\$ApplyCheckBox\" checked", browser.Html);
             Assert.DoesNotMatch("id=\"SubjectFilterPage_ApplyCheckBox\" type=\"checkbox\" name=\"SubjectFilterPage\\$ApplyCheckBox\" checked", browser.Html);
+
+            // An empty size box saves nothing, and the page still answers.
+            browser.Click("ApplyButton", "SizeCheckBox", "on", "SizeTextBox", "");
+            Assert.DoesNotContain("OptionChangeApplied();", browser.Html);
+            Assert.Equal(5120, Count("SELECT dms_maxMailSize FROM McDomainSpam WHERE dm_id = @id", id));
         }
 
         [Fact]

@@ -105,6 +105,12 @@ namespace Tests.Web
             browser.PostBack("RadAjaxManager1", "Delete", "OrgzTree$selected", Place(browser, "Support"));
             Assert.Equal(0, (int)Site.Sql("SELECT COUNT(*) FROM McAccessGroup WHERE ag_id = @id", "@id", new Guid(support)));
             Assert.DoesNotContain("Support", browser.Text);
+
+            // An empty view order box still saves the name.
+            browser.Get("Domain/Organization/OrgzPartItem.aspx?id=" + sales);
+            browser.Click("OKButton", "NameTextBox", "Sales", "ViewOrderTextBox", "");
+            Assert.Contains("CloseOnReload();", browser.Html);
+            Assert.Equal("Sales", Site.Sql("SELECT ag_name FROM McAccessGroup WHERE ag_id = @id", "@id", new Guid(sales)));
         }
 
         [Fact]
