@@ -39,7 +39,7 @@ public abstract class DomainResourceListPage : System.Web.UI.Page
         get
         {
             WebUser.AdminInfo admin = WebUser.CurrentUser;
-            return !(admin.GroupType == Mcsp.AccessGroupType.Domain && admin.DmId != _domainId);
+            return !(admin.GroupType == Mcsp.AccessGroupType.DomainAdmin && admin.DmId != _domainId);
         }
     }
 

@@ -74,7 +74,7 @@ public class WebUser
             adminInfo.DuId = Guid.Empty;
             adminInfo.UserId = id;
             adminInfo.UserName = id;
-            adminInfo.GroupType = Mcsp.AccessGroupType.ROOTGROUP;
+            adminInfo.GroupType = Mcsp.AccessGroupType.SystemAdmin;
             HttpCookie defLangCookie = context.Request.Cookies["DefaultLanguage"];
             // Without a DefaultLanguage cookie the UI language falls back to "ko".
             adminInfo.UiLanguage = (defLangCookie != null) ? defLangCookie.Value : "ko";
@@ -151,7 +151,7 @@ public class WebUser
             adminInfo.DuId = Guid.Empty;
             adminInfo.UserId = id;
             adminInfo.UserName = id;
-            adminInfo.GroupType = Mcsp.AccessGroupType.ROOTGROUP;
+            adminInfo.GroupType = Mcsp.AccessGroupType.SystemAdmin;
 
             return adminInfo;
         }

@@ -35,7 +35,7 @@ public partial class Etc_About : System.Web.UI.Page
         {
             // Only administrators see the details; for anyone else the labels keep their markup
             // defaults.
-            if (WebUser.CurrentUser.GroupType != Mcsp.AccessGroupType.Administrator)
+            if (WebUser.CurrentUser.GroupType != Mcsp.AccessGroupType.SystemAdmin)
                 return;
 
             bool expire;

@@ -54,7 +54,7 @@ public class Domain_Access_AccessGroupConfig : System.Web.UI.Page
 		{
 			// 도메인 관리자 처리
 			WebUser.AdminInfo admin = WebUser.CurrentUser;
-			if (admin.GroupType == Mcsp.AccessGroupType.Domain &&
+			if (admin.GroupType == Mcsp.AccessGroupType.DomainAdmin &&
 				admin.DmId != _domainId)
 			{
 				ApplyButton.Enabled = false;
@@ -134,7 +134,7 @@ public class Domain_Access_AccessGroupConfig : System.Web.UI.Page
 				DescTextBox.Enabled = false;
 			}
 
-			if (WebUser.CurrentUser.GroupType != Mcsp.AccessGroupType.Master &&
+			if (WebUser.CurrentUser.GroupType != Mcsp.AccessGroupType.SystemAdmin &&
 				type != Mcsp.AccessGroupType.Individual)
 			{
 				AddButton.Enabled = false;

@@ -98,7 +98,7 @@ public partial class Domain_Addrbook_AddrbookConfig : System.Web.UI.Page
         ResAccess.DefaultAccessFlag = 0x01;
         ResAccess.AccessFlagXml = Resources.McRes.AddrbookAccessFlag;
         ResAccess.AddAccessGroup(Mcsp.AccessGroupType.DomainAdmin, 0x19);    // 主ソロクアドミニストレイター
-        ResAccess.AddAccessGroup(Mcsp.AccessGroupType.GeneralOnly, 0x09);    // 一般位相データ操作
+        ResAccess.AddAccessGroup(Mcsp.AccessGroupType.DomainUser, 0x09);    // 一般位相データ操作
 
         if (GlobalConfig.SchemaVersion < 715)
         {

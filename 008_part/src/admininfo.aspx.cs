@@ -51,7 +51,7 @@ using System.Data.SqlClient;
                 WebUser.AdminInfo adminInfo = WebUser.CurrentUser;
 
                 // If this user has not full mangement right, Apply is disabled.
-                if (adminInfo.GroupType != Mcsp.AccessGroupType.Admin)
+                if (adminInfo.GroupType != Mcsp.AccessGroupType.SystemAdmin)
                 {
                     ApplyButton.Enabled = false;
                 }

@@ -29,7 +29,7 @@ public partial class SysAdmin_AdminList : System.Web.UI.Page
         WebUser.AdminInfo admin = WebUser.CurrentUser;
         // Only the built-in "sa" account in the SYSTEM group passes; every other administrator is
         // sent to their own account page.
-        _isSa = (admin.GroupType == Mcsp.AccessGroupType.SYSTEM && admin.UserId == "sa");
+        _isSa = (admin.GroupType == Mcsp.AccessGroupType.SystemAdmin && admin.UserId == "sa");
         if (!_isSa)
         {
             Response.Redirect("admininfo.aspx");

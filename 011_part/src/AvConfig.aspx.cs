@@ -27,7 +27,7 @@ public partial class Antivirus_AvConfig : System.Web.UI.Page
     {
         if (!IsPostBack)
         {
-            if (WebUser.CurrentUser.GroupType != Mcsp.AccessGroupType.Admin)
+            if (WebUser.CurrentUser.GroupType != Mcsp.AccessGroupType.SystemAdmin)
             {
                 ApplyButton.Enabled = false;
             }
@@ -106,7 +106,7 @@ public partial class Antivirus_AvConfig : System.Web.UI.Page
     }
     protected void ApplyButton_Click(object sender, EventArgs e)
     {
-        if (WebUser.CurrentUser.GroupType != Mcsp.AccessGroupType.Admin)
+        if (WebUser.CurrentUser.GroupType != Mcsp.AccessGroupType.SystemAdmin)
         {
             return;
         }

@@ -44,7 +44,7 @@ public partial class Domain_Board_BoardConfig : System.Web.UI.Page
         if (!IsPostBack)
         {
             WebUser.AdminInfo adminInfo = WebUser.CurrentUser;
-			if (adminInfo.GroupType == Mcsp.AccessGroupType.Subadmin && adminInfo.DmId != _domainId)
+			if (adminInfo.GroupType == Mcsp.AccessGroupType.DomainAdmin && adminInfo.DmId != _domainId)
 			{
 				ApplyButton.Enabled = false;
 				return;
@@ -94,7 +94,7 @@ public partial class Domain_Board_BoardConfig : System.Web.UI.Page
     private bool CanManageDomain()
     {
         WebUser.AdminInfo adminInfo = WebUser.CurrentUser;
-        return !(adminInfo.GroupType == Mcsp.AccessGroupType.Subadmin && adminInfo.DmId != _domainId);
+        return !(adminInfo.GroupType == Mcsp.AccessGroupType.DomainAdmin && adminInfo.DmId != _domainId);
     }
 
     private void SetNewBoardConfig()
@@ -189,10 +189,10 @@ public partial class Domain_Board_BoardConfig : System.Web.UI.Page
             }
 
             Mcsp.McResourceAccessGroupInsert(conn, trans, 
-                GetAccessGroupId(_domainId, Mcsp.AccessGroupType.Subadmin),
+                GetAccessGroupId(_domainId, Mcsp.AccessGroupType.DomainAdmin),
                 boardId, (int)subadminAccess);
             Mcsp.McResourceAccessGroupInsert(conn, trans,
-                GetAccessGroupId(_domainId, Mcsp.AccessGroupType.Max),
+                GetAccessGroupId(_domainId, Mcsp.AccessGroupType.DomainUser),
                 boardId, (int)userAccess);
 
             trans.Commit();

@@ -158,7 +158,7 @@ public class Domain_Calendar_CalendarConfig : Page
     private bool CanManageDomain()
     {
         WebUser.AdminInfo admin = WebUser.CurrentUser;
-        return !(admin.GroupType == Mcsp.AccessGroupType.Domain && admin.DmId != _domainId);
+        return !(admin.GroupType == Mcsp.AccessGroupType.DomainAdmin && admin.DmId != _domainId);
     }
 
     /// <summary>
@@ -171,7 +171,7 @@ public class Domain_Calendar_CalendarConfig : Page
         ResAccess.AccessFlagXml = Resources.McRes.CalendarAccessFlag;
 
         // 권한: 도메인 관리자, 일반 관리자
-        ResAccess.AddAccessGroup(Mcsp.AccessGroupType.Domain, 25);
+        ResAccess.AddAccessGroup(Mcsp.AccessGroupType.DomainAdmin, 25);
         ResAccess.AddAccessGroup(Mcsp.AccessGroupType.DomainUser, 9);
 
         if (GlobalConfig.SchemaVersion < 715)

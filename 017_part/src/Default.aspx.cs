@@ -46,7 +46,7 @@ public partial class _Default : System.Web.UI.Page
         {
             string xml = "";
 
-            if (WebUser.CurrentUser.GroupType == AccessGroupType.GlobalAdmin)
+            if (WebUser.CurrentUser.GroupType == AccessGroupType.SystemAdmin)
             {
                 // The file name embeds UiLanguage, so each supported language needs its own menu
                 // file for both roles.
@@ -60,7 +60,7 @@ public partial class _Default : System.Web.UI.Page
             this.MainMenu.LoadContentFile(xml);
 
             // 랜딩 페이지
-            if (WebUser.CurrentUser.GroupType != AccessGroupType.GlobalAdmin)
+            if (WebUser.CurrentUser.GroupType != AccessGroupType.SystemAdmin)
             {
                 // Only on first load; postbacks keep the pane's current page.
                 this.RightPane.ContentUrl = "Etc/About2.aspx";

@@ -48,13 +48,13 @@ public partial class Domain_DomainConfig : System.Web.UI.Page, IRequiresSessionS
         {
             WebUser.AdminInfo adminInfo = WebUser.CurrentUser;
 
-            if (adminInfo.GroupType == Mcsp.AccessGroupType.Domain && adminInfo.DmId != _domainId)
+            if (adminInfo.GroupType == Mcsp.AccessGroupType.DomainAdmin && adminInfo.DmId != _domainId)
             {
                 ApplyButton.Enabled = false;
                 return;
             }
 
-            if (adminInfo.GroupType == Mcsp.AccessGroupType.Domain)
+            if (adminInfo.GroupType == Mcsp.AccessGroupType.DomainAdmin)
             {
                 DefaultCheckBox.Enabled = false;
                 AliasAddButton.Enabled = false;
@@ -96,7 +96,7 @@ public partial class Domain_DomainConfig : System.Web.UI.Page, IRequiresSessionS
     {
         WebUser.AdminInfo adminInfo = WebUser.CurrentUser;
 
-        if (adminInfo.GroupType == Mcsp.AccessGroupType.Domain && adminInfo.DmId != _domainId)
+        if (adminInfo.GroupType == Mcsp.AccessGroupType.DomainAdmin && adminInfo.DmId != _domainId)
         {
             return;
         }

@@ -33,7 +33,7 @@ public partial class Domain_DomainList : System.Web.UI.Page
         {
             // Only system-group administrators see the grid; it is hidden only on the first
             // request, and a postback leaves visibility as the view state holds it.
-            if (WebUser.CurrentUser.GroupType != Mcsp.AccessGroupType.System)
+            if (WebUser.CurrentUser.GroupType != Mcsp.AccessGroupType.SystemAdmin)
             {
                 DomainGrid.Visible = false;
             }

@@ -72,7 +72,7 @@ public partial class Domain_Filebox_FileboxConfig : Page
     private bool CanManageDomain()
     {
         var admInfo = WebUser.CurrentUser;
-        return !(admInfo.GroupType == Mcsp.AccessGroupType.Domain && admInfo.DmId != _domainId);
+        return !(admInfo.GroupType == Mcsp.AccessGroupType.DomainAdmin && admInfo.DmId != _domainId);
     }
 
     private bool CheckDomainResriction(bool newFilebox, long fboxSize)
@@ -117,7 +117,7 @@ public partial class Domain_Filebox_FileboxConfig : Page
         ResAccess.DomainId = _domainId;
         ResAccess.DefaultAccessFlag = 1;
         ResAccess.AccessFlagXml = Resources.McRes.FileboxAccessFlag;
-        ResAccess.AddAccessGroup(Mcsp.AccessGroupType.Domain, 25);
+        ResAccess.AddAccessGroup(Mcsp.AccessGroupType.DomainAdmin, 25);
         ResAccess.AddAccessGroup(Mcsp.AccessGroupType.DomainUser, 1);
 
         CheckDomainResriction(true, 0);

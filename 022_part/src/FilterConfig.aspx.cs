@@ -37,7 +37,7 @@ public partial class Domain_FilterConfig : System.Web.UI.Page
 
         if (!IsPostBack) {
             WebUser.AdminInfo wau = WebUser.CurrentUser;
-            if (wau.GroupType == Mcsp.AccessGroupType.Branch) { // 부서 그룹
+            if (wau.GroupType == Mcsp.AccessGroupType.DomainAdmin) { // 부서 그룹
                 if (wau.DmId != _domainId) {
                     ApplyButton.Enabled = false;
                     return;
@@ -85,7 +85,7 @@ public partial class Domain_FilterConfig : System.Web.UI.Page
 	protected void ApplyButton_Click(object sender, EventArgs e)
 	{
         WebUser.AdminInfo wau = WebUser.CurrentUser;
-        if (wau.GroupType == Mcsp.AccessGroupType.Branch && wau.DmId != _domainId) { // 부서 그룹
+        if (wau.GroupType == Mcsp.AccessGroupType.DomainAdmin && wau.DmId != _domainId) { // 부서 그룹
             return;
         }
 

@@ -51,7 +51,7 @@ public partial class Domain_Mailing_MailingList : Page
 
 		// A domain-level admin asking for another domain gets no data source, so the grid shows
 		// nothing.
-		if (info.GroupType == Mcsp.AccessGroupType.Domain && info.DmId != _domainId)
+		if (info.GroupType == Mcsp.AccessGroupType.DomainAdmin && info.DmId != _domainId)
 		{
 			// ChannelUser 에서 다른 도메인 정보를 참조 하려 하는 경우
 			// 정상적인 경우는 발생하지 않는 상태이므로 처리 할 필요없음
@@ -103,7 +103,7 @@ public partial class Domain_Mailing_MailingList : Page
 	{
 		WebUser.AdminInfo  info = WebUser.CurrentUser;
 
-		if (info.GroupType == Mcsp.AccessGroupType.Domain && info.DmId != _domainId)
+		if (info.GroupType == Mcsp.AccessGroupType.DomainAdmin && info.DmId != _domainId)
 		{
 			// ChannelUser 에서 다른 도메인 정보를 변경 하려 하는 경우
 			return;

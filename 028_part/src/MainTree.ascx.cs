@@ -25,11 +25,11 @@ public partial class Navigator_MainTree : System.Web.UI.UserControl
     protected void Page_Load(object sender, EventArgs e)
     {    
         WebUser.AdminInfo adminInfo = WebUser.CurrentUser;
-        if(adminInfo.GroupType == AccessGroupType.SALES)
+        if(adminInfo.GroupType == AccessGroupType.SystemAdmin)
         {
             LoadMainTree();
         }
-        else if(adminInfo.GroupType == AccessGroupType.DOMAIN)
+        else if(adminInfo.GroupType == AccessGroupType.DomainAdmin)
         {
             LoadMainTree4DomainAdmin();
         }        
@@ -575,11 +575,11 @@ public partial class Navigator_MainTree : System.Web.UI.UserControl
         WebUser.AdminInfo adminInfo = WebUser.CurrentUser;
         // The role is read fresh, so the rebuilt tree matches the admin's current group type and
         // not the one the page was first built for.
-        if (adminInfo.GroupType == AccessGroupType.SALES)
+        if (adminInfo.GroupType == AccessGroupType.SystemAdmin)
         {
             LoadMainTree();
         }
-        else if (adminInfo.GroupType == AccessGroupType.DOMAIN)
+        else if (adminInfo.GroupType == AccessGroupType.DomainAdmin)
         {
             LoadMainTree4DomainAdmin();
         }
@@ -602,11 +602,11 @@ public partial class Navigator_MainTree : System.Web.UI.UserControl
 
             //Maintree를 띄우는 사용자의 Role에 따른 Main Tree
             WebUser.AdminInfo adminInfo = WebUser.CurrentUser;
-            if (adminInfo.GroupType == AccessGroupType.SALES)
+            if (adminInfo.GroupType == AccessGroupType.SystemAdmin)
             {
                 LoadMainTree();
             }
-            else if (adminInfo.GroupType == AccessGroupType.DOMAIN)
+            else if (adminInfo.GroupType == AccessGroupType.DomainAdmin)
             {
                 LoadMainTree4DomainAdmin();
             }

@@ -30,7 +30,7 @@ public partial class MailServer_MtConfig : System.Web.UI.Page
     {
         if (!IsPostBack)
         {
-            if (WebUser.CurrentUser.GroupType != Mcsp.AccessGroupType.SuAdministrator)
+            if (WebUser.CurrentUser.GroupType != Mcsp.AccessGroupType.SystemAdmin)
             {
                 ApplyButton.Enabled = false;     // 슈퍼 관리자만 적용 버튼 활성화
             }
@@ -158,7 +158,7 @@ public partial class MailServer_MtConfig : System.Web.UI.Page
     {
         // Re-checks the group on the server because disabling the button in Page_Load only affects
         // rendering; a crafted postback could still raise this event.
-        if (WebUser.CurrentUser.GroupType != Mcsp.AccessGroupType.SuAdministrator)
+        if (WebUser.CurrentUser.GroupType != Mcsp.AccessGroupType.SystemAdmin)
         {
             return;     // 슈퍼 관리자만 적용 가능
         }

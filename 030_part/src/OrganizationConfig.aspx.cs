@@ -66,7 +66,7 @@ public partial class Domain_Organization_OrganizationConfig : System.Web.UI.Page
         _domainId = WebParam.GetGuidParamValue("domain");
         _page = WebParam.GetStrParamValue("page", "0");
         WebUser.AdminInfo me = WebUser.CurrentUser;
-        if (me.GroupType == Mcsp.AccessGroupType.Domain)
+        if (me.GroupType == Mcsp.AccessGroupType.DomainAdmin)
         {
             if (me.DmId != _domainId)
             {
@@ -107,8 +107,8 @@ public partial class Domain_Organization_OrganizationConfig : System.Web.UI.Page
         ResAccess.DomainId = _domainId;
         ResAccess.DefaultAccessFlag = 1;
         ResAccess.AccessFlagXml = Resources.McRes.OrganizationAccessFlag;
-        ResAccess.AddAccessGroup(Mcsp.AccessGroupType.Domain, (int)Mcsp.DomainRight.OrgUse | (int)Mcsp.DomainRight.OrgModify);
-        ResAccess.AddAccessGroup(Mcsp.AccessGroupType.OrgAdmin, 1);
+        ResAccess.AddAccessGroup(Mcsp.AccessGroupType.DomainAdmin, (int)Mcsp.DomainRight.OrgUse | (int)Mcsp.DomainRight.OrgModify);
+        ResAccess.AddAccessGroup(Mcsp.AccessGroupType.DomainUser, 1);
     }
     /// <summary>
     /// 기존 조직도 정보를 화면에 보여준다.

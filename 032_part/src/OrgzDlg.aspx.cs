@@ -71,7 +71,7 @@ public class Domain_Access_OrgzDlg : System.Web.UI.Page
 
             // An agent asking for a domain other than its own gets an empty combo box and tree,
             // because nothing is loaded.
-            if (info.GroupType == Mcsp.AccessGroupType.Agent && info.DmId != _domainId)
+            if (info.GroupType == Mcsp.AccessGroupType.DomainAdmin && info.DmId != _domainId)
             {
                 return;
             }

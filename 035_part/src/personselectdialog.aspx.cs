@@ -58,7 +58,7 @@ public partial class Domain_Approval_PersonSelectDialog : System.Web.UI.Page
         WebUser.AdminInfo user = WebUser.CurrentUser;
         // An admin in the User access group may only list organizations of their own domain; for
         // any other domain the combo box and the tree stay empty.
-        if (user.GroupType == TABS.MailCarrier.StgBase.Mcsp.AccessGroupType.User && user.DmId != _domainId)
+        if (user.GroupType == TABS.MailCarrier.StgBase.Mcsp.AccessGroupType.DomainAdmin && user.DmId != _domainId)
             return;
 
         SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);

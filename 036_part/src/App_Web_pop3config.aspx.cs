@@ -64,7 +64,7 @@ public class MailServer_Pop3Config : System.Web.UI.Page
 
         if (!IsPostBack)
         {
-            if (WebUser.CurrentUser.GroupType != Mcsp.AccessGroupType.EntireAdmin)
+            if (WebUser.CurrentUser.GroupType != Mcsp.AccessGroupType.SystemAdmin)
                 ApplyButton.Enabled = false;
 
             SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);
@@ -98,7 +98,7 @@ public class MailServer_Pop3Config : System.Web.UI.Page
 
     protected void ApplyButton_Click(object sender, EventArgs e)
     {
-        if (WebUser.CurrentUser.GroupType != Mcsp.AccessGroupType.EntireAdmin)
+        if (WebUser.CurrentUser.GroupType != Mcsp.AccessGroupType.SystemAdmin)
             return;
 
         SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);

@@ -122,7 +122,7 @@ public partial class Domain_Approval_SelectOrgz : System.Web.UI.Page
 		WebUser.AdminInfo admin = WebUser.CurrentUser;
 		// An ordinary administrator viewing another domain gets only the bare root, so nothing
 		// outside their own domain is shown.
-		if(admin.GroupType == AccessGroupType.Default && admin.DmId != _domainId)
+		if(admin.GroupType == AccessGroupType.DomainAdmin && admin.DmId != _domainId)
 		{
 			return;
 		}

@@ -54,7 +54,7 @@ public partial class MailServer_ServiceList : System.Web.UI.Page, IRequiresSessi
 	{
 		if (!IsPostBack)
 		{
-			if (WebUser.CurrentUser.GroupType != AccessGroupType.Administrator)
+			if (WebUser.CurrentUser.GroupType != AccessGroupType.SystemAdmin)
 			{
 				ApplyButton.Enabled = false;
 			}

@@ -58,7 +58,7 @@ public partial class Domain_SpamConfig : System.Web.UI.Page
         if (!IsPostBack)
         {
             WebUser.AdminInfo webUser = WebUser.CurrentUser;
-            if (webUser.GroupType == Mcsp.AccessGroupType.TotalAdmin && webUser.DmId != _domainId)
+            if (webUser.GroupType == Mcsp.AccessGroupType.DomainAdmin && webUser.DmId != _domainId)
             {
                 ApplyButton.Enabled = false;
                 return;
@@ -189,7 +189,7 @@ public partial class Domain_SpamConfig : System.Web.UI.Page
     protected void ApplyButton_Click(object sender, EventArgs e)
     {
         WebUser.AdminInfo webUser = WebUser.CurrentUser;
-        if (webUser.GroupType == Mcsp.AccessGroupType.TotalAdmin && webUser.DmId != _domainId)
+        if (webUser.GroupType == Mcsp.AccessGroupType.DomainAdmin && webUser.DmId != _domainId)
         {
             return;
         }

@@ -42,7 +42,7 @@ public class Spamout_SpamoutConfig : System.Web.UI.Page
     {
         if (!IsPostBack)
         {
-            if (WebUser.CurrentUser.GroupType != Mcsp.AccessGroupType.Config)
+            if (WebUser.CurrentUser.GroupType != Mcsp.AccessGroupType.SystemAdmin)
             {
                 this.ApplyButton.Enabled = false;
             }

@@ -50,7 +50,7 @@ public partial class Domain_Approval_TemplateEdit : System.Web.UI.Page
         if (!IsPostBack)
         {
             WebUser.AdminInfo info = WebUser.CurrentUser;
-            if (info.GroupType == TABS.MailCarrier.StgBase.Mcsp.AccessGroupType.Group && info.DmId != _domainId)
+            if (info.GroupType == TABS.MailCarrier.StgBase.Mcsp.AccessGroupType.DomainAdmin && info.DmId != _domainId)
             {
                 // 도메인 관리자(그룸 관리자)가 다른 도메인의 템플릿을 수정할 수 없도록 Apply 명령 무효화.
                 ApplyButton.Enabled = false;
@@ -81,7 +81,7 @@ public partial class Domain_Approval_TemplateEdit : System.Web.UI.Page
     protected void ApplyButton_Click(object sender, EventArgs e)
     {
         WebUser.AdminInfo info = WebUser.CurrentUser;
-        if (info.GroupType == TABS.MailCarrier.StgBase.Mcsp.AccessGroupType.Group && info.DmId != _domainId)
+        if (info.GroupType == TABS.MailCarrier.StgBase.Mcsp.AccessGroupType.DomainAdmin && info.DmId != _domainId)
         {
             // 도메인 관리자(그룸 관리자)는 다른 도메인의 템플릿을 수정할 수 없음.
             ApplyButton.Enabled = false;
@@ -140,7 +140,7 @@ public partial class Domain_Approval_TemplateEdit : System.Web.UI.Page
                 //
                 // 업데이트.
                 //
-                if (info.GroupType == TABS.MailCarrier.StgBase.Mcsp.AccessGroupType.Group)
+                if (info.GroupType == TABS.MailCarrier.StgBase.Mcsp.AccessGroupType.DomainAdmin)
                 {
                     // 도메인 관리자(그룸 관리자)는 다른 도메인의 템플릿을 수정할 수 없음.
                     DataSet ownerDs = Mcsp.ApvTemplateSelectById(dbConn, _templateId);

@@ -70,7 +70,7 @@ public class Domain_Approval_TemplateList : System.Web.UI.Page, System.Web.Sessi
 
 		// Domain admins asking for another domain get no data source, so the grid shows nothing;
 		// other group types may list any domain.
-		if( userInfo.GroupType == Mcsp.AccessGroupType.Domain && userInfo.DmId != _domainId )
+		if( userInfo.GroupType == Mcsp.AccessGroupType.DomainAdmin && userInfo.DmId != _domainId )
 			return;
 
 		SqlConnection conn = new SqlConnection( GlobalConfig.ConnString );

@@ -57,7 +57,7 @@ public partial class Domain_User_UserConfig : System.Web.UI.Page, System.Web.Ses
             ViewState["permitFboxSize"] = long.MaxValue;
             
             WebUser.AdminInfo user = WebUser.CurrentUser;
-            if (user.GroupType == Mcsp.AccessGroupType.DomainOperator && user.DmId != _domainId)
+            if (user.GroupType == Mcsp.AccessGroupType.DomainAdmin && user.DmId != _domainId)
             {
                 this.ApplyButton.Enabled = false;
                 return;
@@ -907,7 +907,7 @@ public partial class Domain_User_UserConfig : System.Web.UI.Page, System.Web.Ses
             string groupId = GroupListBox.SelectedItem.Value.Substring(1);
             AccessGroupType type = GetGroupType(groupId);
 
-            if ((WebUser.CurrentUser.GroupType == AccessGroupType.SystemManager ||
+            if ((WebUser.CurrentUser.GroupType == AccessGroupType.SystemAdmin ||
                     type == AccessGroupType.DomainUser))
             {
                 string value = 'A' + GroupListBox.SelectedItem.Value.Substring(1);
@@ -932,7 +932,7 @@ public partial class Domain_User_UserConfig : System.Web.UI.Page, System.Web.Ses
             string groupId = MyGroupListBox.SelectedItem.Value.Substring(1);
             AccessGroupType type = GetGroupType(groupId);
 
-            if ((WebUser.CurrentUser.GroupType == AccessGroupType.SystemManager ||
+            if ((WebUser.CurrentUser.GroupType == AccessGroupType.SystemAdmin ||
                 type == AccessGroupType.DomainUser))
             {
                 string value = 'D' + MyGroupListBox.SelectedItem.Value.Substring(1);

@@ -49,7 +49,7 @@ public partial class Domain_Access_UserDlg : System.Web.UI.Page
             WebUser.AdminInfo admin = WebUser.CurrentUser;
             // Domain-level administrators may only list their own domain. Otherwise the page
             // returns with the tree left empty.
-            if (admin.GroupType == Mcsp.AccessGroupType.Domain
+            if (admin.GroupType == Mcsp.AccessGroupType.DomainAdmin
                 && admin.DmId != domainId)
                 return;
 
@@ -72,7 +72,7 @@ public partial class Domain_Access_UserDlg : System.Web.UI.Page
         // rather than the previous results.
         this.UserView.Nodes.Clear();
         WebUser.AdminInfo admin = WebUser.CurrentUser;
-        if (admin.GroupType == Mcsp.AccessGroupType.Domain
+        if (admin.GroupType == Mcsp.AccessGroupType.DomainAdmin
             && admin.DmId != domainId)
             return;
 

@@ -54,7 +54,7 @@ public partial class Domain_User_UserInfo : System.Web.UI.Page
             WebUser.AdminInfo loggedInUserInfo = WebUser.CurrentUser;
 
             //a domain supervisor cannot change users of another domain
-            if (loggedInUserInfo.GroupType == TABS.MailCarrier.StgBase.Mcsp.AccessGroupType.DM_SUPERVISOR &&
+            if (loggedInUserInfo.GroupType == TABS.MailCarrier.StgBase.Mcsp.AccessGroupType.DomainAdmin &&
                 loggedInUserInfo.DmId != _domainId)
             {
                 this.ApplyButton.Enabled = false;

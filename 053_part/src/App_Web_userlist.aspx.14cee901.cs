@@ -91,7 +91,7 @@ public class Domain_User_UserList : System.Web.UI.Page, System.Web.SessionState.
     {
         WebUser.AdminInfo admin = WebUser.CurrentUser;
 
-        if (admin.GroupType == Mcsp.AccessGroupType.SubAdmin && admin.DmId != _domainId)
+        if (admin.GroupType == Mcsp.AccessGroupType.DomainAdmin && admin.DmId != _domainId)
             return;
 
         DataSet ds = null;

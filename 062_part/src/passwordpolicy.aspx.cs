@@ -64,7 +64,7 @@ public class Domain_PasswordPolicy : System.Web.UI.Page
             LoadPasswordPolicy();
 
             WebUser.AdminInfo logonAdmin = WebUser.CurrentUser;
-            if (logonAdmin.GroupType != Mcsp.AccessGroupType.GlobalAdministrator)
+            if (logonAdmin.GroupType != Mcsp.AccessGroupType.SystemAdmin)
             {
                 ApplyButton.Enabled = false;
                 ApplyAllButton.Enabled = false;

@@ -45,7 +45,7 @@ public partial class Domain_Access_GroupDlg: System.Web.UI.Page
       {
 		 WebUser.AdminInfo user = WebUser.CurrentUser;
 		 //DomainAdmin can view the access group of own domain
-		 if(user.GroupType == Mcsp.AccessGroupType.DomainAdministrator && user.DmId != _domainId)
+		 if(user.GroupType == Mcsp.AccessGroupType.DomainAdmin && user.DmId != _domainId)
   		 {return;}
          LoadAccessGroup();
       }

@@ -83,7 +83,7 @@ public class Domain_Calendar_CalendarList : System.Web.UI.Page, System.Web.Sessi
         WebUser.AdminInfo mu = WebUser.CurrentUser;
         // Domain administrators of another domain get no data source, so the grid binds nothing
         // and the list stays hidden; other access groups see any domain named by "value".
-        if (mu.GroupType == Mcsp.AccessGroupType.Domain && mu.DmId != _domainId)
+        if (mu.GroupType == Mcsp.AccessGroupType.DomainAdmin && mu.DmId != _domainId)
         {
             return;
         }

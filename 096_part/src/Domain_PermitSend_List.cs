@@ -38,7 +38,7 @@ public partial class Domain_PermitSend_List : System.Web.UI.Page, System.Web.Ses
         WebUser.AdminInfo admIfo = WebUser.CurrentUser;
         // Domain administrators may list only their own domain; for any other domain the grid gets
         // no data source. Other group types pass this check for any domain.
-        if (admIfo.GroupType == Mcsp.AccessGroupType.AdministratorDomain && admIfo.DmId != _domainId)
+        if (admIfo.GroupType == Mcsp.AccessGroupType.DomainAdmin && admIfo.DmId != _domainId)
         {
             return;
         }
@@ -58,7 +58,7 @@ public partial class Domain_PermitSend_List : System.Web.UI.Page, System.Web.Ses
         WebUser.AdminInfo admIfo = WebUser.CurrentUser;
         // Same domain check as the listing, repeated because the delete command arrives in its own
         // postback.
-        if (admIfo.GroupType == Mcsp.AccessGroupType.AdministratorDomain && admIfo.DmId != _domainId)
+        if (admIfo.GroupType == Mcsp.AccessGroupType.DomainAdmin && admIfo.DmId != _domainId)
         {
             return;
         }

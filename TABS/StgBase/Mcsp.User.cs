@@ -49,37 +49,12 @@ namespace TABS.MailCarrier.StgBase
 
         public enum AccessGroupType
         {
-            DomainOperator = 2,
-            DomainUser = 3,
             // The system administrator (never 0: a domain admin without a group row keeps 0).
-            ROOTGROUP = 1,
-            SALES = ROOTGROUP,
-            GlobalAdmin = ROOTGROUP,
-            Administrator = ROOTGROUP,
-            SystemAdmin = ROOTGROUP,
+            SystemAdmin = 1,
             // A domain's administrators.
-            DomainAdmin = DomainOperator,
-            DOMAIN = DomainOperator,
-            AdministratorDomain = DomainOperator,
-            SYSTEM = ROOTGROUP,
-            Admin = ROOTGROUP,
-            Config = ROOTGROUP,
-            GlobalAdministrator = ROOTGROUP,
-            SuAdministrator = ROOTGROUP,
-            EntireAdmin = ROOTGROUP,
-            Domain = DomainOperator,
-            SubAdmin = DomainOperator,
-            DM_SUPERVISOR = DomainOperator,
-            DomainAdministrator = DomainOperator,
-            Agent = DomainOperator,
-            Master = ROOTGROUP,
-            SystemManager = ROOTGROUP,
-            Subadmin = DomainOperator,
-            Moderator = DomainOperator,
+            DomainAdmin = 2,
             // The domain's group of all its users.
-            GeneralOnly = DomainUser,
-            OrgAdmin = DomainUser,
-            Max = DomainUser,
+            DomainUser = 3,
             // A group an administrator made; a built-in group no one edits; the groups new
             // accounts join or never list; guests.
             Individual = 4,
@@ -87,13 +62,6 @@ namespace TABS.MailCarrier.StgBase
             PublicUser = 6,
             PrivateUser = 7,
             DomainGuest = 8,
-            System = ROOTGROUP,
-            Branch = DomainOperator,
-            TotalAdmin = DomainOperator,
-            DomainManager = DomainOperator,
-            User = DomainOperator,
-            Default = DomainOperator,
-            Group = DomainOperator,
         }
 
         /// <summary>Adds an account; quotas are in bytes.</summary>

@@ -38,7 +38,7 @@ public class MailServer_SmtprConfig : Page
     {
         if (!IsPostBack)
         {
-            if (WebUser.CurrentUser.GroupType != Mcsp.AccessGroupType.EntireAdmin)
+            if (WebUser.CurrentUser.GroupType != Mcsp.AccessGroupType.SystemAdmin)
                 ApplyButton.Enabled = false;
 
             DataSet ds = Mcsp.McSmtpRSelectById(new SqlConnection(GlobalConfig.ConnString), ServerId);
@@ -64,7 +64,7 @@ public class MailServer_SmtprConfig : Page
 
     protected void ApplyButton_Click(object sender, EventArgs e)
     {
-        if (WebUser.CurrentUser.GroupType != Mcsp.AccessGroupType.EntireAdmin)
+        if (WebUser.CurrentUser.GroupType != Mcsp.AccessGroupType.SystemAdmin)
             return;
 
         SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);
