@@ -108,10 +108,10 @@ public class MailServer_Archive_MailView : System.Web.UI.Page, IRequiresSessionS
             }
             else {
                 switch (client.LastErrorCode) {
-                    case ArchiveClient.ReturnCode.E_TPAS_LICENSE_ERROR:
+                    case ArchiveClient.ReturnCode.ErrorLicense:
                         ScriptManager.RegisterStartupScript(this, this.Page.GetType(), "ShowLicenseError", "ShowLicenseError();", true);
                         break;
-                    case ArchiveClient.ReturnCode.E_TPAS_NET_FAILURE:
+                    case ArchiveClient.ReturnCode.ErrorNetwork:
                         ScriptManager.RegisterStartupScript(this, this.Page.GetType(), "ShowNetworkError", "ShowNetworkError();", true);
                         break;
                 }

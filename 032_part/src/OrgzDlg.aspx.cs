@@ -144,7 +144,7 @@ public class Domain_Access_OrgzDlg : System.Web.UI.Page
 
             // Only Organization rows become nodes, and a skipped row's descendants are never
             // visited.
-            if (orzType == Mcsp.OrgzNodeType.Organization)
+            if (orzType == Mcsp.OrgzNodeType.PART)
             {
                 node = new RadTreeNode((string)dr["orz_name"]);
                 node.Value = orzId;
@@ -181,7 +181,7 @@ public class Domain_Access_OrgzDlg : System.Web.UI.Page
             orzId = dr["orz_id"].ToString();
             orzType = (Mcsp.OrgzNodeType)dr["orz_type"];
 
-            if (orzType == Mcsp.OrgzNodeType.Organization)
+            if (orzType == Mcsp.OrgzNodeType.PART)
             {
                 node = new RadTreeNode((string)dr["orz_name"]);
                 node.Value = orzId;

@@ -72,7 +72,7 @@ public partial class Domain_Organization_OrgzPartSelect : System.Web.UI.Page
             Mcsp.OrgzNodeType orgzType = (Mcsp.OrgzNodeType)dr["orz_type"];
             // Only department nodes are shown, and the department being moved is dropped by a
             // case-insensitive match on its id string.
-            if (orgzType == Mcsp.OrgzNodeType.Part && string.Compare(_movOrzId, orgzId, true) != 0)
+            if (orgzType == Mcsp.OrgzNodeType.PART && string.Compare(_movOrzId, orgzId, true) != 0)
             {
                 RadTreeNode node = new RadTreeNode((string)dr["orz_name"]);
                 node.Value = orgzId;

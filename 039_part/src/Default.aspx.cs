@@ -308,7 +308,7 @@ public partial class MailServer_Archive_Search : System.Web.UI.Page
                     // 복구를 위해 캐싱 폴더로 메시지를 복사함 (이때 원도어로 Put Mail을 호출해서 해당 메시지의 사용자, 폴더를 정함)
                     Guid cacheMsgId = Guid.NewGuid();
                     MailboxMsg msg = new MailboxMsg(connString, fileGrp);
-                    if (msg.SaveIntoFolder(tempPath, cacheMsgId, folderId, Mcsp.MsgNewFlag.OldMsg, Mcsp.MsgActionFlag.None, ""))
+                    if (msg.SaveIntoFolder(tempPath, cacheMsgId, folderId, Mcsp.MsgNewFlag.eRead, Mcsp.MsgActionFlag.eNull, ""))
                     {
                         resCount++;     // 복구 성공 카운트
                     }

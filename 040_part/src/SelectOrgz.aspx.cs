@@ -54,7 +54,7 @@ public partial class Domain_Approval_SelectOrgz : System.Web.UI.Page
 			Guid orzId = (Guid)row["orz_id"];
 			OrgzNodeType orzType = (OrgzNodeType)row["orz_type"];
 			string text;
-			if(orzType == OrgzNodeType.Organization)
+			if(orzType == OrgzNodeType.PART)
 			{
 				text = (string)row["orz_name"];
 			}
@@ -77,10 +77,10 @@ public partial class Domain_Approval_SelectOrgz : System.Web.UI.Page
 			node.ContextMenuID = "";
 
 			// Only people can be ticked; organization, company and root nodes stay uncheckable.
-			node.Checkable = (orzType == OrgzNodeType.Person);
+			node.Checkable = (orzType == OrgzNodeType.MEMBER);
 			parentNode.Nodes.Add(node);
 
-			if(orzType == OrgzNodeType.Organization)
+			if(orzType == OrgzNodeType.PART)
 			{
 				// Only organizations are recursed into, so people are always leaves.
 				LoadOrganization(dt, orzId, node);
@@ -91,7 +91,7 @@ public partial class Domain_Approval_SelectOrgz : System.Web.UI.Page
 	/// 获取图标
 	private string GetImage(OrgzNodeType orzType)
 	{
-		if(orzType == OrgzNodeType.Organization)
+		if(orzType == OrgzNodeType.PART)
 		{
 			return "~/Images/Organization/Part.gif";
 		}
@@ -110,7 +110,7 @@ public partial class Domain_Approval_SelectOrgz : System.Web.UI.Page
 		// Root and company nodes both carry Guid.Empty as value; they are containers, not
 		// selections.
 		root.Value = Guid.Empty.ToString();
-		root.ImageUrl = GetImage(OrgzNodeType.Organization);
+		root.ImageUrl = GetImage(OrgzNodeType.PART);
 		root.ContextMenuID = "";
 		root.Expanded = true;
 		root.Checkable = false;
@@ -135,7 +135,7 @@ public partial class Domain_Approval_SelectOrgz : System.Web.UI.Page
 
 			RadTreeNode group = new RadTreeNode(company, Guid.Empty.ToString());
 
-			group.ImageUrl = GetImage(OrgzNodeType.Organization);
+			group.ImageUrl = GetImage(OrgzNodeType.PART);
 			group.ContextMenuID = "";
 			group.Expanded = true;
 			group.Checkable = false;

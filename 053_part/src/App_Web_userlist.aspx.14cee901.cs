@@ -245,7 +245,7 @@ public class Domain_User_UserList : System.Web.UI.Page, System.Web.SessionState.
             foreach (DataRow dr in drs)
             {
                 var flag = (Mcsp.UserStatusFlag)dr["du_origin_status"];
-                if ((flag & Mcsp.UserStatusFlag.HrRetire) > 0)
+                if ((flag & Mcsp.UserStatusFlag.Retired) > 0)
                     drsForSize[n++] = dr;
             }
 
@@ -355,7 +355,7 @@ public class Domain_User_UserList : System.Web.UI.Page, System.Web.SessionState.
     protected bool IsBlockSending(object etcFlag)
     {
         if (McspUtil.IsNull(etcFlag)) return false;
-        return ((Mcsp.UserEtcFlag)etcFlag & Mcsp.UserEtcFlag.BlockSending) > 0;
+        return ((Mcsp.UserEtcFlag)etcFlag & Mcsp.UserEtcFlag.Block) > 0;
     }
 
     // [not using column du_pwdSetDate] 암호화된 비밀번호 정보만 사용하여 보안등급 분석

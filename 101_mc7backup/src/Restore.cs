@@ -212,7 +212,7 @@ namespace mc7backup
 							string tempFilePath = string.Format(@"{0}\{1}.eml", tempPath, itemId);
 							storage.SaveDataToFile(tempFilePath, item.FilePosition, item.FileLength);
 							MailboxMsg msg = new MailboxMsg(_connString, _fileGroup);
-							msg.SaveIntoFolder(tempFilePath, itemId, mboxFolderId, Mcsp.MsgNewFlag.mcMarkedAsRead, Mcsp.MsgActionFlag.mcOriginalMessage, "");
+							msg.SaveIntoFolder(tempFilePath, itemId, mboxFolderId, Mcsp.MsgNewFlag.eRead, Mcsp.MsgActionFlag.eNull, "");
 							// The temporary file is deleted only after a successful save; if
 							// SaveIntoFolder throws, the file stays in the temp folder.
 							File.Delete(tempFilePath);

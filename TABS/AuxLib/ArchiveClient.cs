@@ -19,12 +19,9 @@ namespace TABS.MailCarrier.AuxLib
         {
             Success = 0,
             Error,
-            E_TPAS_NET_FAILURE,
-            E_TPAS_LICENSE_ERROR,
+            ErrorNetwork,
+            ErrorLicense,
             msgBoxNotExist,
-            ErrorNetwork = E_TPAS_NET_FAILURE,
-            NetError = E_TPAS_NET_FAILURE,
-            ErrorLicense = E_TPAS_LICENSE_ERROR,
         }
 
         public class StatInfo
@@ -47,9 +44,6 @@ namespace TABS.MailCarrier.AuxLib
                 Greater,
                 Less,
                 Contain,
-                eq_OR_g = Greater,
-                below = Less,
-                contain = Contain,
             }
 
             internal readonly string Field;
@@ -175,7 +169,7 @@ namespace TABS.MailCarrier.AuxLib
             catch (IOException)
             {
             }
-            LastErrorCode = ReturnCode.E_TPAS_NET_FAILURE;
+            LastErrorCode = ReturnCode.ErrorNetwork;
             return null;
         }
 

@@ -20,10 +20,6 @@ namespace TABS.MailCarrier.StgBase
         {
             eUnread = 0,
             eRead = 1,
-            mcMarkedAsRead = eRead,
-            New = eUnread,
-            NEW_MAIL = eUnread,
-            OldMsg = eRead,
         }
 
         /// <summary>What was done with a message (the tools spell it in two ways).</summary>
@@ -32,10 +28,6 @@ namespace TABS.MailCarrier.StgBase
             eNull = 0,
             eSent = 1,
             eDraft = 2,
-            mcOriginalMessage = eNull,
-            NoAction = eNull,
-            NONE = eNull,
-            None = eNull,
         }
 
         public static DataSet McDomainSelectAll(SqlConnection conn)

@@ -17,9 +17,6 @@ namespace TABS.MailCarrier.StgBase
             PART = 1,
             MEMBER = 2,
             EXT_MEMBER = 3,
-            Part = PART,
-            Organization = PART,
-            Person = MEMBER,
         }
 
         /// <summary>Rights on a domain's charts (ResourceAccess flags).</summary>

@@ -16,7 +16,6 @@ namespace TABS.MailCarrier.StgBase
             NoPasswordAge = 4,
             OnlyOutgoingMail = 8,
             Retired = 16,
-            HrRetire = Retired,
         }
 
         [Flags]
@@ -24,7 +23,6 @@ namespace TABS.MailCarrier.StgBase
         {
             None = 0,
             Block = 1,
-            BlockSending = Block,
         }
 
         /// <summary>A domain's limits with what its accounts use (-1 = no limit; sizes in bytes).</summary>

@@ -111,7 +111,7 @@ namespace Tests.TABS
             string xml;
             Assert.False(client.GetLogList(0, 50, out xml));
             Assert.Equal(ArchiveClient.ReturnCode.ErrorNetwork, client.LastErrorCode);
-            Assert.Equal(ArchiveClient.ReturnCode.E_TPAS_NET_FAILURE, client.LastErrorCode);
+            Assert.Equal(ArchiveClient.ReturnCode.ErrorNetwork, client.LastErrorCode);
         }
     }
 }

@@ -109,33 +109,33 @@ namespace Microsoft.ManagementConsole.MceSnapin.MailServer.Archive
 
          // Both bounds go out as UTC in the sortable "s" format, while the pickers hold local
          // dates; the returned rstime is turned back to local time below.
-         query.Add(new SearchItem("rstime", beginDate.ToUniversalTime().ToString("s"), SearchItem.Compare.eq_OR_g));
-         query.Add(new SearchItem("rstime", endDate.ToUniversalTime().ToString("s"), SearchItem.Compare.below));
+         query.Add(new SearchItem("rstime", beginDate.ToUniversalTime().ToString("s"), SearchItem.Compare.Greater));
+         query.Add(new SearchItem("rstime", endDate.ToUniversalTime().ToString("s"), SearchItem.Compare.Less));
 
          fromText = fromTextBox.Text.Trim();
          if (fromText != "")
          {
             // The same text is matched against both sender address and sender name.
-            query.Add(new SearchItem("fromaddr", fromText, SearchItem.Compare.contain));
-            query.Add(new SearchItem("fromname", fromText, SearchItem.Compare.contain));
+            query.Add(new SearchItem("fromaddr", fromText, SearchItem.Compare.Contain));
+            query.Add(new SearchItem("fromname", fromText, SearchItem.Compare.Contain));
          }
 
          sendToText = toTextBox.Text.Trim();
          if (sendToText != "")
          {
-            query.Add(new SearchItem("sentto", sendToText, SearchItem.Compare.contain));
+            query.Add(new SearchItem("sentto", sendToText, SearchItem.Compare.Contain));
          }
 
          subjectText = subjectTextBox.Text.Trim();
          if (subjectText != "")
          {
-            query.Add(new SearchItem("subject", subjectText, SearchItem.Compare.contain));
+            query.Add(new SearchItem("subject", subjectText, SearchItem.Compare.Contain));
          }
 
          searchText = bodyTextBox.Text.Trim();
          if (searchText != "")
          {
-            query.Add(new SearchItem("searchtext", searchText, SearchItem.Compare.contain));
+            query.Add(new SearchItem("searchtext", searchText, SearchItem.Compare.Contain));
          }
 
          atts = (int)attachUpDown.Value;
@@ -143,7 +143,7 @@ namespace Microsoft.ManagementConsole.MceSnapin.MailServer.Archive
          {
             // Attachment count is a minimum, not an exact match; zero means no filter, so a search
             // for messages without attachments is not possible here.
-            query.Add(new SearchItem("attachcount", atts.ToString(), SearchItem.Compare.eq_OR_g));
+            query.Add(new SearchItem("attachcount", atts.ToString(), SearchItem.Compare.Greater));
          }
 
          ArchiveClient client = new ArchiveClient(ArcIP, ArcPort);
@@ -229,7 +229,7 @@ namespace Microsoft.ManagementConsole.MceSnapin.MailServer.Archive
             switch (client.LastErrorCode)
             {
                case ReturnCode.msgBoxNotExist: ShowErrorMsg(Resource1.Error067); break;
-               case ReturnCode.NetError: ShowErrorMsg(Resource1.Error068); break;
+               case ReturnCode.ErrorNetwork: ShowErrorMsg(Resource1.Error068); break;
                default: break;
             }
          }
@@ -304,7 +304,7 @@ namespace Microsoft.ManagementConsole.MceSnapin.MailServer.Archive
                         Guid newMsgId = Guid.NewGuid();
 
                         MailboxMsg mailmsg = new MailboxMsg(GlobalConfig.ConnString, fileGrp);
-                        if (mailmsg.SaveIntoFolder(filePath, newMsgId, dstFolderId, MsgNewFlag.NEW_MAIL, MsgActionFlag.NONE, ""))
+                        if (mailmsg.SaveIntoFolder(filePath, newMsgId, dstFolderId, MsgNewFlag.eUnread, MsgActionFlag.eNull, ""))
                         {
                            // Only messages the mailbox import accepts are counted; a fetch that
                            // fails with an error other than the two fatal ones is skipped
@@ -318,7 +318,7 @@ namespace Microsoft.ManagementConsole.MceSnapin.MailServer.Archive
                      {
                         // A network or missing-mailbox error stops the whole batch, and the
                         // summary message is then not shown.
-                        if ((int)client.LastErrorCode == (int)ReturnCode.NetError)
+                        if ((int)client.LastErrorCode == (int)ReturnCode.ErrorNetwork)
                         {
                            ShowErrorMsg(Resource1.Error068);
                            fatal_error = true;
@@ -429,7 +429,7 @@ namespace Microsoft.ManagementConsole.MceSnapin.MailServer.Archive
                      }
                      else
                      {
-                        if ((int)client.LastErrorCode == (int)ReturnCode.NetError)
+                        if ((int)client.LastErrorCode == (int)ReturnCode.ErrorNetwork)
                         {
                            ShowErrorMsg(Resource1.Error068);
                            fatal_error = true;
