@@ -115,7 +115,7 @@ namespace Tests.Snapin
             Assert.Equal(new[] { "25", "15" }, shown);
             Assert.Equal("2525 1 900 b10.0.0.0,255.0.0.0;", SqlServer.Scalar(_db, "SELECT CAST(sr_port AS nvarchar(9)) + ' ' + CAST(sr_uselock AS nvarchar(9)) + ' ' + CAST(sr_locktime AS nvarchar(9)) + ' ' + CAST(sr_relayAllowIps AS nvarchar(99)) FROM McSmtpR"));
             Assert.Equal("15728640", SqlServer.Scalar(_db, "SELECT gc_attrvalue FROM McGlobalConfig WHERE gc_attrname = 'MaxSmtpRecvMsgSize'"));
-            Assert.Equal(1, SqlServer.Scalar(_db, "SELECT COUNT(*) FROM McAdminAccessLog WHERE al_desc LIKE '%Port(2525)%'"));
+            Assert.Equal(1, SqlServer.Scalar(_db, "SELECT COUNT(*) FROM McAdminAccessLog WHERE al_operation = 9 AND al_desc LIKE '%Port(2525)%'"));
         }
 
         [Fact]
