@@ -94,33 +94,24 @@ namespace Initializer
             // Server, user and password fill CONNSTR_01's placeholders in that order. The database
             // name is not part of the connection; each step selects it with USE.
             myConn.ConnectionString = string.Format(Initializer.CONNSTR_01, _dbConn.Server, _dbConn.Uid, _dbConn.Pwd);
+            bool result = false;
             try
             {
-                myConn.Open();
-            }
-            catch(Exception)
-            {
-                // If the configured credentials are refused, the connection is retried once with
-                // the initial account password. The flag set next makes step 9 switch that
-                // password to the configured one after everything else has succeeded. A second
-                // failure here shows the error and closes the window.
-                myConn.ConnectionString = string.Format(Initializer.CONNSTR_01, _dbConn.Server, _dbConn.Uid, "<SA_INITIAL_PASSWORD>");
                 try
                 {
                     myConn.Open();
                 }
-                catch (Exception ex)
+                catch(Exception)
                 {
-                    MessageBox.Show(string.Format("{0} ({1})", Initializer.DB_INIT_ERR, ex.Message), Initializer.DB_MGR_EXP_TITLE, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    CloseWindow();
-                    return;
+                    // If the configured credentials are refused, the connection is retried once with
+                    // the initial account password. The flag set next makes step 9 switch that
+                    // password to the configured one after everything else has succeeded. A second
+                    // failure here is shown by the catch below, which also closes the window.
+                    myConn.ConnectionString = string.Format(Initializer.CONNSTR_01, _dbConn.Server, _dbConn.Uid, "<SA_INITIAL_PASSWORD>");
+                    myConn.Open();
+                    isChangedSaPassword = true;
                 }
-                isChangedSaPassword = true;
-            }
 
-            bool result = false;
-            try
-            {
                 //1.DB를 찾습니다.
                 string errorMessage = "";
                 // FindDatabase returns true only when no database with the configured name exists.
