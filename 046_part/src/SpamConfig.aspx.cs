@@ -244,9 +244,9 @@ public partial class Domain_SpamConfig : System.Web.UI.Page
                 tran = conn.BeginTransaction();
                 foreach (ListItem item in SpamExListBox.Items)
                 {
-                    if (item.Value.Split('|').Length == 3)
+                    string[] str = item.Value.Split('|');
+                    if (str.Length == 3)
                     {
-                        string[] str = item.Value.Split('|');
                         Mcsp.McDomainSpamExceptInsert(conn, tran, _domainId, str[0], str[1]);
                     }
                 }
