@@ -223,7 +223,19 @@ namespace Tests.Web
                 request.ContentLength = data.Length;
                 using (Stream s = request.GetRequestStream()) s.Write(data, 0, data.Length);
             }
-            using (var response = (HttpWebResponse)request.GetResponse())
+            HttpWebResponse answer;
+            try
+            {
+                answer = (HttpWebResponse)request.GetResponse();
+            }
+            catch (WebException e) when (e.Response != null)
+            {
+                // The server's error page names the exception and where it was thrown.
+                string page = new StreamReader(e.Response.GetResponseStream(), Encoding.UTF8).ReadToEnd();
+                string text = Regex.Replace(Regex.Replace(page, "<script.*?</script>|<style.*?</style>|<[^>]*>", " ", RegexOptions.Singleline), @"\s+", " ");
+                throw new WebException(e.Message + " " + uri.AbsolutePath + ": " + text.Substring(0, Math.Min(text.Length, 2000)), e, e.Status, e.Response);
+            }
+            using (var response = answer)
             using (var reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
             {
                 Address = response.ResponseUri;
