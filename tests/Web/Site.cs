@@ -175,7 +175,12 @@ namespace Tests.Web
         /// <summary>The last page's text, tags left out.</summary>
         public string Text
         {
-            get { return HttpUtility.HtmlDecode(Regex.Replace(Regex.Replace(Html, "<script.*?</script>|<style.*?</style>", "", RegexOptions.Singleline), "<[^>]*>", " ")); }
+            get { return PlainText(Html); }
+        }
+
+        private static string PlainText(string html)
+        {
+            return HttpUtility.HtmlDecode(Regex.Replace(Regex.Replace(html, "<script.*?</script>|<style.*?</style>", "", RegexOptions.Singleline), "<[^>]*>", " "));
         }
 
         /// <summary>The bytes a GET of that path (from the last page) answers: a download.</summary>
@@ -231,8 +236,7 @@ namespace Tests.Web
             catch (WebException e) when (e.Response != null)
             {
                 // The server's error page names the exception and where it was thrown.
-                string page = new StreamReader(e.Response.GetResponseStream(), Encoding.UTF8).ReadToEnd();
-                string text = Regex.Replace(Regex.Replace(page, "<script.*?</script>|<style.*?</style>|<[^>]*>", " ", RegexOptions.Singleline), @"\s+", " ");
+                string text = Regex.Replace(PlainText(new StreamReader(e.Response.GetResponseStream(), Encoding.UTF8).ReadToEnd()), @"\s+", " ");
                 throw new WebException(e.Message + " " + uri.AbsolutePath + ": " + text.Substring(0, Math.Min(text.Length, 2000)), e, e.Status, e.Response);
             }
             using (var response = answer)
