@@ -53,9 +53,7 @@ public class Domain_Access_AccessGroupConfig : System.Web.UI.Page
 		if (!IsPostBack)
 		{
 			// 도메인 관리자 처리
-			WebUser.AdminInfo admin = WebUser.CurrentUser;
-			if (admin.GroupType == Mcsp.AccessGroupType.DomainAdmin &&
-				admin.DmId != _domainId)
+			if (!CanManageDomain())
 			{
 				ApplyButton.Enabled = false;
 				return;
@@ -209,6 +207,8 @@ public class Domain_Access_AccessGroupConfig : System.Web.UI.Page
 
 	protected void ApplyButton_Click(object sender, EventArgs e)
 	{
+		if (!CanManageDomain())
+			return;
 		if (_newAg)
 			CreateNewAccessGroup();
 		else
@@ -317,6 +317,13 @@ public class Domain_Access_AccessGroupConfig : System.Web.UI.Page
 	protected void GoListButton_Click(object sender, EventArgs e)
 	{
 		GotoListPage();
+	}
+
+	private bool CanManageDomain()
+	{
+		WebUser.AdminInfo admin = WebUser.CurrentUser;
+		return !(admin.GroupType == Mcsp.AccessGroupType.DomainAdmin &&
+			(admin.DmId != _domainId || !Mcsp.McDomainOwnsObject(new SqlConnection(GlobalConfig.ConnString), _domainId, _groupId)));
 	}
 
 	private void SetErrorLabel(string text)

@@ -86,7 +86,7 @@ public partial class Domain_Addrbook_AddrbookConfig : System.Web.UI.Page
     {
         WebUser.AdminInfo admin = WebUser.CurrentUser;
         return !(admin.GroupType == Mcsp.AccessGroupType.DomainAdmin
-            && admin.DmId != _domainId);
+            && (admin.DmId != _domainId || !Mcsp.McDomainOwnsObject(new SqlConnection(GlobalConfig.ConnString), _domainId, _addrbookId)));
     }
 
     /// <summary>

@@ -43,8 +43,7 @@ public partial class Domain_Board_BoardConfig : System.Web.UI.Page
 
         if (!IsPostBack)
         {
-            WebUser.AdminInfo adminInfo = WebUser.CurrentUser;
-			if (adminInfo.GroupType == Mcsp.AccessGroupType.DomainAdmin && adminInfo.DmId != _domainId)
+			if (!CanManageDomain())
 			{
 				ApplyButton.Enabled = false;
 				return;
@@ -94,7 +93,8 @@ public partial class Domain_Board_BoardConfig : System.Web.UI.Page
     private bool CanManageDomain()
     {
         WebUser.AdminInfo adminInfo = WebUser.CurrentUser;
-        return !(adminInfo.GroupType == Mcsp.AccessGroupType.DomainAdmin && adminInfo.DmId != _domainId);
+        return !(adminInfo.GroupType == Mcsp.AccessGroupType.DomainAdmin
+            && (adminInfo.DmId != _domainId || !Mcsp.McDomainOwnsObject(new SqlConnection(GlobalConfig.ConnString), _domainId, _boardId)));
     }
 
     private void SetNewBoardConfig()

@@ -158,7 +158,8 @@ public class Domain_Calendar_CalendarConfig : Page
     private bool CanManageDomain()
     {
         WebUser.AdminInfo admin = WebUser.CurrentUser;
-        return !(admin.GroupType == Mcsp.AccessGroupType.DomainAdmin && admin.DmId != _domainId);
+        return !(admin.GroupType == Mcsp.AccessGroupType.DomainAdmin
+            && (admin.DmId != _domainId || !Mcsp.McDomainOwnsObject(new SqlConnection(GlobalConfig.ConnString), _domainId, _calendarId)));
     }
 
     /// <summary>

@@ -72,7 +72,8 @@ public partial class Domain_Filebox_FileboxConfig : Page
     private bool CanManageDomain()
     {
         var admInfo = WebUser.CurrentUser;
-        return !(admInfo.GroupType == Mcsp.AccessGroupType.DomainAdmin && admInfo.DmId != _domainId);
+        return !(admInfo.GroupType == Mcsp.AccessGroupType.DomainAdmin
+            && (admInfo.DmId != _domainId || !Mcsp.McDomainOwnsObject(new SqlConnection(GlobalConfig.ConnString), _domainId, _docboxId)));
     }
 
     private bool CheckDomainResriction(bool newFilebox, long fboxSize)

@@ -294,7 +294,8 @@ public partial class Domain_Mailing_MailingConfig : System.Web.UI.Page
     private bool CanManageDomain()
     {
         WebUser.AdminInfo user = WebUser.CurrentUser;
-        return !(user.GroupType == TABS.MailCarrier.StgBase.Mcsp.AccessGroupType.DomainAdmin && user.DmId != _domainId);
+        return !(user.GroupType == TABS.MailCarrier.StgBase.Mcsp.AccessGroupType.DomainAdmin
+            && (user.DmId != _domainId || !Mcsp.McDomainOwnsObject(new SqlConnection(GlobalConfig.ConnString), _domainId, _mailingId)));
     }
 
     private void SetErrorLabel(string text)

@@ -68,7 +68,7 @@ public partial class Domain_Organization_OrganizationConfig : System.Web.UI.Page
         WebUser.AdminInfo me = WebUser.CurrentUser;
         if (me.GroupType == Mcsp.AccessGroupType.DomainAdmin)
         {
-            if (me.DmId != _domainId)
+            if (me.DmId != _domainId || !Mcsp.McDomainOwnsObject(new SqlConnection(GlobalConfig.ConnString), _domainId, _orgzId))
             {
                 ApplyButton.Enabled = false;
                 return;

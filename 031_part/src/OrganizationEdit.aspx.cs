@@ -32,7 +32,8 @@ public partial class Domain_Organization_OrganizationEdit : System.Web.UI.Page
 		_page = WebParam.GetStrParamValue("page", "0");
 
 		WebUser.AdminInfo admin = WebUser.CurrentUser;
-		if (admin.GroupType == Mcsp.AccessGroupType.DomainAdmin && admin.DmId != _domainId)
+		if (admin.GroupType == Mcsp.AccessGroupType.DomainAdmin
+			&& (admin.DmId != _domainId || !Mcsp.McDomainOwnsObject(new SqlConnection(GlobalConfig.ConnString), _domainId, _orId)))
 		{
 			PartAddButton.Enabled = false;
 			MemberAddButton.Enabled = false;

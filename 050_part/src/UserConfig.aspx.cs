@@ -56,8 +56,7 @@ public partial class Domain_User_UserConfig : System.Web.UI.Page, System.Web.Ses
             ViewState["permitMboxSize"] = long.MaxValue;
             ViewState["permitFboxSize"] = long.MaxValue;
             
-            WebUser.AdminInfo user = WebUser.CurrentUser;
-            if (user.GroupType == Mcsp.AccessGroupType.DomainAdmin && user.DmId != _domainId)
+            if (!CanManageDomain())
             {
                 this.ApplyButton.Enabled = false;
                 return;
@@ -87,6 +86,13 @@ public partial class Domain_User_UserConfig : System.Web.UI.Page, System.Web.Ses
             if (!this._intranetZone) this.IntranetPanel.Visible = false;
         }
         this.LoadAutoCompleteData4Referee();
+    }
+
+    private bool CanManageDomain()
+    {
+        WebUser.AdminInfo user = WebUser.CurrentUser;
+        return !(user.GroupType == Mcsp.AccessGroupType.DomainAdmin
+            && (user.DmId != _domainId || !Mcsp.McDomainOwnsObject(new SqlConnection(GlobalConfig.ConnString), _domainId, _userId)));
     }
 
     private bool CheckLicense(bool newUser)
@@ -411,6 +417,7 @@ public partial class Domain_User_UserConfig : System.Web.UI.Page, System.Web.Ses
     
     protected void ApplyButton_Click(object sender, System.EventArgs e)
     {
+        if (!CanManageDomain()) return;
         if (_newUser) CreateNewUser();
         else UpdateUser();
     }
@@ -1011,6 +1018,7 @@ public partial class Domain_User_UserConfig : System.Web.UI.Page, System.Web.Ses
 
     protected void DeleteOtpButton_Click(object sender, EventArgs e)
     {
+        if (!CanManageDomain()) return;
         DomainUser tur = new DomainUser(this._userId);
         tur.SetOtpSecretKey("", "webmanager");
 

@@ -51,11 +51,8 @@ public partial class Domain_User_UserInfo : System.Web.UI.Page
 
         if (IsPostBack == false)
         {
-            WebUser.AdminInfo loggedInUserInfo = WebUser.CurrentUser;
-
             //a domain supervisor cannot change users of another domain
-            if (loggedInUserInfo.GroupType == TABS.MailCarrier.StgBase.Mcsp.AccessGroupType.DomainAdmin &&
-                loggedInUserInfo.DmId != _domainId)
+            if (!CanManageDomain())
             {
                 this.ApplyButton.Enabled = false;
                 return;
@@ -117,7 +114,15 @@ public partial class Domain_User_UserInfo : System.Web.UI.Page
 
     protected void ApplyButton_Click(object sender, EventArgs e)
     {
+        if (!CanManageDomain()) return;
         UpdateUserInfo();
+    }
+
+    private bool CanManageDomain()
+    {
+        WebUser.AdminInfo loggedInUserInfo = WebUser.CurrentUser;
+        return !(loggedInUserInfo.GroupType == TABS.MailCarrier.StgBase.Mcsp.AccessGroupType.DomainAdmin
+            && (loggedInUserInfo.DmId != _domainId || !TABS.MailCarrier.StgBase.Mcsp.McDomainOwnsObject(new SqlConnection(GlobalConfig.ConnString), _domainId, UserID)));
     }
 
     private void UpdateUserInfo()

@@ -25,6 +25,16 @@ public partial class Domain_Organization_OrgzItem : System.Web.UI.Page
 
     protected void Page_Load(object sender, EventArgs e)
     {
+        WebUser.AdminInfo admin = WebUser.CurrentUser;
+        if (admin.GroupType == Mcsp.AccessGroupType.DomainAdmin
+            && !Mcsp.McDomainOwnsObject(new SqlConnection(GlobalConfig.ConnString), admin.DmId, WebParam.GetGuidParamValue("id")))
+        {
+            OKButton.Enabled = false;
+            if (IsPostBack)
+                Response.End();
+            return;
+        }
+
         if (!IsPostBack)
         {
             SqlConnection oConn = new SqlConnection(GlobalConfig.ConnString);

@@ -35,5 +35,25 @@ namespace TABS.MailCarrier.StgBase
                 "@adminType", (int)AccessGroupType.DomainAdmin, "@userType", (int)AccessGroupType.DomainUser).ExecuteNonQuery();
             return id;
         }
+
+        /// <summary>
+        /// True when the id is empty (nothing made yet) or is the domain's account, access group,
+        /// mailing list, shared address book, board, calendar or filebox, organisation chart or
+        /// node of one.
+        /// </summary>
+        public static bool McDomainOwnsObject(SqlConnection conn, Guid dmId, Guid id)
+        {
+            return id == Guid.Empty || Fill(NewCommand(conn, null,
+                "SELECT du_id FROM McDomainUser WHERE du_id = @id AND dm_id = @dmId "
+                + "UNION ALL SELECT ag_id FROM McAccessGroup WHERE ag_id = @id AND dm_id = @dmId "
+                + "UNION ALL SELECT ml_id FROM McMailingList WHERE ml_id = @id AND dm_id = @dmId "
+                + "UNION ALL SELECT ab_id FROM McRsAddressBook WHERE ab_id = @id AND ab_owner_id = @dmId "
+                + "UNION ALL SELECT b_id FROM McRsBoard WHERE b_id = @id AND b_owner_id = @dmId "
+                + "UNION ALL SELECT cl_id FROM McRsCalendar WHERE cl_id = @id AND cl_owner_id = @dmId "
+                + "UNION ALL SELECT fb_id FROM McRsFilebox WHERE fb_id = @id AND fb_owner_id = @dmId "
+                + "UNION ALL SELECT or_id FROM McRsOrganization WHERE or_id = @id AND or_owner_id = @dmId "
+                + "UNION ALL SELECT o.orz_id FROM McOrganization o JOIN McRsOrganization r ON o.or_id = r.or_id WHERE o.orz_id = @id AND r.or_owner_id = @dmId",
+                "@id", id, "@dmId", dmId)).Tables[0].Rows.Count > 0;
+        }
     }
 }

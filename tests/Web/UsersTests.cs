@@ -170,7 +170,8 @@ namespace Tests.Web
             Guid own = AddDomain(), other = AddDomain();
             Guid boss = AddUser(own, "boss", "secret");
             Site.Sql("INSERT INTO McAccessGroupUser(ag_id, du_id) VALUES (@ag, @du)", "@ag", Site.Group(own, Mcsp.AccessGroupType.DomainAdmin), "@du", boss);
-            AddUser(other, "stranger", "x");
+            Guid stranger = AddUser(other, "stranger", "x");
+            Guid group = Site.Group(other, Mcsp.AccessGroupType.DomainUser);
             Browser browser = new Browser().LogOn("boss@" + Site.Sql("SELECT dm_name FROM McDomain WHERE dm_id = @dm", "@dm", own), "secret");
 
             browser.Get("Domain/User/UserList.aspx?value=" + other);
@@ -179,6 +180,16 @@ namespace Tests.Web
             Assert.Contains("boss", browser.Text);
             browser.Get("Domain/Access/AccessGroupConfig.aspx?new=true&domain=" + other);
             Assert.Matches("name=\"ApplyButton\"[^>]*disabled", browser.Html);
+
+            // Its own domain with another domain's account or group is refused too, also when posted.
+            browser.Get("Domain/User/UserInfo.aspx?domain=" + own + "&user=" + stranger);
+            Assert.Matches("name=\"ApplyButton\"[^>]*disabled", browser.Html);
+            browser.Click("ApplyButton", "FNameTextBox", "Changed");
+            Assert.Equal(0, Count("SELECT COUNT(*) FROM McDomainUserInfo WHERE du_id = @du", "@du", stranger));
+            browser.Get("Domain/Access/AccessGroupConfig.aspx?domain=" + own + "&group=" + group);
+            Assert.Matches("name=\"ApplyButton\"[^>]*disabled", browser.Html);
+            browser.Click("ApplyButton", "NameTextBox", "Changed");
+            Assert.Equal(0, Count("SELECT COUNT(*) FROM McAccessGroup WHERE ag_name = 'Changed'"));
         }
     }
 }
