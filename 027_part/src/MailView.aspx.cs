@@ -182,7 +182,7 @@ public class MailServer_Archive_MailView : System.Web.UI.Page, IRequiresSessionS
                     }
                 }
             }
-            MsgBodyHolder.Controls.Add(new LiteralControl(content));
+            MsgBodyHolder.Controls.Add(new LiteralControl("<iframe sandbox=\"allow-same-origin\" style=\"width:100%;height:600px;border:0\" srcdoc=\"" + HttpUtility.HtmlEncode(content) + "\"></iframe>"));
         }
         else {
             string content = WebUtil.GetFormattedPlainText(mailParser.Text, true);
