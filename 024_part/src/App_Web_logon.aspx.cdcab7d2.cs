@@ -280,6 +280,7 @@ protected global::System.Web.UI.HtmlControls.HtmlForm form1;
                 return false;
             }
             string concat = this.Session["secureKey"].ToString() + cmpPwd;
+            this.Session["secureKey"] = GetSecureString10();
             return verifyMd5Hash(concat, password);
         }
     }
