@@ -417,9 +417,14 @@ namespace emlimport
         private void ImportMailboxFolder(SqlConnection conn, Guid duId, Guid parentFolderId, DirectoryInfo di)
         {
             Console.WriteLine("Importing into {0} from {1}", di.Name, di.FullName);
-            // Guid.Empty is returned when the folder is missing and -c is not set; the messages
-            // are then saved with that id.
+            // Guid.Empty is returned when the folder is missing and -c is not set; the directory
+            // and its subdirectories are then left out.
             Guid folderId = GetMailboxFolderId(conn, parentFolderId, di.Name);
+            if (folderId == Guid.Empty)
+            {
+                Console.WriteLine("The folder '{0}' does not exist.", di.Name);
+                return;
+            }
             int count = 0;
             FileInfo[] mailfiles = di.GetFiles("*.eml");
 
@@ -461,6 +466,11 @@ namespace emlimport
         {
             Console.WriteLine("Importing into {0} from {1}", di.Name, di.FullName);
             Guid folderId = GetMailboxFolderId(conn, mailboxId, parentFolderId, di.Name);
+            if (folderId == Guid.Empty)
+            {
+                Console.WriteLine("The folder '{0}' does not exist.", di.Name);
+                return;
+            }
             int count = 0;
             FileInfo[] mailfiles = di.GetFiles("*.eml");
 

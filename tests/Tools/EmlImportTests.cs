@@ -49,6 +49,10 @@ namespace Tests.Tools
             Assert.Equal(1, SqlServer.Scalar(mail.Database, "SELECT COUNT(*) FROM McMailboxMsg"));
             Assert.Equal(0, SqlServer.Scalar(mail.Database, "SELECT mm_newFlag FROM McMailboxMsg"));
 
+            // Without -c a missing folder is said and its messages are left out, not stored in no folder.
+            Assert.Contains("The folder 'Sub' does not exist.", Mail.Run("emlimport", "alice@example.com", folder, "Later", "-s"));
+            Assert.Equal(0, SqlServer.Scalar(mail.Database, "SELECT COUNT(*) FROM McMailboxMsg WHERE md_id NOT IN (SELECT md_id FROM McMailboxFolder)"));
+
             Assert.Contains("The bob@example.com does not exist.", Mail.Run("emlimport", "bob@example.com", folder, "Later"));
         }
     }
