@@ -318,9 +318,9 @@ namespace emlexport
         Guid mdId = (Guid)dr["md_id"];
 
         string curfolderName = (string)dr["md_name"];
-        // The disk path uses backslashes while the display path uses slashes; folder names go onto
-        // the disk path without any character replacement.
-        string curPath = parentPath + '\\' + curfolderName;
+        // The disk path uses backslashes while the display path uses slashes; on the disk path each
+        // character that a file name cannot hold becomes '_', as in the message file names.
+        string curPath = parentPath + '\\' + string.Join("_", curfolderName.Split(Path.GetInvalidFileNameChars()));
         string curFolder = parentFolder + '/' + curfolderName;
 
         System.Console.WriteLine("Exporting {0}({1})", curFolder, mdId);
@@ -360,14 +360,16 @@ namespace emlexport
 
             try
             {
-              // A message whose copy fails is skipped silently and not counted, so the total
-              // printed below can be lower than the number of rows in range.
+              // A message whose copy fails is reported and not counted, so the total printed
+              // below can be lower than the number of rows in range.
               File.Copy(srcMsgPath, RenameToUnique(path, destFile));
               System.Console.Write('.');
               numExported++;
             }
-            catch
+            catch (System.Exception err)
             {
+              System.Console.WriteLine();
+              System.Console.WriteLine(err.Message);
             }
           }
         }
@@ -392,8 +394,10 @@ namespace emlexport
               System.Console.Write('.');
               numExported++;
             }
-            catch
+            catch (System.Exception err)
             {
+              System.Console.WriteLine();
+              System.Console.WriteLine(err.Message);
             }
           }
         }
@@ -418,8 +422,10 @@ namespace emlexport
               System.Console.Write('.');
               numExported++;
             }
-            catch
+            catch (System.Exception err)
             {
+              System.Console.WriteLine();
+              System.Console.WriteLine(err.Message);
             }
           }
         }
@@ -443,8 +449,10 @@ namespace emlexport
             System.Console.Write('.');
             numExported++;
           }
-          catch
+          catch (System.Exception err)
           {
+            System.Console.WriteLine();
+            System.Console.WriteLine(err.Message);
           }
         }
       }

@@ -16,7 +16,7 @@ namespace Tests.Tools
         [Fact]
         public void ExportWritesTheUsersFoldersBackAsEmlFiles()
         {
-            new Mail();
+            var mail = new Mail();
             string folder = Mail.Folder();
             string first = Mail.Eml(folder, "a.eml", "First", "Tue, 5 Mar 2024 10:00:00 +0000");
             Mail.Eml(Path.Combine(folder, "Work"), "b.eml", "Second", "Wed, 6 Mar 2024 10:00:00 +0000");
@@ -28,6 +28,15 @@ namespace Tests.Tools
             Assert.Contains("Exporting is completed.", output);
             Assert.Equal(new[] { "alice/mcInbox/20240305_First.eml", "alice/mcInbox/Work/20240306_Second.eml" }, Exported(dest));
             Assert.Equal(File.ReadAllBytes(first), File.ReadAllBytes(Path.Combine(dest, "alice", "mcInbox", "20240305_First.eml")));
+
+            // A folder name's characters that a file name cannot hold become '_'; a message whose
+            // stored file is gone is named.
+            SqlServer.Scalar(mail.Database, "UPDATE McMailboxFolder SET md_name = 'Q1/Q2' WHERE md_name = 'Work'");
+            Guid id = (Guid)SqlServer.Scalar(mail.Database, "SELECT mm_id FROM McMailboxMsg WHERE mm_subject = 'First'");
+            File.Delete(Directory.GetFiles(mail.Storage, id + ".eml", SearchOption.AllDirectories)[0]);
+            dest = Mail.Folder();
+            Assert.Contains(id + ".eml", Mail.Run("emlexport", "alice@example.com", dest));
+            Assert.Equal(new[] { "alice/mcInbox/Q1_Q2/20240306_Second.eml" }, Exported(dest));
         }
 
         [Fact]
