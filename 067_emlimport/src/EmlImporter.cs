@@ -376,6 +376,11 @@ namespace emlimport
                         Console.Write('.');
                         count++;
                     }
+                    else
+                    {
+                        Console.WriteLine();
+                        Console.WriteLine(mailfile.FullName);
+                    }
                 }
             }
             if (count > 0) Console.WriteLine();
@@ -411,8 +416,7 @@ namespace emlimport
 
         /// <summary>
         /// Recursively imports a directory tree into the folder named like each directory under
-        /// parentFolderId. Unlike the other overload, it prints the path of each file that fails to
-        /// save.
+        /// parentFolderId, printing the path of each file that fails to save.
         /// </summary>
         private void ImportMailboxFolder(SqlConnection conn, Guid duId, Guid parentFolderId, DirectoryInfo di)
         {
@@ -483,6 +487,11 @@ namespace emlimport
                     {
                         Console.Write('.');
                         count++;
+                    }
+                    else
+                    {
+                        Console.WriteLine();
+                        Console.WriteLine(mailfile.FullName);
                     }
                 }
             }

@@ -53,6 +53,10 @@ namespace Tests.Tools
             Assert.Contains("The folder 'Sub' does not exist.", Mail.Run("emlimport", "alice@example.com", folder, "Later", "-s"));
             Assert.Equal(0, SqlServer.Scalar(mail.Database, "SELECT COUNT(*) FROM McMailboxMsg WHERE md_id NOT IN (SELECT md_id FROM McMailboxFolder)"));
 
+            // A file that cannot be stored (no message file group) is named.
+            SqlServer.Scalar(mail.Database, "DELETE FROM McFileGroup");
+            Assert.Contains(Path.Combine(folder, "new.eml"), Mail.Run("emlimport", "alice@example.com", folder, "Later"));
+
             Assert.Contains("The bob@example.com does not exist.", Mail.Run("emlimport", "bob@example.com", folder, "Later"));
         }
     }
