@@ -42,7 +42,8 @@ public class Domain_Organization_OrgzTitleEdit : System.Web.UI.Page
     protected void TitleGrid_NeedDataSource(object source, GridNeedDataSourceEventArgs e)
     {
         WebUser.AdminInfo currUser = WebUser.CurrentUser;
-        if (currUser.GroupType == Mcsp.AccessGroupType.DomainAdmin && currUser.DmId != _domainId) return;
+        if (currUser.GroupType == Mcsp.AccessGroupType.DomainAdmin
+            && (currUser.DmId != _domainId || !Mcsp.McDomainOwnsObject(new SqlConnection(GlobalConfig.ConnString), _domainId, _orId))) return;
         SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);
 
         DataSet ds = Mcsp.McOrgzTitleSelectByOrId(conn, _orId);
@@ -145,7 +146,8 @@ public class Domain_Organization_OrgzTitleEdit : System.Web.UI.Page
     private void InsertOrgzTitle(string name, int viewOrder)
     {
         WebUser.AdminInfo currUser = WebUser.CurrentUser;
-        if (currUser.GroupType == Mcsp.AccessGroupType.DomainAdmin && currUser.DmId != _domainId) return;
+        if (currUser.GroupType == Mcsp.AccessGroupType.DomainAdmin
+            && (currUser.DmId != _domainId || !Mcsp.McDomainOwnsObject(new SqlConnection(GlobalConfig.ConnString), _domainId, _orId))) return;
         SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);
         try
         {

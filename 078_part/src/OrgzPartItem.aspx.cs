@@ -28,6 +28,16 @@ public partial class Domain_Organization_OrgzPartItem : System.Web.UI.Page
 
     protected void Page_Load(object sender, EventArgs e)
     {
+        WebUser.AdminInfo admin = WebUser.CurrentUser;
+        if (admin.GroupType == Mcsp.AccessGroupType.DomainAdmin
+            && !Mcsp.McDomainOwnsObject(new SqlConnection(GlobalConfig.ConnString), admin.DmId, WebParam.GetGuidParamValue("id")))
+        {
+            OKButton.Enabled = false;
+            if (IsPostBack)
+                Response.End();
+            return;
+        }
+
         // Loads only on the first request, so a postback does not overwrite the user's edits.
         if (!IsPostBack)
         {
